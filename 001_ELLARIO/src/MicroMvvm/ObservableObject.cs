@@ -1,0 +1,31 @@
+using System;
+using System.ComponentModel;
+using ActiveSharp.PropertyMapping;
+
+namespace MicroMvvm
+{
+	[Serializable]
+	public abstract class ObservableObject : INotifyPropertyChanged
+	{
+		/// <summary>
+		/// Subscribers are held by the helper, so they are not serialized with the object.
+		/// </summary>
+		[NonSerialized]
+		private readonly PropertyChangeHelper _propertyChangeHelper = new PropertyChangeHelper();
+
+		protected ObservableObject()
+		{
+		}
+
+		public event PropertyChangedEventHandler PropertyChanged
+		{
+			add { _propertyChangeHelper.Add(value); }
+			remove { _propertyChangeHelper.Remove(value); }
+		}
+
+		protected void SetValue<T>(ref T field, T value)
+		{
+			_propertyChangeHelper.SetValue(this, ref field, value);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace ELLARIO.Utility
+{
+    using System;
+    /// <summary>
+    /// <see cref="ValueChangingEventArgs{T}"/>
+    /// </summary>
+    [Serializable()]
+    public delegate void ValueChangingEventHandler<T>(object sender, ValueChangingEventArgs<T> args);
+}

@@ -1,0 +1,14 @@
+namespace ELLARIO.Fonty.FontInstaller
+{
+    public enum Command
+    {
+        /// <summary>
+        /// Unknown comes first, so default(Command) is Unknown.
+        /// </summary>
+        Unknown,
+        Install,
+        Uninstall,
+        Activate,
+        Deactivate
+    }
+}
