@@ -32,5 +32,24 @@ namespace ELLARIO.Utility.ApplicationUtility
 		UpgradeStarted,
 		UpgradeFailed,
 		RestartingApplication,
+
+		// The states of AutoUpdateForm's check, download and start of the update.
+		Started,
+		Running,
+		Checking,
+		TimedOutCheck,
+		CheckError,
+		AwaitConfirm,
+		NoUpdateFound,
+		Preparing,
+		DownloadCancelled,
+		DownloadError,
+		TimedOutUpdate,
+		Completed,
+		Starting,
+		StartError,
+		Exiting,
+		Closed,
+		Error,
 	}
 }

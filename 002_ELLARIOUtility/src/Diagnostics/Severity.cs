@@ -26,6 +26,14 @@ namespace ELLARIO.Utility.Diagnostics
         /// <summary>
         /// Writes a fatal and unrecoverable error.
         /// </summary>
-        FatalError
+        FatalError,
+        /// <summary>
+        /// Writes a <i>problem</i> that did not stop the work, such as a character a font lacks.
+        /// </summary>
+        Problem,
+        /// <summary>
+        /// Writes <i>debug</i> information.
+        /// </summary>
+        Debug
     }
 }

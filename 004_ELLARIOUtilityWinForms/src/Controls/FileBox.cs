@@ -423,7 +423,7 @@ namespace ELLARIO.Utility.WinForms.Controls
                 {
                     // The path is compacted to the text box's client width with path and end
                     // ellipses.
-                    txtFile.Text = this.CompactString(
+                    txtFile.Text = CompactString(
                     OpenFileDialog.FileName,
                     txtFile.ClientSize.Width,
                     txtFile.Font,
@@ -464,7 +464,7 @@ namespace ELLARIO.Utility.WinForms.Controls
             {
                 if (!this.txtFile.Multiline)
                 {
-                    txtFile.Text = this.CompactString(
+                    txtFile.Text = CompactString(
                      SaveFileDialog.FileName,
                      txtFile.ClientSize.Width,
                      txtFile.Font,

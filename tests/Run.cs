@@ -1,0 +1,46 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace ELLARIO.Tests
+{
+	/// <summary>
+	/// Starts a built program under Mono as a user would, with its own registry folder (Mono
+	/// emulates the registry) and HOME, and waits for it.
+	/// </summary>
+	static class Run
+	{
+		public static readonly string BinPath = AppDomain.CurrentDomain.BaseDirectory;
+
+		/// <summary>The emulated machine registry that this test process and the programs it starts share.</summary>
+		public static readonly string RegistryPath = NewFolder();
+
+		static Run()
+		{
+			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", RegistryPath);
+		}
+
+		public static string NewFolder()
+		{
+			var path = Path.Combine(Path.GetTempPath(), "ellario-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(path);
+			return path;
+		}
+
+		public static int Program(string exe, string arguments, string home = null, int timeoutMs = 60000)
+		{
+			var si = new ProcessStartInfo("mono", "\"" + Path.Combine(BinPath, exe) + "\" " + arguments)
+			{
+				UseShellExecute = false,
+				WorkingDirectory = BinPath,
+			};
+			si.EnvironmentVariables["MONO_REGISTRY_PATH"] = RegistryPath;
+			if (home != null) si.EnvironmentVariables["HOME"] = home;
+			using (var p = System.Diagnostics.Process.Start(si))
+			{
+				if (!p.WaitForExit(timeoutMs)) { p.Kill(); throw new TimeoutException(exe + " did not end"); }
+				return p.ExitCode;
+			}
+		}
+	}
+}
