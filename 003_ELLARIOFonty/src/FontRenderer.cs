@@ -10,6 +10,7 @@ namespace ELLARIO.Fonty
     using System.Diagnostics;
 
     using SharpFont;
+    using Error = ELLARIO.Utility.Diagnostics.Error;
 
     using ELLARIO.Utility.Extensions;
     using ELLARIO.Utility.Diagnostics;

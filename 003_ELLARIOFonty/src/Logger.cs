@@ -23,7 +23,7 @@ namespace ELLARIO.Fonty
     /// </summary>
     const string APPLICATION_LOG = "ApplicationLogger";
 
-    const LogLevel DEFAULT_DEBUG_LEVEL = LogLevel.Debug;
+    static readonly LogLevel DEFAULT_DEBUG_LEVEL = LogLevel.Debug;
 
     /// <summary>
     /// Named placeholders are rewritten once into indexed ones, so this becomes "{0,23}
