@@ -27,6 +27,9 @@ namespace ELLARIO.Tests
 			return path;
 		}
 
+		/// <summary>
+		/// Runs the program to its end; a message box it shows is answered with Enter.
+		/// </summary>
 		public static int Program(string exe, string arguments, string home = null, int timeoutMs = 60000)
 		{
 			var si = new ProcessStartInfo("mono", "\"" + Path.Combine(BinPath, exe) + "\" " + arguments)
@@ -38,7 +41,12 @@ namespace ELLARIO.Tests
 			if (home != null) si.EnvironmentVariables["HOME"] = home;
 			using (var p = System.Diagnostics.Process.Start(si))
 			{
-				if (!p.WaitForExit(timeoutMs)) { p.Kill(); throw new TimeoutException(exe + " did not end"); }
+				var watch = Stopwatch.StartNew();
+				while (!p.WaitForExit(1500))
+				{
+					if (watch.ElapsedMilliseconds > timeoutMs) { p.Kill(); throw new TimeoutException(exe + " did not end"); }
+					System.Diagnostics.Process.Start(new ProcessStartInfo("xdotool", "key Return") { UseShellExecute = false })?.WaitForExit();
+				}
 				return p.ExitCode;
 			}
 		}

@@ -55,3 +55,68 @@ int PathRelativePathTo(char *pszPath, const char *pszFrom, int dwAttrFrom, const
     strcpy(pszPath, out);
     return 1;
 }
+
+/* ---- gdi32: font resources ---- */
+
+#include <stdio.h>
+#include <stdlib.h>
+
+/* The font files added in this process, as Windows keeps them for the session. */
+static char *added[256];
+static int added_count;
+
+/* A TrueType or OpenType file or collection, by its first four bytes. */
+static int is_font_file(const char *path)
+{
+    unsigned char magic[4];
+    FILE *f = fopen(path, "rb");
+    int ok;
+    if (!f) return 0;
+    ok = fread(magic, 1, 4, f) == 4 &&
+         (memcmp(magic, "\0\1\0\0", 4) == 0 || memcmp(magic, "OTTO", 4) == 0 ||
+          memcmp(magic, "true", 4) == 0 || memcmp(magic, "ttcf", 4) == 0);
+    fclose(f);
+    return ok;
+}
+
+/* gdi32 AddFontResource: makes a font file available; returns the number of fonts added (0 on failure). */
+int AddFontResource(const char *path)
+{
+    int i;
+    if (!path || !is_font_file(path)) return 0;
+    for (i = 0; i < added_count; i++)
+        if (strcmp(added[i], path) == 0) return 1;
+    if (added_count == 256) return 0;
+    added[added_count++] = strdup(path);
+    return 1;
+}
+
+/* gdi32 RemoveFontResource: nonzero when the file had been added. */
+int RemoveFontResource(const char *path)
+{
+    int i;
+    if (!path) return 0;
+    for (i = 0; i < added_count; i++) {
+        if (strcmp(added[i], path) == 0) {
+            free(added[i]);
+            added[i] = added[--added_count];
+            return 1;
+        }
+    }
+    return 0;
+}
+
+/* ---- user32: messages ---- */
+
+/* No window on this desktop handles Windows messages: a message is taken and nobody answers it. */
+int PostMessage(void *hWnd, unsigned int msg, void *wParam, void *lParam)
+{
+    (void)hWnd; (void)msg; (void)wParam; (void)lParam;
+    return 1;
+}
+
+long SendMessage(void *hWnd, unsigned int msg, void *wParam, void *lParam)
+{
+    (void)hWnd; (void)msg; (void)wParam; (void)lParam;
+    return 0;
+}
