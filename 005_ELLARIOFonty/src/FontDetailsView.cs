@@ -30,30 +30,5 @@ namespace ELLARIO.Fonty
                 pgFont.SelectedObject = details;
             }
         }
-
-        void CreateFaceProperty(FontSampleDetails details)
-        {
-            var properyFace = new DynamicTypeDescriptor.PropertyDescriptor(
-                details.GetType(),
-                "Sample",
-                typeof(FontSampleDetails),
-                false,
-                new Attribute[]
-                {
-                    new BrowsableAttribute(true),
-                    new DisplayNameAttribute("Metrics"),
-                    new DescriptionAttribute("Description of PropertyE"),
-                    new CategoryAttribute("On-the-fly property"),
-                    new DynamicTypeDescriptor.SortIDAttribute(1, 1)
-                });
-        }
-
-        void OnPropertyEChanged(object sender, EventArgs e)
-        {
-            DynamicTypeDescriptor.TypeDescriptor td = DynamicTypeDescriptor.TypeDescriptor.GetTypeDescriptor(sender);
-            PropertyDescriptorCollection pdc = td.GetProperties();
-            DynamicTypeDescriptor.PropertyDescriptor pdBasic =
-            pdc.Find("PropE", true) as DynamicTypeDescriptor.PropertyDescriptor;
-        }
     }
 }

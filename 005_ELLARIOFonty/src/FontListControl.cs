@@ -13,7 +13,6 @@ using SharpFont;
 using ELLARIO.Utility.WinForms;
 using ELLARIO.Utility.WinForms.Extensions;
 using ELLARIO.Utility.IOUtility;
-using WinFormsUtilities;
 using ELLARIO.Utility.Extensions;
 
 using WeifenLuo.WinFormsUI.Docking;
@@ -619,7 +618,7 @@ namespace ELLARIO.Fonty
 
                 int index = 0;
                 Shell.Wait("Loading {0} font files", files.Count);
-                Shell.SafeInvoke(() => Shell.SetProgress(0, files.Count));
+                Shell.InvokeIfNeeded(() => Shell.SetProgress(0, files.Count));
                 Application.DoEvents();
 
                 foreach (FileSystemInfo file in files)
@@ -641,7 +640,7 @@ namespace ELLARIO.Fonty
                             if (_abortingLoadFonts) break;
                             // count is the row number this sample should take. It is used to
                             // refresh the grid only when that row is on screen.
-                            this.SafeInvoke(() => _bgwLoadFonts_ProcessSample(count, sample));
+                            this.InvokeIfNeeded(() => _bgwLoadFonts_ProcessSample(count, sample));
 
                             string extension = fileInfo.Extension.ToLowerInvariant();
                             if (!fileTypeCount.ContainsKey(extension))
@@ -667,7 +666,7 @@ namespace ELLARIO.Fonty
                                 sample.RenderErrors.Add(error);
                                 sample.RenderStatus = RenderStatusImages.Error;
                                 sample.ForeColor = SampleErrorForeColor;
-                                this.SafeInvoke(() => _bgwLoadFonts_ProcessSample(count, sample));
+                                this.InvokeIfNeeded(() => _bgwLoadFonts_ProcessSample(count, sample));
                                 count++;
                             }
                         }
@@ -719,7 +718,7 @@ namespace ELLARIO.Fonty
                     sample.Antialias = Settings.Antialias;
                     sample.Casing = (Casing)cboSampleCase.SelectedIndex;
 
-                    this.SafeInvoke(() => _bgwLoadFonts_ProcessSample(count, sample));
+                    this.InvokeIfNeeded(() => _bgwLoadFonts_ProcessSample(count, sample));
                     count++;
                 }
             }

@@ -45,8 +45,6 @@ namespace ELLARIO.Fonty
 			this.MinimumSize = new System.Drawing.Size(370, 400);
 			this.Name = "FontListView";
 			this.Text = "FontBag";
-			this.DragOverTab += new System.Windows.Forms.DragEventHandler(this.FontListView_DragOverTab);
-			this.DragDropTab += new System.Windows.Forms.DragEventHandler(this.FontListView_DragDropTab);
 			this.DockStateChanged += new System.EventHandler(this.FontListView_DockStateChanged);
 			this.Load += new System.EventHandler(this.FontListView_Load);
 			this.VisibleChanged += new System.EventHandler(this.FontListView_VisibleChanged);

@@ -2,7 +2,6 @@
 
 using ELLARIO.Utility;
 using ELLARIO.Utility.EnumUtility;
-using ELLARIO.Utility.PersistenceUtility;
 using ELLARIO.Utility.WinForms;
 
 using WeifenLuo.WinFormsUI.Docking;

@@ -5,7 +5,6 @@ using ELLARIO.Utility.ApplicationUtility;
 using ELLARIO.Utility.WinForms.ApplicationUtility;
 using ELLARIO.Fonty.Common;
 
-using Miverix.Net.AutoUpdate.VersionUpdate;
 
 using System;
 using System.Windows.Forms;

@@ -30,7 +30,7 @@ namespace ELLARIO.Fonty
         protected override void OnPrepareMSDialog()
         {
             base.OnPrepareMSDialog();
-            if (WindowsVersion.Base < WindowsVersion.Seven)
+            if (WindowsVersion.Base < WindowsVersions.Windows7)
             {
                 FileDialogPlaces.SetPlaces(MSDialog, new object[] {
     @"C:\", (int)Places.MyComputer, (int)Places.Favorites,

@@ -120,3 +120,114 @@ long SendMessage(void *hWnd, unsigned int msg, void *wParam, void *lParam)
     (void)hWnd; (void)msg; (void)wParam; (void)lParam;
     return 0;
 }
+
+/* No window of this desktop is a Windows window: the mouse wheel stays with its own window. */
+void *WindowFromPoint(long pt)
+{
+    (void)pt;
+    return 0;
+}
+
+/* Mono draws its own caret; there is no Windows caret to hide. */
+long HideCaret(void *hWnd)
+{
+    (void)hWnd;
+    return 1;
+}
+
+/* ---- kernel32 ---- */
+
+/* Nothing restarts programs after an update or a crash here: registered, nothing more (S_OK). */
+int RegisterApplicationRestart(const void *commandLine, int flags)
+{
+    (void)commandLine; (void)flags;
+    return 0;
+}
+
+/* ---- gdi32: the installed font families, from fontconfig ---- */
+
+#include <dlfcn.h>
+
+#pragma pack(push, 1)
+typedef struct {
+    int lfHeight, lfWidth, lfEscapement, lfOrientation, lfWeight;
+    unsigned char lfItalic, lfUnderline, lfStrikeOut, lfCharSet;
+    unsigned char lfOutPrecision, lfClipPrecision, lfQuality, lfPitchAndFamily;
+    char lfFaceName[32];
+} LOGFONTA;
+
+typedef struct {
+    LOGFONTA elfLogFont;
+    char elfFullName[64];
+    char elfStyle[32];
+    char elfScript[32];
+} ENUMLOGFONTEXA;
+#pragma pack(pop)
+
+typedef struct { int nfont; int sfont; void **fonts; } FcFontSet;
+typedef int (*EnumFontExProc)(ENUMLOGFONTEXA *elfe, void *ntme, int fontType, int lParam);
+
+#define TRUETYPE_FONTTYPE 4
+
+/*
+ * gdi32 EnumFontFamiliesEx: calls back once for each style of each family fontconfig knows, with
+ * the family as the face and full name, the weight (700 for bold) and italic from the style.
+ * Returns the last callback's answer, as Windows does.
+ */
+int EnumFontFamiliesEx(void *hdc, LOGFONTA *logfont, EnumFontExProc proc, int lParam, unsigned int flags)
+{
+    void *fc = dlopen("libfontconfig.so.1", RTLD_NOW);
+    void *(*patternCreate)(void);
+    void *(*objectSetBuild)(const char *, ...);
+    FcFontSet *(*fontList)(void *, void *, void *);
+    int (*getString)(void *, const char *, int, char **);
+    int (*getInteger)(void *, const char *, int, int *);
+    void (*fontSetDestroy)(FcFontSet *);
+    void *pattern, *objects;
+    FcFontSet *set;
+    int i, result = 0;
+    unsigned char ntme[256] = {0};
+    (void)hdc; (void)flags;
+
+    if (!fc || !proc) return 0;
+    patternCreate = (void *(*)(void))dlsym(fc, "FcPatternCreate");
+    objectSetBuild = (void *(*)(const char *, ...))dlsym(fc, "FcObjectSetBuild");
+    fontList = (FcFontSet *(*)(void *, void *, void *))dlsym(fc, "FcFontList");
+    getString = (int (*)(void *, const char *, int, char **))dlsym(fc, "FcPatternGetString");
+    getInteger = (int (*)(void *, const char *, int, int *))dlsym(fc, "FcPatternGetInteger");
+    fontSetDestroy = (void (*)(FcFontSet *))dlsym(fc, "FcFontSetDestroy");
+    if (!patternCreate || !objectSetBuild || !fontList || !getString || !getInteger || !fontSetDestroy) return 0;
+
+    pattern = patternCreate();
+    objects = objectSetBuild("family", "style", "weight", "slant", (char *)0);
+    set = fontList(0, pattern, objects);
+    for (i = 0; set && i < set->nfont; i++) {
+        ENUMLOGFONTEXA elfe;
+        char *family = 0, *style = 0;
+        int weight = 80, slant = 0;
+        if (getString(set->fonts[i], "family", 0, &family) != 0 || !family) continue;
+        if (logfont && logfont->lfFaceName[0] && strcmp(logfont->lfFaceName, family) != 0) continue;
+        getString(set->fonts[i], "style", 0, &style);
+        getInteger(set->fonts[i], "weight", 0, &weight);
+        getInteger(set->fonts[i], "slant", 0, &slant);
+
+        memset(&elfe, 0, sizeof elfe);
+        elfe.elfLogFont.lfWeight = weight >= 200 ? 700 : 400;
+        elfe.elfLogFont.lfItalic = slant >= 100;
+        elfe.elfLogFont.lfCharSet = 1;
+        strncpy(elfe.elfLogFont.lfFaceName, family, 31);
+        strncpy(elfe.elfFullName, family, 63);
+        if (style) strncpy(elfe.elfStyle, style, 31);
+        result = proc(&elfe, ntme, TRUETYPE_FONTTYPE, lParam);
+        if (!result) break;
+    }
+    if (set) fontSetDestroy(set);
+    return result;
+}
+
+/* gdi32 CreateFontIndirect: a new font handle; GDI+ (libgdiplus) makes the fonts themselves here. */
+void *CreateFontIndirect(const LOGFONTA *logfont)
+{
+    static long handles;
+    return logfont ? (void *)++handles : 0;
+}
