@@ -93,7 +93,7 @@ namespace ELLARIO.Fonty
         {
             Name = familyName;
             Style = style;
-            StyleName = style == FontStyleFlags.None ? "Regular" : style.ToString();
+            StyleName = style == FontStyleFlags.BoldItalic ? "Bold Italic" : style == FontStyleFlags.None ? "Regular" : style == FontStyleFlags.Bold ? "Bold" : "Italic";
             Format = "Installed";
             Status = FontStatus.Installed;
             _pointSize = pointSize;
@@ -278,7 +278,7 @@ namespace ELLARIO.Fonty
                 Bitmap glyphs = null;
                 if (FileName == null)
                 {
-                    using (Font font = InstalledFonts.CreateFont(Name, (int)PointSize, Style))
+                    using (Font font = new Font(Name, PointSize, FontStyleConverter.ToFontStyle(Style)))
                         glyphs = renderer.RenderString(font, text, _margin);
                 }
                 else if (_loadErrors.Count == 0)

@@ -44,6 +44,9 @@ namespace ELLARIO.Fonty.Controls
             : base()
         {
             ClickDragMode = ClickDragModes.Smart;
+            // Rows come only from the bound list. Mono shows the new-row line even for a list that
+            // does not allow new items, and that row has no DataBoundItem.
+            AllowUserToAddRows = false;
         }
         #endregion
 
