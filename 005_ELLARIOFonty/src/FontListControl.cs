@@ -579,7 +579,7 @@ namespace ELLARIO.Fonty
 
 
         /// <summary>
-        /// Runs on the worker thread. Rows are added through SafeInvoke so the bound collection is
+        /// Runs on the worker thread. Rows are added through InvokeIfNeeded so the bound collection is
         /// changed on the UI thread.
         /// </summary>
         void _bgwLoadFonts_DoWork(object sender, DoWorkEventArgs e)
@@ -2127,6 +2127,7 @@ namespace ELLARIO.Fonty
 
                 return true;
             };
+            _samples.Filter = PredicateExtensions.And(filterFontName, filterFontStyle, filterFontStatus);
             GetFilterCountCurrent();
             UpdateFilterCounts();
             AddPagingLinks();
