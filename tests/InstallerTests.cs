@@ -3,6 +3,7 @@ using Xunit;
 
 namespace ELLARIO.Tests
 {
+	[Collection("Fonty")]
 	public class InstallerTests
 	{
 		readonly string _home = Run.NewFolder();

@@ -95,9 +95,8 @@ namespace Cyotek.Windows.Forms.ToolStripControllerHosts
       {
         if (_dropDown != null)
         {
-          // The drop-down is detached from the base item before disposal, so the base class no
-          // longer holds a disposed drop-down.
-          this.DropDown = null;
+          // The drop-down stays attached to the base item while it is disposed: setting DropDown to
+          // null throws under Mono.
           _dropDown.Dispose();
           _dropDown.ColorChanged -= DropDownColorChangedHandler;
           _dropDown = null;

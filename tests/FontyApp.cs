@@ -1,0 +1,120 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using ELLARIO.Fonty;
+using Xunit;
+
+namespace ELLARIO.Tests
+{
+	/// <summary>
+	/// Fonty's main window, started once as Program.Main starts it, on its own UI thread; tests
+	/// act on it through Do, on that thread.
+	/// </summary>
+	static class FontyApp
+	{
+		static Shell _shell;
+		static Thread _thread;
+
+		public static Shell Shell
+		{
+			get
+			{
+				if (_shell == null) Start();
+				return _shell;
+			}
+		}
+
+		static void Start()
+		{
+			var ready = new ManualResetEventSlim();
+			var thread = _thread = new Thread(() =>
+			{
+				ELLARIO.Fonty.Common.Program.SetLogFilename("Fonty.xml");
+				Log.Initialize();
+				Log.AddXmlFileTarget("Fonty.xml");
+				var shell = new Shell();
+				ELLARIO.Fonty.Common.Program.Shell = shell;
+				shell.LoadCompleted += (s, e) => ready.Set();
+				_shell = shell;
+				Application.Run(shell);
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.IsBackground = true;
+			thread.Start();
+			Assert.True(ready.Wait(60000), "Fonty did not start");
+		}
+
+		/// <summary>
+		/// Ends the window's thread and lets the runtime finalize its controls while it still can.
+		/// </summary>
+		public static void Stop()
+		{
+			if (_shell == null) return;
+			Do(() => Application.ExitThread());
+			_thread.Join(30000);
+			_shell = null;
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+		}
+
+		public static T Do<T>(Func<T> func)
+		{
+			return (T)Shell.Invoke(func);
+		}
+
+		public static void Do(Action action)
+		{
+			Shell.Invoke(action);
+		}
+
+		/// <summary>Waits, letting the window work, until the condition holds.</summary>
+		public static void Until(Func<bool> condition, int timeoutMs = 60000)
+		{
+			var start = DateTime.Now;
+			while (!Do(condition))
+			{
+				Assert.True((DateTime.Now - start).TotalMilliseconds < timeoutMs, "timed out");
+				Thread.Sleep(200);
+			}
+		}
+
+		/// <summary>A private member of the program's own classes, as its handlers use it.</summary>
+		public static T Get<T>(object target, string name)
+		{
+			var field = target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			return (T)(field != null ? field.GetValue(target) : target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target));
+		}
+
+		public static object Call(object target, string method, params object[] args)
+		{
+			return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+		}
+
+		/// <summary>The font list of a font list window.</summary>
+		public static FontListControl List(FontListView view)
+		{
+			return Get<FontListControl>(view, "fg");
+		}
+
+		public static FontSampleCollection Samples(FontListView view)
+		{
+			return Get<FontSampleCollection>(List(view), "_samples");
+		}
+	}
+}
+
+namespace ELLARIO.Tests
+{
+	[CollectionDefinition("Fonty")]
+	public class FontyCollection : ICollectionFixture<FontyCollection.Closer>
+	{
+		public class Closer : IDisposable
+		{
+			public void Dispose()
+			{
+				FontyApp.Stop();
+			}
+		}
+	}
+}
