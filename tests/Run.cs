@@ -10,7 +10,7 @@ namespace ELLARIO.Tests
 	/// </summary>
 	static class Run
 	{
-		public static readonly string BinPath = AppDomain.CurrentDomain.BaseDirectory;
+		public static readonly string BinPath = Path.GetDirectoryName(typeof(Run).Assembly.Location);
 
 		/// <summary>The emulated machine registry that this test process and the programs it starts share.</summary>
 		public static readonly string RegistryPath = NewFolder();
