@@ -97,6 +97,13 @@ namespace ELLARIO.Tests
 			return Get<FontListControl>(view, "fg");
 		}
 
+		/// <summary>Waits until the font list has finished loading.</summary>
+		public static void Loaded(FontListView view)
+		{
+			Until(() => Get<SplitContainer>(List(view), "splitContainer1").Panel1.Enabled
+				&& !(Get<System.ComponentModel.BackgroundWorker>(List(view), "_bgwLoadFonts")?.IsBusy ?? false));
+		}
+
 		public static FontSampleCollection Samples(FontListView view)
 		{
 			return Get<FontSampleCollection>(List(view), "_samples");

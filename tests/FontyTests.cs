@@ -26,8 +26,9 @@ namespace ELLARIO.Tests
 			File.Copy(FontyCommonTests.Fonts + "DejaVuSerif-Bold.ttf", Path.Combine(FontsFolder, "DejaVuSerif-Bold.ttf"), true);
 
 			FontyApp.Do(() => FontyApp.Shell.ShowFontManager(FontBrowsingModes.SystemFonts));
+			FontyApp.Loaded(FontyApp.Shell.Mgr);
 			FontSampleCollection samples = FontyApp.Samples(FontyApp.Shell.Mgr);
-			FontyApp.Until(() => samples.Any(s => s.Format == "Installed") && FontyApp.List(FontyApp.Shell.Mgr).Enabled && FontyApp.Get<SplitContainer>(FontyApp.List(FontyApp.Shell.Mgr), "splitContainer1").Panel1.Enabled);
+			Assert.Contains(samples, s => s.Format == "Installed");
 
 			FontSample fromFile = FontyApp.Do(() => samples.Single(s => s.FileName != null));
 			Assert.Equal("DejaVu Serif Bold", fromFile.DisplayName);
@@ -37,6 +38,43 @@ namespace ELLARIO.Tests
 			FontyApp.Do(() => FontyApp.Get<TextBox>(FontyApp.List(FontyApp.Shell.Mgr), "txtFilterFontName").Text = "Serif");
 			Assert.True(FontyApp.Do(() => samples.Count > 0 && samples.All(s => s.Name.Contains("Serif")) && samples.FilteredCount > 0));
 			FontyApp.Do(() => FontyApp.Get<TextBox>(FontyApp.List(FontyApp.Shell.Mgr), "txtFilterFontName").Text = "");
+		}
+	
+
+		[Fact]
+		public void BrowsesFoldersWithSubfoldersHistoryAndRecentFolders()
+		{
+			string root = Run.NewFolder(), a = Path.Combine(root, "a"), b = Path.Combine(root, "b");
+			Directory.CreateDirectory(Path.Combine(a, "sub"));
+			Directory.CreateDirectory(b);
+			File.Copy(FontyCommonTests.Fonts + "DejaVuSans.ttf", Path.Combine(a, "DejaVuSans.ttf"));
+			File.Copy(FontyCommonTests.Fonts + "DejaVuSansMono.ttf", Path.Combine(a, "DejaVuSansMono.ttf"));
+			File.WriteAllText(Path.Combine(a, "notafont.ttf"), "no font");
+			File.Copy(FontyCommonTests.Fonts + "DejaVuSerif-Bold.ttf", Path.Combine(a, "sub", "DejaVuSerif-Bold.ttf"));
+
+			FontyApp.Do(() => FontyApp.Shell.ShowFontManager(FontBrowsingModes.Folder));
+			FontListView view = FontyApp.Shell.Mgr;
+			FontListControl list = FontyApp.List(view);
+			FontyApp.Loaded(view);
+			// Picking a folder from the folder box's drop-down loads it as a new location.
+			FontyApp.Do(() => FontyApp.Call(list, "LoadFolder", a, true));
+			FontyApp.Loaded(view);
+			Assert.Equal(new[] { "DejaVu Sans Book", "DejaVu Sans Mono Book" }, FontyApp.Do(() => FontyApp.Samples(view).Select(s => s.DisplayName).OrderBy(n => n).ToArray()));
+
+			FontyApp.Do(() => { FontyApp.Get<ToolStripButton>(list, "btnIncludeSubfolders").Checked = true; FontyApp.Call(list, "btnIncludeSubfolders_Click", null, EventArgs.Empty); });
+			FontyApp.Loaded(view);
+			Assert.Equal(3, FontyApp.Do(() => FontyApp.Samples(view).UnfilteredCount));
+
+			FontyApp.Do(() => FontyApp.Call(list, "LoadFolder", b, true));
+			FontyApp.Loaded(view);
+			FontyApp.Do(() => FontyApp.Call(list, "btnBack_Click", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+			FontyApp.Loaded(view);
+			Assert.Equal(a, FontyApp.Do(() => FontyApp.Get<string>(list, "_currentFolder")));
+			// The sibling folder is offered as the previous or next folder (in the order the file system lists them).
+			Assert.Equal(b, FontyApp.Do(() => FontyApp.Get<ContextMenuStrip>(list, "ctxPrevFolder").Items.Cast<ToolStripItem>()
+				.Concat(FontyApp.Get<ContextMenuStrip>(list, "ctxNextFolder").Items.Cast<ToolStripItem>()).Single().Text));
+			Assert.Equal(b, FontyApp.Do(() => FontyApp.Get<ContextMenuStrip>(list, "ctxNavForward").Items[0].Text));
+			Assert.Equal(new[] { a, b }, ELLARIO.Fonty.Properties.Settings.Default.MostRecentlyUsedFolders.Split('|').Take(2));
 		}
 	}
 }

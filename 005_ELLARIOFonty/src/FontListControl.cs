@@ -167,6 +167,7 @@ namespace ELLARIO.Fonty
 
             SetFilterTags();
 
+            cboFontFolder.Deserialize(Settings.MostRecentlyUsedFolders);
             cboFontFolder.ItemClicked += new EventHandler(cboFontFolder_ItemClicked);
             cboFontFolder.ItemsChanged += new EventHandler(cboFontFolder_ItemsChanged);
 
@@ -524,6 +525,9 @@ namespace ELLARIO.Fonty
         private void LoadFonts(string folder, string filenameRegexPattern, bool includeSubDirs)
         {
             if (Shell == null) return;
+            // A load already running (a mode change and its button both ask for one) is not
+            // started twice: the worker would throw.
+            if (_bgwLoadFonts != null && _bgwLoadFonts.IsBusy) return;
 
             // Cleared so size changes are ignored until loading completes.
             _started = false;
@@ -606,7 +610,7 @@ namespace ELLARIO.Fonty
                 HashSet<string> fontFileExtensions = FontFile.FontFileExtensions;
                 DirectoryInfo dirInfo = new DirectoryInfo(settings.Folder);
                 SearchOption searchOption = settings.IncludeSubDirectories ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
-                List<FileInfo> files = dirInfo.GetFiles(settings.FilenameRegexPattern, fontFileExtensions).ToList();
+                List<FileInfo> files = dirInfo.GetFiles(settings.FilenameRegexPattern, fontFileExtensions, searchOption).ToList();
 
                 // An empty folder returns before the system-font pass below. In system mode,
                 // installed fonts are then not listed either.
@@ -1484,6 +1488,7 @@ namespace ELLARIO.Fonty
             }
 
             _currentFolder = folder;
+            cboFontFolder.Add(folder);
             cboFontFolder.Text = folder;
             // History is saved on every folder change.
             Settings.NavigationHistory = _nav.Serialize();

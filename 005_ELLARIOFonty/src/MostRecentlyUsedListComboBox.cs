@@ -41,7 +41,7 @@ namespace ELLARIO.Fonty
         public void Add(string item)
         {
             if (string.IsNullOrEmpty(item)) return;
-            SetItems(new[] { item }.Concat(Items.Cast<string>().Where(i => !string.Equals(i, item, StringComparison.OrdinalIgnoreCase))));
+            SetItems(new[] { item }.Concat(Items.Cast<string>().Where(i => !string.Equals(i, item, StringComparison.OrdinalIgnoreCase))).ToList());
             ItemsChanged?.Invoke(this, EventArgs.Empty);
         }
 
@@ -53,6 +53,21 @@ namespace ELLARIO.Fonty
         public void Deserialize(string items)
         {
             SetItems((items ?? "").Split(new[] { Separator }, StringSplitOptions.RemoveEmptyEntries));
+        }
+
+        /// <summary>
+        /// Text that is no longer the selected item leaves no item selected, so the typed text is
+        /// what counts (Mono keeps the old selection).
+        /// </summary>
+        protected override void OnTextChanged(EventArgs e)
+        {
+            if (SelectedIndex >= 0 && (string)SelectedItem != Text)
+            {
+                string text = Text;
+                SelectedIndex = -1;
+                Text = text;
+            }
+            base.OnTextChanged(e);
         }
 
         private void SetItems(IEnumerable<string> items)

@@ -37,11 +37,11 @@ public static class DirectoryInfoExtensions
             .Where(f => extensions.Contains(f.Extension));
     }
 
-    public static IEnumerable<FileInfo> GetFiles(this DirectoryInfo dirInfo, string filePattern, HashSet<string> extensions)
+    public static IEnumerable<FileInfo> GetFiles(this DirectoryInfo dirInfo, string filePattern, HashSet<string> extensions, SearchOption searchOption = SearchOption.TopDirectoryOnly)
     {
         // filePattern is matched against the name without its extension, ignoring case, and may
         // match any part of the name.
-        return dirInfo.EnumerateFiles().Where(f =>
+        return dirInfo.EnumerateFiles("*", searchOption).Where(f =>
             Regex.IsMatch(Path.GetFileNameWithoutExtension(f.FullName), filePattern, RegexOptions.IgnoreCase)
             && extensions.Contains(f.Extension));
     }
