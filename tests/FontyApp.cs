@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -76,6 +77,35 @@ namespace ELLARIO.Tests
 			{
 				Assert.True((DateTime.Now - start).TotalMilliseconds < timeoutMs, "timed out");
 				Thread.Sleep(200);
+			}
+		}
+
+		/// <summary>
+		/// Waits for the open window that holds a button with the text, and clicks it after the
+		/// step given (which fills the window in).
+		/// </summary>
+		public static void Answer(string buttonText, Action<Form> fill = null)
+		{
+			Form form = null;
+			Button button = null;
+			Until(() =>
+			{
+				foreach (Form open in Application.OpenForms)
+				{
+					button = Find<Button>(open).FirstOrDefault(b => b.Text == buttonText);
+					if (button != null) { form = open; return true; }
+				}
+				return false;
+			});
+			Do(() => { fill?.Invoke(form); button.PerformClick(); });
+		}
+
+		public static System.Collections.Generic.IEnumerable<T> Find<T>(Control parent) where T : Control
+		{
+			foreach (Control child in parent.Controls)
+			{
+				if (child is T found) yield return found;
+				foreach (T inner in Find<T>(child)) yield return inner;
 			}
 		}
 

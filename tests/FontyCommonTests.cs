@@ -15,9 +15,10 @@ namespace ELLARIO.Tests
 
 		public static FontSample Sample(string file, float size, string text)
 		{
-			using (Face face = Library.NewFace(Fonts + file, 0))
+			if (!Path.IsPathRooted(file)) file = Fonts + file;
+			using (Face face = Library.NewFace(file, 0))
 			{
-				var sample = new FontSample(face, new FileInfo(Fonts + file), size, text) { ForeColor = Color.Black, BackColor = Color.White };
+				var sample = new FontSample(face, new FileInfo(file), size, text) { ForeColor = Color.Black, BackColor = Color.White };
 				sample.Render(true);
 				return sample;
 			}
@@ -123,8 +124,7 @@ namespace ELLARIO.Tests
 			var file = new FileInfo(Path.Combine(folder.FullName, "my.fontbag"));
 			bag.Save(file, folder, "Sample", 30);
 			Assert.False(bag.IsDirty);
-			Assert.Contains("/fonts/DejaVuSans.ttf\"", File.ReadAllText(file.FullName));
-			Assert.DoesNotContain(fontFolder.FullName, File.ReadAllText(file.FullName));
+			Assert.Contains("FileName=\"fonts/DejaVuSans.ttf\"", File.ReadAllText(file.FullName));
 
 			FontBag opened = FontBag.Open(file.FullName);
 			Assert.Equal(FontFileHandling.Move, opened.FontFileHandling);

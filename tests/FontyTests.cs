@@ -76,5 +76,48 @@ namespace ELLARIO.Tests
 			Assert.Equal(b, FontyApp.Do(() => FontyApp.Get<ContextMenuStrip>(list, "ctxNavForward").Items[0].Text));
 			Assert.Equal(new[] { a, b }, ELLARIO.Fonty.Properties.Settings.Default.MostRecentlyUsedFolders.Split('|').Take(2));
 		}
+	
+
+		[Fact]
+		public void FontBagAddsSavesWithCopiedFontsOpensAndAsksBeforeLosingChanges()
+		{
+			string folder = Run.NewFolder(), bagFile = Path.Combine(folder, "bag", "my.fontbag");
+			Directory.CreateDirectory(Path.GetDirectoryName(bagFile));
+			FontyApp.Do(() => FontyApp.Shell.ShowFontManager(FontBrowsingModes.Folder));
+			FontListView bag = FontyApp.Shell.FontBag;
+			// The user opens the FontBag from its tab at the side.
+			FontyApp.Do(() => FontyApp.Shell.MainDockPanel.ActiveAutoHideContent = bag);
+			FontSampleCollection samples = FontyApp.Samples(bag);
+			FontyApp.Do(() => FontyApp.Call(FontyApp.List(bag), "btnClear_Click", null, EventArgs.Empty));
+			foreach (string font in new[] { "DejaVuSans.ttf", "DejaVuSerif.ttf" })
+			{
+				File.Copy(FontyCommonTests.Fonts + font, Path.Combine(folder, font));
+				FontyApp.Do(() => bag.AddSample(FontyCommonTests.Sample(Path.Combine(folder, font), 12, null)));
+			}
+			Assert.Equal(2, samples.Count);
+			Assert.True(FontyApp.Do(() => FontyApp.List(bag).Dirty));
+
+			FontyApp.Shell.BeginInvoke(new Action(() => FontyApp.Call(FontyApp.List(bag), "btnSaveAs_Click", null, EventArgs.Empty)));
+			FontyApp.Answer("Save", form =>
+			{
+				FontyApp.Find<TextBox>(form).First().Text = bagFile;
+				FontyApp.Find<RadioButton>(form).Single(r => r.Name == "rdoCopyFonts").Checked = true;
+			});
+			FontyApp.Until(() => File.Exists(bagFile) && !FontyApp.List(bag).Dirty);
+			FontyApp.Until(() => File.Exists(Path.Combine(folder, "bag", "DejaVuSerif.ttf")));
+			Assert.Contains("FileName=\"DejaVuSans.ttf\"", File.ReadAllText(bagFile));
+			Assert.Contains(bagFile, ELLARIO.Fonty.Properties.Settings.Default.MostRecentlyUsedFontBags);
+
+			FontyApp.Do(() => FontyApp.Call(FontyApp.List(bag), "btnClear_Click", null, EventArgs.Empty));
+			FontyApp.Do(() => bag.OpenFontBag(bagFile));
+			Assert.Equal(new[] { Path.Combine(folder, "bag", "DejaVuSans.ttf"), Path.Combine(folder, "bag", "DejaVuSerif.ttf") }, FontyApp.Do(() => samples.Select(s => s.FileName).OrderBy(f => f).ToArray()));
+			Assert.False(FontyApp.Do(() => FontyApp.List(bag).Dirty));
+
+			FontyApp.Do(() => bag.AddSample(FontyCommonTests.Sample(FontyCommonTests.Fonts + "DejaVuSansMono.ttf", 12, null)));
+			var closing = new FormClosingEventArgs(CloseReason.UserClosing, false);
+			FontyApp.Shell.BeginInvoke(new Action(() => bag.SafeClose(closing)));
+			FontyApp.Answer("Cancel closing");
+			FontyApp.Until(() => closing.Cancel);
+		}
 	}
 }

@@ -62,7 +62,7 @@ namespace ELLARIO.Fonty
             Uri absUri;
             Uri dirUri;
             absUri = new Uri(absFileInfo.FullName);
-            dirUri = new Uri(dir.FullName);
+            dirUri = FolderUri(dir);
             string relPath;
             relPath = dirUri.MakeRelativeUri(absUri).ToString();
             // Unescaping turns sequences such as %20 back into spaces; separators stay as forward
@@ -77,11 +77,20 @@ namespace ELLARIO.Fonty
         /// <param name="dir"></param>
         public void SetAbsoluteFrom(DirectoryInfo dir, string relativePath)
         {
-            Uri dirUri = new Uri(dir.FullName);
+            Uri dirUri = FolderUri(dir);
             Uri absUri = new Uri(dirUri, relativePath);
             // LocalPath gives a native path with backslashes.
             this.FileName = (absUri.LocalPath);
             absFileInfo = new System.IO.FileInfo(FileName);
+        }
+
+        /// <summary>
+        /// The folder's URI ends in a separator, so paths resolve inside the folder and not beside
+        /// it.
+        /// </summary>
+        static Uri FolderUri(DirectoryInfo dir)
+        {
+            return new Uri(dir.FullName.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar);
         }
 
         public override bool Equals(object obj)

@@ -8,7 +8,7 @@ namespace ELLARIO.Fonty
     /// <summary>
     /// The bindable list of the font list's samples. It sorts for a BindingSource, and holds back
     /// the samples its Filter rejects: Count is what is shown, FilteredCount what is hidden.
-    /// Adding, removing or clearing samples makes it Dirty.
+    /// Adding or removing samples makes it Dirty; an emptied list has nothing left to save.
     /// </summary>
     public class FontSampleCollection : BindingList<FontSample>
     {
@@ -117,7 +117,6 @@ namespace ELLARIO.Fonty
         {
             _hidden.Clear();
             base.ClearItems();
-            Dirty = true;
         }
 
         protected override bool SupportsSortingCore

@@ -179,6 +179,9 @@ namespace ELLARIO.Fonty
 
 		private void FontListView_Load(object sender, EventArgs e)
 		{
+			// Mono raises Shown only for top-level windows, not for docked ones, so the mode is
+			// handed on here too (the second time does nothing).
+			fg.FontBrowsingMode = _mode;
 			switch (_mode)
 			{
 				case FontBrowsingModes.SystemFonts:
