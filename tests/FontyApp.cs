@@ -75,7 +75,8 @@ namespace ELLARIO.Tests
 			var start = DateTime.Now;
 			while (!Do(condition))
 			{
-				Assert.True((DateTime.Now - start).TotalMilliseconds < timeoutMs, "timed out");
+				Assert.True((DateTime.Now - start).TotalMilliseconds < timeoutMs, "timed out; open windows: "
+					+ Do(() => string.Join(" | ", Application.OpenForms.Cast<Form>().Select(f => f.Text + ": " + string.Join(" ", Find<Control>(f).Select(c => c.Text))))));
 				Thread.Sleep(200);
 			}
 		}

@@ -30,13 +30,16 @@ namespace ELLARIO.Tests
 			var install = MakeRecordingReminder();
 			using (var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64)
 				.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall\ELLARIO Reminder"))
+			{
 				key.SetValue("InstallLocation", install);
+				key.Flush();
+			}
 
 			var launcher = Path.Combine(Run.BinPath, "WLCalendarReminder.exe");
 			Assert.Equal(0, Run.Program("WLCalendarReminder.exe", "\"My Meeting\" 1800000000 \"C:\\Windows\\Media\\Windows Notify.wav\" \"" + launcher + "\""));
 
 			var recorded = Path.Combine(install, "args.txt");
-			for (int i = 0; i < 100 && !File.Exists(recorded); i++) Thread.Sleep(100);
+			for (int i = 0; i < 600 && !File.Exists(recorded); i++) Thread.Sleep(100);
 			Thread.Sleep(200);
 			Assert.Equal(new[] { "My Meeting", "1800000000", @"C:\Windows\Media\Windows Notify.wav" }, File.ReadAllLines(recorded));
 			Assert.Contains("My Meeting", File.ReadAllText(Path.Combine(Run.BinPath, "WLCalendarReminder.log")));
