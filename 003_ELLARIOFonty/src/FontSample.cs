@@ -1,6 +1,7 @@
 namespace ELLARIO.Fonty
 {
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.Drawing;
     using System.IO;
@@ -246,19 +247,39 @@ namespace ELLARIO.Fonty
             RenderingCompleted?.Invoke(this, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// Queues the sample for the one rendering thread, so waiting samples do not hold up the
+        /// thread pool.
+        /// </summary>
         public void RenderInBackground()
         {
-            ThreadPool.QueueUserWorkItem(state =>
+            lock (_backgroundQueue)
+            {
+                if (_backgroundRenderer == null)
+                {
+                    _backgroundRenderer = new Thread(RenderQueued) { IsBackground = true, Name = "FontSample rendering" };
+                    _backgroundRenderer.Start();
+                }
+            }
+            _backgroundQueue.Add(this);
+        }
+
+        private static readonly BlockingCollection<FontSample> _backgroundQueue = new BlockingCollection<FontSample>();
+        private static Thread _backgroundRenderer;
+
+        private static void RenderQueued()
+        {
+            foreach (FontSample sample in _backgroundQueue.GetConsumingEnumerable())
             {
                 try
                 {
-                    Render(false);
+                    sample.Render(false);
                 }
                 catch (Exception ex)
                 {
-                    Log.Debug("Rendering {0} failed".T(this), ex);
+                    Log.Debug("Rendering {0} failed".T(sample), ex);
                 }
-            });
+            }
         }
 
         private Image RenderImage(List<Error> errors)
