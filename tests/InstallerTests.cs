@@ -32,7 +32,7 @@ namespace ELLARIO.Tests
 
 		int Installer(string command, string bag)
 		{
-			return Run.Program("Fonty.FontInstaller.exe", command + " \"" + bag + "\"", _home);
+			return Run.Program("Fonty.FontInstaller.exe", command + " \"" + bag + "\"", _home, "Fonty.FontInstaller");
 		}
 
 		[Fact]

@@ -28,9 +28,10 @@ namespace ELLARIO.Tests
 		}
 
 		/// <summary>
-		/// Runs the program to its end; a message box it shows is answered with Enter.
+		/// Runs the program to its end; a message window it shows with the given title is answered
+		/// with Enter.
 		/// </summary>
-		public static int Program(string exe, string arguments, string home = null, int timeoutMs = 60000)
+		public static int Program(string exe, string arguments, string home = null, string dialogTitle = null, int timeoutMs = 60000)
 		{
 			var si = new ProcessStartInfo("mono", "\"" + Path.Combine(BinPath, exe) + "\" " + arguments)
 			{
@@ -45,7 +46,8 @@ namespace ELLARIO.Tests
 				while (!p.WaitForExit(1500))
 				{
 					if (watch.ElapsedMilliseconds > timeoutMs) { p.Kill(); throw new TimeoutException(exe + " did not end"); }
-					System.Diagnostics.Process.Start(new ProcessStartInfo("xdotool", "key Return") { UseShellExecute = false })?.WaitForExit();
+					if (dialogTitle != null)
+						System.Diagnostics.Process.Start(new ProcessStartInfo("xdotool", "search --name \"^" + dialogTitle.Replace(".", "\\.") + "$\" key --window %@ Return") { UseShellExecute = false, RedirectStandardError = true })?.WaitForExit();
 				}
 				return p.ExitCode;
 			}
