@@ -28,6 +28,8 @@ namespace ELLARIO.Tests
 
 		static void Start()
 		{
+			// The font loader runs on the thread pool, beside test threads that wait on programs.
+			ThreadPool.SetMinThreads(16, 16);
 			var ready = new ManualResetEventSlim();
 			var thread = _thread = new Thread(() =>
 			{

@@ -12,13 +12,11 @@ namespace ELLARIO.Tests
 	{
 		public static readonly string BinPath = Path.GetDirectoryName(typeof(Run).Assembly.Location);
 
-		/// <summary>The emulated machine registry that this test process and the programs it starts share.</summary>
-		public static readonly string RegistryPath = NewFolder();
-
-		static Run()
-		{
-			Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", RegistryPath);
-		}
+		/// <summary>
+		/// The emulated machine registry that this test process and the programs it starts share
+		/// (tests/run sets it before the runtime reads it).
+		/// </summary>
+		public static readonly string RegistryPath = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
 
 		public static string NewFolder()
 		{
