@@ -119,5 +119,35 @@ namespace ELLARIO.Tests
 			FontyApp.Answer("Cancel closing");
 			FontyApp.Until(() => closing.Cancel);
 		}
+	
+
+		[Fact]
+		public void FontListMenuRunsTheInstallerAndShowsTheStatus()
+		{
+			string folder = Run.NewFolder();
+			File.Copy(FontyCommonTests.Fonts + "DejaVuSansMono-Bold.ttf", Path.Combine(folder, "DejaVuSansMono-Bold.ttf"));
+			FontyApp.Do(() => FontyApp.Shell.ShowFontManager(FontBrowsingModes.Folder));
+			FontListControl list = FontyApp.List(FontyApp.Shell.Mgr);
+			FontyApp.Loaded(FontyApp.Shell.Mgr);
+			FontyApp.Do(() => FontyApp.Call(list, "LoadFolder", folder, true));
+			FontyApp.Loaded(FontyApp.Shell.Mgr);
+			FontSample sample = FontyApp.Do(() => FontyApp.Samples(FontyApp.Shell.Mgr).Single());
+			Action<string> menu = item => FontyApp.Do(() =>
+			{
+				FontyApp.Get<Fonty.Controls.DataGridView>(list, "dgvFonts").Rows[0].Selected = true;
+				FontyApp.Call(list, item, null, EventArgs.Empty);
+			});
+
+			menu("mnuActivate_Click");
+			Assert.Equal(FontStatus.Activated, sample.Status);
+			menu("mnuDeactivate_Click");
+			Assert.Equal(FontStatus.None, sample.Status);
+			menu("mnuInstall_Click");
+			Assert.Equal(FontStatus.Installed, sample.Status);
+			Assert.True(File.Exists(Path.Combine(FontsFolder, "DejaVuSansMono-Bold.ttf")));
+			menu("mnuUninstall_Click");
+			Assert.Equal(FontStatus.None, sample.Status);
+			Assert.False(File.Exists(Path.Combine(FontsFolder, "DejaVuSansMono-Bold.ttf")));
+		}
 	}
 }
