@@ -149,5 +149,29 @@ namespace ELLARIO.Tests
 			Assert.Equal(FontStatus.None, sample.Status);
 			Assert.False(File.Exists(Path.Combine(FontsFolder, "DejaVuSansMono-Bold.ttf")));
 		}
+	
+
+		[Fact]
+		public void FontBagGivenOnTheCommandLineIsOpened()
+		{
+			string home = Run.NewFolder(), folder = Run.NewFolder(), bag = Path.Combine(folder, "start.fontbag");
+			File.WriteAllText(bag, "<FontBag><Fonts><Font FileName=\"" + FontyCommonTests.Fonts + "DejaVuSans.ttf\" Index=\"0\" FamilyName=\"DejaVu Sans\" Style=\"None\" />"
+				+ "<Font FileName=\"" + FontyCommonTests.Fonts + "DejaVuSerif.ttf\" Index=\"0\" FamilyName=\"DejaVu Serif\" Style=\"None\" /></Fonts></FontBag>");
+			// Opening a bag puts it first among the recent FontBags, which the settings keep.
+			Func<bool> opened = () => Directory.GetFiles(home, "user.config", SearchOption.AllDirectories).Any(f => File.ReadAllText(f).Contains("<value>" + bag + "</value>"));
+			using (var fonty = Run.Start("Fonty.exe", "\"" + bag + "\"", home))
+			{
+				try
+				{
+					for (int i = 0; i < 600 && !opened(); i++)
+						System.Threading.Thread.Sleep(100);
+					Assert.True(opened());
+				}
+				finally
+				{
+					fonty.Kill();
+				}
+			}
+		}
 	}
 }

@@ -18,6 +18,18 @@ namespace ELLARIO.Tests
 		/// </summary>
 		public static readonly string RegistryPath = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
 
+		public static System.Diagnostics.Process Start(string exe, string arguments, string home = null)
+		{
+			var si = new ProcessStartInfo("mono", "\"" + Path.Combine(BinPath, exe) + "\" " + arguments)
+			{
+				UseShellExecute = false,
+				WorkingDirectory = BinPath,
+			};
+			si.EnvironmentVariables["MONO_REGISTRY_PATH"] = RegistryPath;
+			if (home != null) si.EnvironmentVariables["HOME"] = home;
+			return System.Diagnostics.Process.Start(si);
+		}
+
 		public static string NewFolder()
 		{
 			var path = Path.Combine(Path.GetTempPath(), "ellario-tests", Guid.NewGuid().ToString("N"));
@@ -31,14 +43,7 @@ namespace ELLARIO.Tests
 		/// </summary>
 		public static int Program(string exe, string arguments, string home = null, string dialogTitle = null, int timeoutMs = 60000)
 		{
-			var si = new ProcessStartInfo("mono", "\"" + Path.Combine(BinPath, exe) + "\" " + arguments)
-			{
-				UseShellExecute = false,
-				WorkingDirectory = BinPath,
-			};
-			si.EnvironmentVariables["MONO_REGISTRY_PATH"] = RegistryPath;
-			if (home != null) si.EnvironmentVariables["HOME"] = home;
-			using (var p = System.Diagnostics.Process.Start(si))
+			using (var p = Start(exe, arguments, home))
 			{
 				var watch = Stopwatch.StartNew();
 				while (!p.WaitForExit(1500))
