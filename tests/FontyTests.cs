@@ -173,5 +173,39 @@ namespace ELLARIO.Tests
 				}
 			}
 		}
+	
+
+		[Fact]
+		public void DetailsStackTraceLogAndDeleteAfterAsking()
+		{
+			string folder = Run.NewFolder(), font = Path.Combine(folder, "DejaVuSans-Bold.ttf");
+			File.Copy(FontyCommonTests.Fonts + "DejaVuSans-Bold.ttf", font);
+			FontyApp.Do(() => FontyApp.Shell.ShowFontManager(FontBrowsingModes.Folder));
+			FontListControl list = FontyApp.List(FontyApp.Shell.Mgr);
+			FontyApp.Loaded(FontyApp.Shell.Mgr);
+			FontyApp.Do(() => FontyApp.Call(list, "LoadFolder", folder, true));
+			FontyApp.Loaded(FontyApp.Shell.Mgr);
+			FontyApp.Do(() => FontyApp.Get<Fonty.Controls.DataGridView>(list, "dgvFonts").Rows[0].Selected = true);
+
+			FontyApp.Do(() => FontyApp.Call(list, "mnuViewDetails_Click", null, EventArgs.Empty));
+			var details = FontyApp.Do(() => (FontSampleDetails)FontyApp.Get<PropertyGrid>(FontyApp.Shell.Details, "pgFont").SelectedObject);
+			Assert.Equal(font, details.FileName);
+			Assert.True(details.Glyphs > 0 && details.Scalable);
+
+			FontyApp.Do(() => FontyApp.Get<ToolStripMenuItem>(FontyApp.Shell, "mnuWindows_Log").Checked = true);
+			Assert.Contains("Loaded 1 font face", FontyApp.Do(() => FontyApp.Find<TextBox>(Shell.Log).Single().Text));
+
+			// A character the font lacks is a render error, shown as a stack trace window.
+			FontSample sample = FontyApp.Do(() => FontyApp.Samples(FontyApp.Shell.Mgr).Single());
+			FontyApp.Do(() => { sample.Text = "A\u4E2D"; sample.Render(true); FontyApp.Call(list, "mnuViewStackTrace_Click", null, EventArgs.Empty); });
+			Assert.Contains("U+4E2D", FontyApp.Do(() => FontyApp.Find<RichTextBox>(FontyApp.Shell.MainDockPanel.Documents.OfType<RTFDocument>().Single(d => d.TabText == sample.Name)).Single().Text));
+
+			FontyApp.Shell.BeginInvoke(new Action(() => FontyApp.Call(list, "mnuDeleteFontFile_Click", null, EventArgs.Empty)));
+			FontyApp.Answer("Cancel");
+			Assert.True(File.Exists(font));
+			FontyApp.Shell.BeginInvoke(new Action(() => FontyApp.Call(list, "mnuDeleteFontFile_Click", null, EventArgs.Empty)));
+			FontyApp.Answer("Delete permanently");
+			FontyApp.Until(() => !File.Exists(font) && FontyApp.Samples(FontyApp.Shell.Mgr).Count == 0);
+		}
 	}
 }

@@ -3252,7 +3252,8 @@ namespace ELLARIO.Fonty
                 formatter.Append("Severity : ").AppendBold("{0}\n", error.Severity);
                 formatter.Append("Timestamp: ").AppendBold("{0}\n", error.Timestamp);
                 formatter.Append("{0}\n", error.Message);
-                formatter.AppendLine(error.StackTrace);
+                // A character the font lacks is an error with no stack trace.
+                if (error.StackTrace != null) formatter.AppendLine(error.StackTrace);
                 formatter.AppendLine();
             }
         }

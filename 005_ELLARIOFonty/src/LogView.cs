@@ -1,16 +1,18 @@
 using System;
+using System.Text;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
-using ELLARIO.Utility.WinForms.Extensions;
 
 namespace ELLARIO.Fonty
 {
     /// <summary>
     /// The dockable log window: each Debug call appends a line, and writes it to the log file.
+    /// Lines written before the window is first shown are kept for it.
     /// </summary>
     public class LogView : DockContent
     {
         private readonly TextBox txtLog = new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Dock = DockStyle.Fill };
+        private readonly StringBuilder _lines = new StringBuilder();
 
         public LogView()
         {
@@ -24,9 +26,19 @@ namespace ELLARIO.Fonty
         public void Debug(string fmt, params object[] args)
         {
             if (fmt == null) return;
-            string line = args == null || args.Length == 0 ? fmt : fmt.T(args);
+            string line = (args == null || args.Length == 0 ? fmt : fmt.T(args)).TrimEnd('\n') + Environment.NewLine;
             Log.Debug(line);
-            txtLog.InvokeIfNeeded(() => txtLog.AppendText(line.TrimEnd('\n') + Environment.NewLine));
+            lock (_lines)
+            {
+                _lines.Append(line);
+                if (txtLog.IsHandleCreated) txtLog.BeginInvoke((Action)(() => txtLog.AppendText(line)));
+            }
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            lock (_lines) txtLog.Text = _lines.ToString();
         }
     }
 }
