@@ -25,7 +25,7 @@ namespace ELLARIO.Fonty
         /// <summary>
         /// FreeType handles are not shared between threads, so samples render one at a time.
         /// </summary>
-        private static readonly object _renderLock = new object();
+        internal static readonly object RenderLock = new object();
         private static readonly Library _library = new Library();
 
         private static readonly Padding _margin = new Padding(4, 2, 4, 2);
@@ -235,7 +235,7 @@ namespace ELLARIO.Fonty
         {
             if (!force && !_changed && Image != null) return;
 
-            lock (_renderLock)
+            lock (RenderLock)
             {
                 _changed = false;
                 var errors = new List<Error>(_loadErrors);

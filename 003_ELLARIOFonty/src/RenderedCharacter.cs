@@ -179,9 +179,13 @@ namespace ELLARIO.Fonty
         {
             FallbackFontRenderer renderer = Get();
             Face face = new Face(_library, fontFile);
-            renderer.Face?.Dispose();
-            renderer.Face = face;
-            renderer.PointSize = renderer._pointSize;
+            // Samples rendering in the background use the face.
+            lock (FontSample.RenderLock)
+            {
+                renderer.Face?.Dispose();
+                renderer.Face = face;
+                renderer.PointSize = renderer._pointSize;
+            }
         }
 
         public static void SetForeColor(Color color)
@@ -196,9 +200,12 @@ namespace ELLARIO.Fonty
             get { return _pointSize; }
             set
             {
-                _pointSize = value;
-                // The same size and resolution as FontRenderer gives the sample faces.
-                Face?.SetCharSize((Fixed26Dot6)0, (Fixed26Dot6)value, 0, 96);
+                lock (FontSample.RenderLock)
+                {
+                    _pointSize = value;
+                    // The same size and resolution as FontRenderer gives the sample faces.
+                    Face?.SetCharSize((Fixed26Dot6)0, (Fixed26Dot6)value, 0, 96);
+                }
             }
         }
     }
