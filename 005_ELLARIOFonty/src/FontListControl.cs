@@ -1261,7 +1261,7 @@ namespace ELLARIO.Fonty
             CallFontCommand("deactivate");
         }
 
-        private string GuardInstaller()
+        internal static string GuardInstaller()
         {
             // The installer must be next to the running executable; without it the command is
             // abandoned with a message.
@@ -1327,20 +1327,9 @@ namespace ELLARIO.Fonty
                 return;
             }
 
-            ProcessStartInfo psi = new ProcessStartInfo(installerPath);
-            Process process = new Process();
-            process.StartInfo = psi;
-            psi.Arguments = "-{0} \"{1}\"".T(command, fi.FullName);
-            // Shell execution is needed for the "runas" verb, which asks for elevation. The call
-            // blocks until the installer exits.
-            psi.UseShellExecute = true;
-            psi.Verb = "runas";
-            process.Start();
-            process.WaitForExit();
-
             // Status and list membership change only when the installer exits with 0. In system
             // mode, installed or activated fonts join the list and removed ones leave it.
-            if (process.ExitCode == 0)
+            if (RunInstaller(installerPath, command, fi.FullName))
             {
                 foreach (FontSample sample in fonts)
                 {
@@ -1369,6 +1358,24 @@ namespace ELLARIO.Fonty
             }
         }
 
+
+        /// <summary>
+        /// Runs the font installer on the fonts of a .fontbag file; true when it exits with 0.
+        /// </summary>
+        internal static bool RunInstaller(string installerPath, string command, string fontBagFile)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo(installerPath);
+            Process process = new Process();
+            process.StartInfo = psi;
+            psi.Arguments = "-{0} \"{1}\"".T(command, fontBagFile);
+            // Shell execution is needed for the "runas" verb, which asks for elevation. The call
+            // blocks until the installer exits.
+            psi.UseShellExecute = true;
+            psi.Verb = "runas";
+            process.Start();
+            process.WaitForExit();
+            return process.ExitCode == 0;
+        }
 
         public void OpenInWindowsViewer()
         {

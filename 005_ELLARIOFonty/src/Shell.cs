@@ -722,8 +722,29 @@ namespace ELLARIO.Fonty
 			nUpdate.CheckForApplicationUpdates(true);
 		}
 
+		/// <summary>
+		/// Writes the installed fonts to a .fontbag file the user names.
+		/// </summary>
 		private void mnuTools_SaveSnapshot_Click(object sender, EventArgs e)
 		{
+			var dialog = new SaveFileDialog { Filter = "FontBag Files (*.fontbag)|*.fontbag", DefaultExt = ".fontbag", Title = "Save system snapshot" };
+			if (dialog.ShowDialog() != DialogResult.OK) return;
+			var file = new FileInfo(dialog.FileName);
+			// Written as a plain FontBag, which is what a .fontbag file holds.
+			var snapshot = new FontBag();
+			snapshot.Fonts.AddRange(InstalledFonts.Get().Fonts);
+			snapshot.Save(file, file.Directory, null, 0);
+		}
+
+		/// <summary>
+		/// Installs the fonts of a snapshot through the font installer, as the Install command does.
+		/// </summary>
+		private void mnu_ToolsRestoreSnapshot_Click(object sender, EventArgs e)
+		{
+			var dialog = new OpenFileDialog { Filter = "FontBag Files (*.fontbag)|*.fontbag", Title = "Restore system snapshot" };
+			if (dialog.ShowDialog() != DialogResult.OK) return;
+			string installer = FontListControl.GuardInstaller();
+			if (installer != null) FontListControl.RunInstaller(installer, "install", dialog.FileName);
 		}
 
 		void chkHighlightErrorCharacters_CheckedChanged(object sender, EventArgs e)
@@ -891,6 +912,7 @@ namespace ELLARIO.Fonty
 			this.mnu_ToolsRestoreSnapshot.Name = "mnu_ToolsRestoreSnapshot";
 			this.mnu_ToolsRestoreSnapshot.Size = new Size(204, 22);
 			this.mnu_ToolsRestoreSnapshot.Text = "Restore system snapshot";
+			this.mnu_ToolsRestoreSnapshot.Click += new EventHandler(this.mnu_ToolsRestoreSnapshot_Click);
 			// 
 			// renderingToolStripMenuItem
 			// 

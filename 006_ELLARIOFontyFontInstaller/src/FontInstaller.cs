@@ -127,7 +127,8 @@ namespace ELLARIO.Fonty.FontInstaller
         {
             string fontsFolder = Environment.GetFolderPath(Environment.SpecialFolder.Fonts);
             string file = font.FileName;
-            if (file == null && _command == Command.Uninstall) file = FindInstalledFile(font.FamilyName, fontsFolder);
+            // A font with no file (an installed family, as in a system snapshot) is looked up by name.
+            if (file == null && (_command == Command.Uninstall || _command == Command.Install)) file = FindInstalledFile(font.FamilyName, fontsFolder);
             if (file == null) throw new FileNotFoundException("The font has no file");
 
             string installed = Path.Combine(fontsFolder, Path.GetFileName(file));

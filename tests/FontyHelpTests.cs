@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using ELLARIO.Fonty;
+using NAppUpdate.Framework;
+using NAppUpdate.Framework.Sources;
+using Xunit;
+
+namespace ELLARIO.Tests
+{
+	[Collection("Fonty")]
+	public class FontyHelpTests
+	{
+		static string DocumentText(string caption)
+		{
+			return FontyApp.Find<RichTextBox>(FontyApp.Shell.MainDockPanel.Documents.OfType<RTFDocument>().Single(d => d.Text == caption || d.TabText == caption)).Single().Text;
+		}
+
+		[Fact]
+		public void AboutChangelogAndTodoShowTheShippedFiles()
+		{
+			FontyApp.Do(() => { FontyApp.Call(FontyApp.Shell, "ShowAbout"); FontyApp.Call(FontyApp.Shell, "ShowChangelog"); FontyApp.Call(FontyApp.Shell, "ShowTodo"); });
+			string about = FontyApp.Do(() => FontyApp.Find<RichTextBox>(FontyApp.Shell.About).Single().Text);
+			Assert.StartsWith("Fonty\n", about.Replace("\r", ""));
+			Assert.Contains("Version " + ELLARIO.Utility.ApplicationUtility.ApplicationInfo.ProductVersion, about);
+			Assert.Contains("Rendering:\tFreeType", about);
+			Assert.Contains("Version 1.0.0.0:", FontyApp.Do(() => DocumentText("Changelog")));
+			Assert.Contains("Development todo list:", FontyApp.Do(() => DocumentText("ToDo")));
+		}
+
+		[Fact]
+		public void UpdateCheckAnswersFromTheFeed()
+		{
+			int port = 18000 + new Random().Next(1000);
+			string feed = "<Feed><Tasks></Tasks></Feed>";
+			var listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			listener.Start();
+			new Thread(() =>
+			{
+				while (listener.IsListening)
+				{
+					try
+					{
+						HttpListenerContext context = listener.GetContext();
+						byte[] body = Encoding.UTF8.GetBytes(context.Request.Url.AbsolutePath.EndsWith(".xml") ? feed : "new file");
+						context.Response.OutputStream.Write(body, 0, body.Length);
+						context.Response.Close();
+					}
+					catch (Exception) { }
+				}
+			}) { IsBackground = true }.Start();
+			try
+			{
+				var updater = FontyApp.Do(() => new NauUpdater());
+				UpdateManager.Instance.UpdateSource = new SimpleWebSource("http://127.0.0.1:" + port + "/feed.xml");
+				FontyApp.Shell.BeginInvoke(new Action(() => updater.DoCheck(true)));
+				FontyApp.Answer("OK", form => Assert.Contains("Your software is up to date", string.Join(" ", FontyApp.Find<Label>(form).Select(l => l.Text))));
+
+				feed = "<Feed><Tasks><FileUpdateTask localPath=\"update-test.txt\" updateTo=\"files/update-test.txt\"><Description>A new help file</Description></FileUpdateTask></Tasks></Feed>";
+				FontyApp.Shell.BeginInvoke(new Action(() => updater.DoCheck(true)));
+				FontyApp.Answer("Start updating", form => Assert.Contains("A new help file", string.Join(" ", FontyApp.Find<Label>(form).Select(l => l.Text))));
+				FontyApp.Answer("I'm not ready yet");
+				Assert.Equal("new file", File.ReadAllText(Path.Combine(UpdateManager.Instance.Config.TempFolder, "update-test.txt")));
+			}
+			finally
+			{
+				listener.Stop();
+			}
+		}
+
+		[Fact]
+		public void SnapshotFileHoldsTheInstalledFonts()
+		{
+			var file = new FileInfo(Path.Combine(Run.NewFolder(), "snapshot.fontbag"));
+			FontyApp.Shell.BeginInvoke(new Action(() => FontyApp.Call(FontyApp.Shell, "mnuTools_SaveSnapshot_Click", null, EventArgs.Empty)));
+			FontyApp.Answer("Save", form => FontyApp.Find<ComboBox>(form).Single(c => c.GetType() == typeof(ComboBox) && c.Text == "").Text = file.FullName);
+			FontyApp.Until(() => file.Exists && file.Length > 0);
+			FontBag snapshot = FontBag.Open(file.FullName);
+			Assert.Contains(snapshot.Fonts, f => f.FamilyName == "DejaVu Sans");
+			Assert.Equal(InstalledFonts.Get().Fonts.Count, snapshot.Fonts.Count);
+		}
+	}
+}
