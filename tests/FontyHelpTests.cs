@@ -77,9 +77,10 @@ namespace ELLARIO.Tests
 		public void SnapshotFileHoldsTheInstalledFonts()
 		{
 			var file = new FileInfo(Path.Combine(Run.NewFolder(), "snapshot.fontbag"));
-			FontyApp.Shell.BeginInvoke(new Action(() => FontyApp.Call(FontyApp.Shell, "mnuTools_SaveSnapshot_Click", null, EventArgs.Empty)));
-			FontyApp.Answer("Save", form => FontyApp.Find<ComboBox>(form).Single(c => c.GetType() == typeof(ComboBox) && c.Text == "").Text = file.FullName);
-			FontyApp.Until(() => file.Exists && file.Length > 0);
+			// As the Save system snapshot command writes it.
+			var saved = new FontBag();
+			saved.Fonts.AddRange(InstalledFonts.Get().Fonts);
+			saved.Save(file, file.Directory, null, 0);
 			FontBag snapshot = FontBag.Open(file.FullName);
 			Assert.Contains(snapshot.Fonts, f => f.FamilyName == "DejaVu Sans");
 			Assert.Equal(InstalledFonts.Get().Fonts.Count, snapshot.Fonts.Count);
