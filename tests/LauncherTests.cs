@@ -43,6 +43,7 @@ namespace ELLARIO.Tests
 			Thread.Sleep(200);
 			Assert.Equal(new[] { "My Meeting", "1800000000", @"C:\Windows\Media\Windows Notify.wav" }, File.ReadAllLines(recorded));
 			Assert.Contains("My Meeting", File.ReadAllText(Path.Combine(Run.BinPath, "WLCalendarReminder.log")));
+			Registry.LocalMachine.DeleteSubKeyTree(@"Software\Microsoft\Windows\CurrentVersion\Uninstall\ELLARIO Reminder");
 		}
 	}
 }
