@@ -35,6 +35,11 @@ namespace ELLARIO.Tests
 			Assert.Equal(FontStatus.Installed, fromFile.Status);
 			FontyApp.Until(() => fromFile.Image != null);
 
+			// A Rendering menu option is saved and re-renders the samples.
+			FontyApp.Do(() => FontyApp.Get<ToolStripMenuItem>(FontyApp.Shell, "chkAntialias").Checked = true);
+			Assert.True(fromFile.Antialias && ELLARIO.Fonty.Properties.Settings.Default.Antialias);
+			FontyApp.Do(() => FontyApp.Get<ToolStripMenuItem>(FontyApp.Shell, "chkAntialias").Checked = false);
+
 			FontyApp.Do(() => FontyApp.Get<TextBox>(FontyApp.List(FontyApp.Shell.Mgr), "txtFilterFontName").Text = "Serif");
 			Assert.True(FontyApp.Do(() => samples.Count > 0 && samples.All(s => s.Name.Contains("Serif")) && samples.FilteredCount > 0));
 			FontyApp.Do(() => FontyApp.Get<TextBox>(FontyApp.List(FontyApp.Shell.Mgr), "txtFilterFontName").Text = "");

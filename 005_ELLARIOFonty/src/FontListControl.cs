@@ -143,6 +143,7 @@ namespace ELLARIO.Fonty
         public FontListControl()
         {
             InitializeComponent();
+            Settings.PropertyChanged += Settings_PropertyChanged;
 
             lblStatus.Text = "";
             statusStrip1.Visible = false;
@@ -1187,6 +1188,17 @@ namespace ELLARIO.Fonty
             }
         }
 
+        /// <summary>
+        /// The Rendering menu's options (and the replacement font) re-render the samples shown.
+        /// </summary>
+        void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (IsDisposed || _samples == null) return;
+            if (e.PropertyName == "Antialias" || e.PropertyName == "AlwaysUseReplacementFont"
+                || e.PropertyName == "HighlightErrorCharacters" || e.PropertyName == "ReplacementFont")
+                ReloadFonts();
+        }
+
         private void ReloadFonts()
         {
             if(dgvFonts.Columns.Count > 0)
@@ -1206,6 +1218,9 @@ namespace ELLARIO.Fonty
                 sample.Text = sampleText;
                 sample.PointSize = pointSize;
                 sample.Casing = (Casing)cboSampleCase.SelectedIndex;
+                sample.Antialias = Settings.Antialias;
+                sample.AlwaysUseReplacementFont = Settings.AlwaysUseReplacementFont;
+                sample.HighlightErrorCharacters = Settings.HighlightErrorCharacters;
 
                 // Rows on screen render synchronously so the visible page updates at once; the
                 // rest render in the background.
