@@ -85,5 +85,22 @@ namespace ELLARIO.Tests
 			Assert.Contains(snapshot.Fonts, f => f.FamilyName == "DejaVu Sans");
 			Assert.Equal(InstalledFonts.Get().Fonts.Count, snapshot.Fonts.Count);
 		}
+	
+
+		[Fact]
+		public void LogIsShownAndComposedAsAnEmailToTheDeveloper()
+		{
+			Log.Info("A line for the developer");
+			NLog.LogManager.Flush();
+			FontyApp.Do(() => FontyApp.Call(FontyApp.Shell, "mnuShowDetailedLog_Click", null, EventArgs.Empty));
+			Assert.Contains("A line for the developer", FontyApp.Do(() => FontyApp.Find<RichTextBox>(FontyApp.Shell.DetailedLog).Single().Text));
+
+			DateTime before = DateTime.Now.AddSeconds(-1);
+			FontyApp.Shell.BeginInvoke(new Action(() => FontyApp.Call(FontyApp.Shell, "mnuEmailLogFile_Click", null, EventArgs.Empty)));
+			FontyApp.Answer("OK");
+			string message = File.ReadAllText(new DirectoryInfo(Path.GetTempPath()).GetFiles("message-*.eml").Where(f => f.LastWriteTime >= before).OrderBy(f => f.LastWriteTime).Last().FullName);
+			Assert.Contains("To: developer@mail.example", message);
+			Assert.Contains("filename=\"Fonty.xml\"", message);
+		}
 	}
 }
