@@ -45,6 +45,9 @@ namespace ELLARIO.Fonty
 				MouseWheelFilter.Apply();
 
 				Shell = new Shell();
+				// The crash report hides and restores this window, and learns from it whether the
+				// program is closing.
+				ELLARIOExceptionReporting.MainForm = Shell;
 				Console.WriteLine("CloseSplash");
 				Application.Run(Shell);
 			}

@@ -22,7 +22,7 @@ namespace ELLARIO.Fonty
 	/// progress bar. The font library, font service and log view are static so other views can
 	/// reach them without a window reference.
 	/// </summary>
-	public class Shell : Form
+	public class Shell : ShellForm
 	{
 		#region Fields (16) 
 
