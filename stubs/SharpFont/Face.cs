@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace SharpFont
 {
-	public class Library : IDisposable
+	public class Library
 	{
 		internal IntPtr Handle;
 
@@ -25,10 +25,6 @@ namespace SharpFont
 		public Face NewFace(string path, int faceIndex)
 		{
 			return new Face(this, path, faceIndex);
-		}
-
-		public void Dispose()
-		{
 		}
 	}
 
@@ -133,7 +129,6 @@ namespace SharpFont
 		public GlyphMetrics Metrics { get { return new GlyphMetrics(Rec); } }
 		public FTVector26Dot6 Advance { get { return new FTVector26Dot6(Rec.advance); } }
 		public int BitmapLeft { get { return Rec.bitmap_left; } }
-		public int BitmapTop { get { return Rec.bitmap_top; } }
 		public FTBitmap Bitmap { get { return new FTBitmap(Rec); } }
 
 		public void RenderGlyph(RenderMode mode)
