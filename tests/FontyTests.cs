@@ -35,6 +35,12 @@ namespace ELLARIO.Tests
 			Assert.Equal(FontStatus.Installed, fromFile.Status);
 			FontyApp.Until(() => fromFile.Image != null);
 
+			// The sample text and casing re-render the samples.
+			FontyApp.Do(() => FontyApp.Get<TextBox>(FontyApp.List(FontyApp.Shell.Mgr), "txtSampleText").Text = "Abc");
+			FontyApp.Until(() => fromFile.Text == "Abc");
+			FontyApp.Do(() => FontyApp.Get<ComboBox>(FontyApp.List(FontyApp.Shell.Mgr), "cboSampleCase").SelectedIndex = (int)Casing.Upper);
+			FontyApp.Until(() => fromFile.Casing == Casing.Upper);
+
 			// A Rendering menu option is saved and re-renders the samples.
 			FontyApp.Do(() => FontyApp.Get<ToolStripMenuItem>(FontyApp.Shell, "chkAntialias").Checked = true);
 			Assert.True(fromFile.Antialias && ELLARIO.Fonty.Properties.Settings.Default.Antialias);
