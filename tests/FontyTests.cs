@@ -101,10 +101,13 @@ namespace ELLARIO.Tests
 			FontSampleCollection samples = FontyApp.Samples(bag);
 			FontyApp.Do(() => FontyApp.Call(FontyApp.List(bag), "btnClear_Click", null, EventArgs.Empty));
 			foreach (string font in new[] { "DejaVuSans.ttf", "DejaVuSerif.ttf" })
-			{
 				File.Copy(FontyCommonTests.Fonts + font, Path.Combine(folder, font));
-				FontyApp.Do(() => bag.AddSample(FontyCommonTests.Sample(Path.Combine(folder, font), 12, null)));
-			}
+			// The fonts of a folder, all selected, are added with the font list's menu.
+			FontListControl manager = FontyApp.List(FontyApp.Shell.Mgr);
+			FontyApp.Loaded(FontyApp.Shell.Mgr);
+			FontyApp.Do(() => FontyApp.Call(manager, "LoadFolder", folder, true));
+			FontyApp.Loaded(FontyApp.Shell.Mgr);
+			FontyApp.Do(() => { FontyApp.Get<Fonty.Controls.DataGridView>(manager, "dgvFonts").SelectAll(); FontyApp.Call(manager, "mnuAddToFontList_Click", null, EventArgs.Empty); });
 			Assert.Equal(2, samples.Count);
 			Assert.True(FontyApp.Do(() => FontyApp.List(bag).Dirty));
 

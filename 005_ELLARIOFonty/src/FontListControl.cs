@@ -2232,7 +2232,8 @@ namespace ELLARIO.Fonty
                     .Aggregate(fonts, (fonts1, cell) =>
                     {
                         FontSample sample = cell.OwningRow.DataBoundItem as FontSample;
-                        if (!fonts1.Contains(sample))
+                        // A row whose sample is gone (the list was just emptied) has none.
+                        if (sample != null && !fonts1.Contains(sample))
                             fonts1.Add(sample);
                         return fonts;
                     }
@@ -2246,7 +2247,7 @@ namespace ELLARIO.Fonty
             {
                 DataGridViewRow row = dgvFonts.SelectedRows[i];
                 FontSample sample = row.DataBoundItem as FontSample;
-                if (!selectedFontSamples.Contains(sample))
+                if (sample != null && !selectedFontSamples.Contains(sample))
                     selectedFontSamples.Add(sample);
             }
 
@@ -2263,6 +2264,7 @@ namespace ELLARIO.Fonty
                     {
 
                         FontSample sample = cell.OwningRow.DataBoundItem as FontSample;
+                        if (sample == null) return fonts;
                         // Samples without a file cannot go into a bag; they are skipped with a
                         // warning.
                         if (sample.FileName.IsNotNullOrEmpty())
