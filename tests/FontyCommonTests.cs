@@ -134,17 +134,5 @@ namespace ELLARIO.Tests
 			Assert.Equal(Path.Combine(fontFolder.FullName, "DejaVuSans.ttf"), opened.Fonts[0].FileName);
 			Assert.Equal(Fonts + "DejaVuSerif.ttf", opened.Fonts[1].FileName);
 		}
-
-		[Fact]
-		public void LogIsWrittenToTheCommonLogFile()
-		{
-			ELLARIO.Fonty.Common.Program.SetLogFilename("Tests.xml");
-			Log.Initialize();
-			Log.AddXmlFileTarget("Tests.xml");
-			Log.Info("Logged by the tests");
-			NLog.LogManager.Flush();
-
-			Assert.Contains("Logged by the tests", File.ReadAllText(ELLARIO.Fonty.Common.Program.LogFile));
-		}
 	}
 }

@@ -38,7 +38,7 @@ namespace ELLARIO.Tests
 			int port = 18000 + new Random().Next(1000);
 			string feed = "<Feed><Tasks></Tasks></Feed>";
 			var listener = new HttpListener();
-			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			listener.Prefixes.Add("http://localhost:" + port + "/");
 			listener.Start();
 			new Thread(() =>
 			{
@@ -57,7 +57,7 @@ namespace ELLARIO.Tests
 			try
 			{
 				var updater = FontyApp.Do(() => new NauUpdater());
-				UpdateManager.Instance.UpdateSource = new SimpleWebSource("http://127.0.0.1:" + port + "/feed.xml");
+				UpdateManager.Instance.UpdateSource = new SimpleWebSource("http://localhost:" + port + "/feed.xml");
 				FontyApp.Shell.BeginInvoke(new Action(() => updater.DoCheck(true)));
 				FontyApp.Answer("OK", form => Assert.Contains("Your software is up to date", string.Join(" ", FontyApp.Find<Label>(form).Select(l => l.Text))));
 

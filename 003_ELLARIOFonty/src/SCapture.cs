@@ -9,7 +9,7 @@ namespace ELLARIO.Fonty
     public static class SCapture
     {
         /// <summary>
-        /// The pixels of a part of the screen, with the mouse cursor drawn in when asked.
+        /// The pixels of a part of the screen.
         /// </summary>
         public static Bitmap ScreenRectangle(Rectangle bounds, bool includeCursor)
         {
@@ -17,11 +17,6 @@ namespace ELLARIO.Fonty
             using (Graphics g = Graphics.FromImage(image))
             {
                 g.CopyFromScreen(bounds.Location, Point.Empty, bounds.Size);
-                if (includeCursor)
-                {
-                    Point cursor = System.Windows.Forms.Cursor.Position;
-                    System.Windows.Forms.Cursors.Default.Draw(g, new Rectangle(cursor.X - bounds.X, cursor.Y - bounds.Y, 32, 32));
-                }
             }
             return image;
         }

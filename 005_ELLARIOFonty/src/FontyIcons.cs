@@ -4,8 +4,8 @@ using System.IO;
 namespace ELLARIO.Fonty
 {
     /// <summary>
-    /// Fonty's icons. The art is not part of the code base: each is a blank placeholder, large
-    /// enough for the 512×512 frame the document windows ask for.
+    /// Fonty's icons. The art is not part of the code base: each is a blank 128×128 placeholder;
+    /// the document windows ask for 512×512 and get this, the nearest size.
     /// </summary>
     public static class FontyIcons
     {

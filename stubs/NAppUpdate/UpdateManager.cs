@@ -88,12 +88,11 @@ namespace NAppUpdate.Framework
 				try
 				{
 					Directory.CreateDirectory(Config.TempFolder);
-					int done = 0;
 					foreach (FileUpdateTask task in _tasks)
 					{
 						task.TempFile = Path.Combine(Config.TempFolder, Path.GetFileName(task.LocalPath));
 						File.WriteAllBytes(task.TempFile, UpdateSource.GetData(task.UpdateTo));
-						ReportProgress?.Invoke(new UpdateProgressInfo { Message = task.Description, Percentage = ++done * 100 / _tasks.Count });
+						ReportProgress?.Invoke(new UpdateProgressInfo { Message = task.Description });
 					}
 					State = UpdateProcessState.Prepared;
 					result.Complete(null);
@@ -126,7 +125,6 @@ namespace NAppUpdate.Framework.Common
 	public class UpdateProgressInfo
 	{
 		public string Message { get; set; }
-		public int Percentage { get; set; }
 	}
 
 	public class UpdateProcessAsyncResult : IAsyncResult

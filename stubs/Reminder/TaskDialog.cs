@@ -6,11 +6,7 @@ namespace TaskDialogInterop
 {
 	public enum TaskDialogButtons
 	{
-		None,
 		OK,
-		OKCancel,
-		YesNo,
-		YesNoCancel,
 	}
 
 	public class TaskDialogOptions
@@ -26,11 +22,8 @@ namespace TaskDialogInterop
 	{
 		public static MessageBoxResult ShowMessage(Window owner, string messageText, string caption, TaskDialogButtons buttons)
 		{
-			MessageBoxButton button = buttons == TaskDialogButtons.OKCancel ? MessageBoxButton.OKCancel
-				: buttons == TaskDialogButtons.YesNo ? MessageBoxButton.YesNo
-				: buttons == TaskDialogButtons.YesNoCancel ? MessageBoxButton.YesNoCancel : MessageBoxButton.OK;
 			string title = caption ?? TaskDialogOptions.Default.Title;
-			return owner == null ? MessageBox.Show(messageText, title, button) : MessageBox.Show(owner, messageText, title, button);
+			return owner == null ? MessageBox.Show(messageText, title) : MessageBox.Show(owner, messageText, title);
 		}
 	}
 }

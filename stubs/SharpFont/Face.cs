@@ -145,14 +145,12 @@ namespace SharpFont
 			Height = Fixed26Dot6.FromRaw(rec.height);
 			HorizontalBearingX = Fixed26Dot6.FromRaw(rec.horiBearingX);
 			HorizontalBearingY = Fixed26Dot6.FromRaw(rec.horiBearingY);
-			HorizontalAdvance = Fixed26Dot6.FromRaw(rec.horiAdvance);
 		}
 
 		public Fixed26Dot6 Width { get; private set; }
 		public Fixed26Dot6 Height { get; private set; }
 		public Fixed26Dot6 HorizontalBearingX { get; private set; }
 		public Fixed26Dot6 HorizontalBearingY { get; private set; }
-		public Fixed26Dot6 HorizontalAdvance { get; private set; }
 	}
 
 	/// <summary>A rendered glyph: Rows × Width pixels of 8-bit coverage, Pitch bytes a row.</summary>
