@@ -38,7 +38,9 @@ namespace ELLARIO.Tests
 			Assert.Equal(TimeSpan.FromMinutes(5), TimeParser.GetSnoozeTime("5 minutes", start));
 			Assert.Equal(TimeSpan.FromHours(1), TimeParser.GetSnoozeTime("1 hour", start));
 			Assert.InRange(TimeParser.GetSnoozeTime("10 minutes before", start).TotalMinutes, 19.9, 20.1);
-			Assert.Throws<FormatException>(() => TimeParser.GetSnoozeTime("in 5 minutes", start));
+			Assert.Equal(TimeSpan.FromMinutes(5), TimeParser.GetSnoozeTime("in 5 minutes", start));
+			Assert.Equal(new TimeSpan(1, 30, 0), TimeParser.GetSnoozeTime("1 hour 30 minutes", start));
+			Assert.Equal(TimeSpan.Zero, TimeParser.GetSnoozeTime("minutes", start));
 		}
 
 		[Fact]

@@ -49,6 +49,7 @@ namespace ELLARIO.Reminder
 		private void StackPanel_Loaded(object sender, RoutedEventArgs e)
 		{
 			this._model = (ICalEvent)this.DataContext;
+			this.tbTitle.Text = this.Model.Title;
             UpdateText();
             // Loaded can fire again when the control re-enters the tree. The guard keeps a single
             // timer, while the interval is recomputed every time.

@@ -91,10 +91,8 @@ namespace ELLARIO.Reminder
 			{
 				foreach(string identifier in StringSplitter.Split(token.Identifiers, ","))
 				{
-					// The match always starts at position 0, so value holds only digits at the
-					// start of the text. With none it is empty and int.Parse throws
-					// FormatException. Every matching unit reuses that same number.
-					string regText = string.Format(@".*?(?<value>[\d]*).*?(?<identifier>{0}).*?", identifier);
+					// Each unit takes the number written just before it; a unit without one is skipped.
+					string regText = string.Format(@"(?<value>\d+)\s*(?<identifier>{0})", identifier);
 					Match m = Regex.Match(text, regText, RegexOptions.IgnoreCase);
 					if(m.Success)
 					{
