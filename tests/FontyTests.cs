@@ -35,19 +35,21 @@ namespace ELLARIO.Tests
 			Assert.Equal(FontStatus.Installed, fromFile.Status);
 			FontyApp.Until(() => fromFile.Image != null);
 
-			// The sample text and casing re-render the samples.
+			// A Rendering menu option is saved; the sample text and casing re-render the samples, with it.
+			FontyApp.Do(() => FontyApp.Get<ToolStripMenuItem>(FontyApp.Shell, "chkAntialias").Checked = true);
+			Assert.True(ELLARIO.Fonty.Properties.Settings.Default.Antialias);
 			FontyApp.Do(() => FontyApp.Get<TextBox>(FontyApp.List(FontyApp.Shell.Mgr), "txtSampleText").Text = "Abc");
 			FontyApp.Until(() => fromFile.Text == "Abc");
+			Assert.True(fromFile.Antialias);
+			FontyApp.Do(() => FontyApp.Get<ToolStripMenuItem>(FontyApp.Shell, "chkAntialias").Checked = false);
 			FontyApp.Do(() => FontyApp.Get<ComboBox>(FontyApp.List(FontyApp.Shell.Mgr), "cboSampleCase").SelectedIndex = (int)Casing.Upper);
 			FontyApp.Until(() => fromFile.Casing == Casing.Upper);
 
-			// A Rendering menu option is saved and re-renders the samples.
-			FontyApp.Do(() => FontyApp.Get<ToolStripMenuItem>(FontyApp.Shell, "chkAntialias").Checked = true);
-			Assert.True(fromFile.Antialias && ELLARIO.Fonty.Properties.Settings.Default.Antialias);
-			FontyApp.Do(() => FontyApp.Get<ToolStripMenuItem>(FontyApp.Shell, "chkAntialias").Checked = false);
-
 			FontyApp.Do(() => FontyApp.Get<TextBox>(FontyApp.List(FontyApp.Shell.Mgr), "txtFilterFontName").Text = "Serif");
 			Assert.True(FontyApp.Do(() => samples.Count > 0 && samples.All(s => s.Name.Contains("Serif")) && samples.FilteredCount > 0));
+			// A filter's count: shown / all loaded.
+			Assert.Equal(FontyApp.Do(() => string.Format("Installed ({0}/{1})", samples.Count(s => s.Status == FontStatus.Installed), samples.All.Count(s => s.Status == FontStatus.Installed))),
+				FontyApp.Do(() => FontyApp.Get<CheckBox>(FontyApp.List(FontyApp.Shell.Mgr), "chkInstalled").Text));
 			FontyApp.Do(() => FontyApp.Get<TextBox>(FontyApp.List(FontyApp.Shell.Mgr), "txtFilterFontName").Text = "");
 		}
 	
@@ -76,9 +78,11 @@ namespace ELLARIO.Tests
 			FontyApp.Loaded(view);
 			Assert.Equal(3, FontyApp.Do(() => FontyApp.Samples(view).UnfilteredCount));
 
+			// The folder box's drop-down lists the subfolders; the recent folders stay those loaded.
+			FontyApp.Do(() => FontyApp.Call(list, "cboFontFolder_DropDown", null, EventArgs.Empty));
 			FontyApp.Do(() => FontyApp.Call(list, "LoadFolder", b, true));
 			FontyApp.Loaded(view);
-			FontyApp.Do(() => FontyApp.Call(list, "btnBack_Click", null, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+			FontyApp.Do(() => FontyApp.Call(list, "btnBack_Click", null, EventArgs.Empty));
 			FontyApp.Loaded(view);
 			Assert.Equal(a, FontyApp.Do(() => FontyApp.Get<string>(list, "_currentFolder")));
 			// The sibling folder is offered as the previous or next folder (in the order the file system lists them).
@@ -127,11 +131,15 @@ namespace ELLARIO.Tests
 			Assert.Equal(new[] { Path.Combine(folder, "bag", "DejaVuSans.ttf"), Path.Combine(folder, "bag", "DejaVuSerif.ttf") }, FontyApp.Do(() => samples.Select(s => s.FileName).OrderBy(f => f).ToArray()));
 			Assert.False(FontyApp.Do(() => FontyApp.List(bag).Dirty));
 
+			FontyApp.Do(() => FontyApp.Call(FontyApp.List(bag), "btnClear_Click", null, EventArgs.Empty));
 			FontyApp.Do(() => bag.AddSample(FontyCommonTests.Sample(FontyCommonTests.Fonts + "DejaVuSansMono.ttf", 12, null)));
 			var closing = new FormClosingEventArgs(CloseReason.UserClosing, false);
 			FontyApp.Shell.BeginInvoke(new Action(() => bag.SafeClose(closing)));
 			FontyApp.Answer("Cancel closing");
 			FontyApp.Until(() => closing.Cancel);
+			// Saved, the file holds what the bag shows.
+			FontyApp.Do(() => FontyApp.List(bag).Save());
+			Assert.Equal(new[] { "DejaVu Sans Mono" }, FontBag.Open(bagFile).Fonts.Select(f => f.FamilyName));
 		}
 	
 
@@ -168,24 +176,36 @@ namespace ELLARIO.Tests
 		[Fact]
 		public void FontBagGivenOnTheCommandLineIsOpened()
 		{
-			string home = Run.NewFolder(), folder = Run.NewFolder(), bag = Path.Combine(folder, "start.fontbag");
-			File.WriteAllText(bag, "<FontBag><Fonts><Font FileName=\"" + FontyCommonTests.Fonts + "DejaVuSans.ttf\" Index=\"0\" FamilyName=\"DejaVu Sans\" Style=\"None\" />"
-				+ "<Font FileName=\"" + FontyCommonTests.Fonts + "DejaVuSerif.ttf\" Index=\"0\" FamilyName=\"DejaVu Serif\" Style=\"None\" /></Fonts></FontBag>");
+			string home = Run.NewFolder(), folder = Path.Combine(Run.NewFolder(), "My Bags");
+			Directory.CreateDirectory(folder);
+			foreach (string name in new[] { "Start.fontbag", "Next.fontbag" })
+				File.WriteAllText(Path.Combine(folder, name), "<FontBag><Fonts><Font FileName=\"" + FontyCommonTests.Fonts + "DejaVuSans.ttf\" Index=\"0\" FamilyName=\"DejaVu Sans\" Style=\"None\" /></Fonts></FontBag>");
 			// Opening a bag puts it first among the recent FontBags, which the settings keep.
-			Func<bool> opened = () => Directory.GetFiles(home, "user.config", SearchOption.AllDirectories).Any(f => File.ReadAllText(f).Contains("<value>" + bag + "</value>"));
-			using (var fonty = Run.Start("Fonty.exe", "\"" + bag + "\"", home))
+			Func<string> settings = () => Directory.GetFiles(home, "user.config", SearchOption.AllDirectories).Select(File.ReadAllText).FirstOrDefault() ?? "";
+			Action<string, string> open = (argument, bag) =>
 			{
-				try
+				using (var fonty = Run.Start("Fonty.exe", "\"" + argument + "\"", home, folder))
 				{
-					for (int i = 0; i < 600 && !opened(); i++)
-						System.Threading.Thread.Sleep(100);
-					Assert.True(opened());
+					try
+					{
+						for (int i = 0; i < 600 && !settings().Contains("<value>" + bag); i++)
+							System.Threading.Thread.Sleep(100);
+						Assert.Contains("<value>" + bag, settings());
+						// The main window is made after the bag is opened: no start failure follows.
+						System.Threading.Thread.Sleep(1000);
+						Assert.DoesNotContain("Application is exiting", File.ReadAllText(Path.Combine(home, ".config", "Fonty", "Fonty.xml")));
+					}
+					finally
+					{
+						fonty.Kill();
+					}
 				}
-				finally
-				{
-					fonty.Kill();
-				}
-			}
+			};
+			open(Path.Combine(folder, "Start.fontbag"), Path.Combine(folder, "Start.fontbag"));
+			// A bare name is read in the current folder, also with Rendering options that were changed.
+			string file = Directory.GetFiles(home, "user.config", SearchOption.AllDirectories).Single();
+			File.WriteAllText(file, File.ReadAllText(file).Replace("<value>False</value>", "<value>True</value>"));
+			open("Next.fontbag", Path.Combine(folder, "Next.fontbag"));
 		}
 	
 

@@ -20,13 +20,13 @@ namespace ELLARIO.Tests
 			}
 		}
 
-		string Bag(string fontFile)
+		string Bag(string fontFile, string style = "Regular")
 		{
 			string copy = Path.Combine(_folder, Path.GetFileName(fontFile));
 			File.Copy(fontFile, copy, true);
 			string bag = Path.Combine(_folder, "fonts.fontbag");
 			File.WriteAllText(bag, "<?xml version=\"1.0\" encoding=\"utf-8\"?><FontBag><PointSize>0</PointSize><Fonts>" +
-				"<Font FileName=\"" + copy + "\" Index=\"0\" FamilyName=\"DejaVu Serif\" Style=\"Regular\" /></Fonts></FontBag>");
+				"<Font FileName=\"" + copy + "\" Index=\"0\" FamilyName=\"DejaVu Serif\" Style=\"" + style + "\" /></Fonts></FontBag>");
 			return bag;
 		}
 
@@ -47,6 +47,10 @@ namespace ELLARIO.Tests
 			Assert.Equal(0, Installer("-uninstall", bag));
 			Assert.False(File.Exists(Path.Combine(Fonts, "DejaVuSerif.ttf")));
 			Assert.DoesNotContain("DejaVuSerif.ttf", RegisteredFonts);
+
+			// A style is named by its word.
+			Assert.Equal(0, Installer("-install", Bag(FontyCommonTests.Fonts + "DejaVuSerif-Bold.ttf", "Bold")));
+			Assert.Contains("\"DejaVu Serif Bold (TrueType)\"", RegisteredFonts);
 		}
 
 		[Fact]

@@ -18,12 +18,12 @@ namespace ELLARIO.Tests
 		/// </summary>
 		public static readonly string RegistryPath = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
 
-		public static System.Diagnostics.Process Start(string exe, string arguments, string home = null)
+		public static System.Diagnostics.Process Start(string exe, string arguments, string home = null, string folder = null)
 		{
 			var si = new ProcessStartInfo("mono", "\"" + Path.Combine(BinPath, exe) + "\" " + arguments)
 			{
 				UseShellExecute = false,
-				WorkingDirectory = BinPath,
+				WorkingDirectory = folder ?? BinPath,
 			};
 			si.EnvironmentVariables["MONO_REGISTRY_PATH"] = RegistryPath;
 			if (home != null) si.EnvironmentVariables["HOME"] = home;

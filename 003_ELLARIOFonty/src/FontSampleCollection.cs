@@ -46,6 +46,14 @@ namespace ELLARIO.Fonty
         }
 
         /// <summary>
+        /// Shown and hidden samples together.
+        /// </summary>
+        public IEnumerable<FontSample> All
+        {
+            get { return Items.Concat(_hidden); }
+        }
+
+        /// <summary>
         /// The samples the filter hides.
         /// </summary>
         public int FilteredCount
@@ -62,7 +70,7 @@ namespace ELLARIO.Fonty
             set
             {
                 _filter = value;
-                List<FontSample> all = Items.Concat(_hidden).ToList();
+                List<FontSample> all = All.ToList();
                 Items.Clear();
                 _hidden.Clear();
                 foreach (FontSample sample in all)
@@ -80,7 +88,7 @@ namespace ELLARIO.Fonty
         /// </summary>
         public bool Contains(string familyName)
         {
-            return Items.Concat(_hidden).Any(s => s.Name == familyName);
+            return All.Any(s => s.Name == familyName);
         }
 
         public new bool Remove(FontSample sample)

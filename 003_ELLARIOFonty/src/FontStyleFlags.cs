@@ -1,12 +1,10 @@
 namespace ELLARIO.Fonty
 {
-    using System;
-
     /// <summary>
     /// The style of a font face. None and Regular are two names for the same plain style. The
-    /// names are written into .fontbag files.
+    /// names are written into .fontbag files. No [Flags]: with two zero names a style would read
+    /// "Regular, Bold".
     /// </summary>
-    [Flags]
     public enum FontStyleFlags
     {
         None = 0,

@@ -143,7 +143,6 @@ namespace ELLARIO.Fonty
         public FontListControl()
         {
             InitializeComponent();
-            Settings.PropertyChanged += Settings_PropertyChanged;
 
             lblStatus.Text = "";
             statusStrip1.Visible = false;
@@ -1188,17 +1187,6 @@ namespace ELLARIO.Fonty
             }
         }
 
-        /// <summary>
-        /// The Rendering menu's options (and the replacement font) re-render the samples shown.
-        /// </summary>
-        void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)
-        {
-            if (IsDisposed || _samples == null) return;
-            if (e.PropertyName == "Antialias" || e.PropertyName == "AlwaysUseReplacementFont"
-                || e.PropertyName == "HighlightErrorCharacters" || e.PropertyName == "ReplacementFont")
-                ReloadFonts();
-        }
-
         private void ReloadFonts()
         {
             if(dgvFonts.Columns.Count > 0)
@@ -1722,7 +1710,8 @@ namespace ELLARIO.Fonty
         private void btnBack_Click(object sender, EventArgs e)
         {
             if (!(ctxNavBack.Items.Count > 0)) return;
-            MouseEventArgs mevt = e as MouseEventArgs;
+            // Mono: a button's Click passes plain EventArgs, which is a left click.
+            MouseEventArgs mevt = e as MouseEventArgs ?? new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
 
             if (mevt.Button == MouseButtons.Right)
             {
@@ -1737,7 +1726,8 @@ namespace ELLARIO.Fonty
         private void btnForward_Click(object sender, EventArgs e)
         {
             if (!(ctxNavForward.Items.Count > 0)) return;
-            MouseEventArgs mevt = e as MouseEventArgs;
+            // Mono: a button's Click passes plain EventArgs, which is a left click.
+            MouseEventArgs mevt = e as MouseEventArgs ?? new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
 
             if (mevt.Button == MouseButtons.Right)
             {
@@ -2059,26 +2049,26 @@ namespace ELLARIO.Fonty
         private void GetFilterCountTotals()
         {
             if (_filterTotalCounts == null) _filterTotalCounts = new Dictionary<CheckBox, int>();
-            GetFilterCounts(_filterTotalCounts);
+            GetFilterCounts(_filterTotalCounts, _samples.All);
         }
 
         private void GetFilterCountCurrent()
         {
             if (_filterCurrentCounts == null) _filterCurrentCounts = new Dictionary<CheckBox, int>();
-            GetFilterCounts(_filterCurrentCounts);
+            GetFilterCounts(_filterCurrentCounts, _samples);
         }
 
-        private void GetFilterCounts(Dictionary<CheckBox, int> counts)
+        private void GetFilterCounts(Dictionary<CheckBox, int> counts, IEnumerable<FontSample> samples)
         {
             counts.Clear();
-            // One count per filter button, taken over the samples currently in the collection.
-            counts.Add(chkActivated, _samples.AsParallel().Count(x => x.Status == FontStatus.Activated));
-            counts.Add(chkInstalled, _samples.AsParallel().Count(x => x.Status == FontStatus.Installed));
-            counts.Add(chkUnavailable, _samples.AsParallel().Count(x => x.Status == FontStatus.None));
-            counts.Add(chkRegular, _samples.AsParallel().Count(x => x.Style == FontStyleFlags.None));
-            counts.Add(chkBold, _samples.AsParallel().Count(x => x.Style == FontStyleFlags.Bold));
-            counts.Add(chkItalic, _samples.AsParallel().Count(x => x.Style == FontStyleFlags.Italic));
-            counts.Add(chkBoldItalic, _samples.AsParallel().Count(x => x.Style == FontStyleFlags.BoldItalic));
+            // One count per filter button, taken over the samples given.
+            counts.Add(chkActivated, samples.AsParallel().Count(x => x.Status == FontStatus.Activated));
+            counts.Add(chkInstalled, samples.AsParallel().Count(x => x.Status == FontStatus.Installed));
+            counts.Add(chkUnavailable, samples.AsParallel().Count(x => x.Status == FontStatus.None));
+            counts.Add(chkRegular, samples.AsParallel().Count(x => x.Style == FontStyleFlags.None));
+            counts.Add(chkBold, samples.AsParallel().Count(x => x.Style == FontStyleFlags.Bold));
+            counts.Add(chkItalic, samples.AsParallel().Count(x => x.Style == FontStyleFlags.Italic));
+            counts.Add(chkBoldItalic, samples.AsParallel().Count(x => x.Style == FontStyleFlags.BoldItalic));
         }
 
         private void UpdateFilterCounts()
@@ -2859,6 +2849,8 @@ namespace ELLARIO.Fonty
 
         public void Save()
         {
+            // The bag's fonts are the list's samples: Remove and Clear change only the samples.
+            if (_lastFontBag != null) _lastFontBag.Fonts = _samples.All.Select(s => new FontBagFont(s)).ToList();
             SaveAs(_lastFontBag);
         }
 

@@ -16,6 +16,8 @@ namespace ELLARIO.Fonty
         private readonly int _maxItems = 10;
         private readonly ToolStripDropDown _dropDown;
         private readonly List<ToolStripItem> _menuItems = new List<ToolStripItem>();
+        // The recent items, kept apart from Items, which the owner may fill with other choices.
+        private List<string> _recent = new List<string>();
 
         public event EventHandler ItemClicked;
         public event EventHandler ItemsChanged;
@@ -41,13 +43,13 @@ namespace ELLARIO.Fonty
         public void Add(string item)
         {
             if (string.IsNullOrEmpty(item)) return;
-            SetItems(new[] { item }.Concat(Items.Cast<string>().Where(i => !string.Equals(i, item, StringComparison.OrdinalIgnoreCase))).ToList());
+            SetItems(new[] { item }.Concat(_recent.Where(i => !string.Equals(i, item, StringComparison.OrdinalIgnoreCase))).ToList());
             ItemsChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public string Serialize()
         {
-            return string.Join(Separator.ToString(), Items.Cast<string>());
+            return string.Join(Separator.ToString(), _recent);
         }
 
         public void Deserialize(string items)
@@ -73,8 +75,9 @@ namespace ELLARIO.Fonty
         private void SetItems(IEnumerable<string> items)
         {
             string text = Text;
+            _recent = items.Take(_maxItems).ToList();
             Items.Clear();
-            Items.AddRange(items.Take(_maxItems).Cast<object>().ToArray());
+            Items.AddRange(_recent.ToArray());
             Text = text;
 
             if (_dropDown == null) return;

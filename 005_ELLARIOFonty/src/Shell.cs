@@ -168,8 +168,8 @@ namespace ELLARIO.Fonty
 				// Comparisons are case-insensitive, but the argument is stored with its original
 				// casing.
 				if (filename == Application.StartupPath.ToLower()) continue;
-				if (!File.Exists(filename)) continue;
-				if (Path.GetExtension(filename) == ".fontbag") Files.Add(arg);
+				if (!File.Exists(arg)) continue;
+				if (Path.GetExtension(filename) == ".fontbag") Files.Add(Path.GetFullPath(arg));
 			}
 		}
 
