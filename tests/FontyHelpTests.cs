@@ -74,16 +74,24 @@ namespace ELLARIO.Tests
 		}
 
 		[Fact]
-		public void SnapshotFileHoldsTheInstalledFonts()
+		public void SystemSnapshotKeepsTheFontFilesAndRestoresThem()
 		{
-			var file = new FileInfo(Path.Combine(Run.NewFolder(), "snapshot.fontbag"));
-			// As the Save system snapshot command writes it.
-			var saved = new FontBag();
-			saved.Fonts.AddRange(InstalledFonts.Get().Fonts);
-			saved.Save(file, file.Directory, null, 0);
-			FontBag snapshot = FontBag.Open(file.FullName);
-			Assert.Contains(snapshot.Fonts, f => f.FamilyName == "DejaVu Sans");
-			Assert.Equal(InstalledFonts.Get().Fonts.Count, snapshot.Fonts.Count);
+			string fonts = Environment.GetFolderPath(Environment.SpecialFolder.Fonts), font = Path.Combine(fonts, "DejaVuSans-Bold.ttf");
+			string snapshot = Path.Combine(Run.NewFolder(), "snapshot.fontbag");
+			Directory.CreateDirectory(fonts);
+			File.Copy(FontyCommonTests.Fonts + "DejaVuSans-Bold.ttf", font, true);
+			Action<string, string> menu = (handler, button) =>
+			{
+				FontyApp.Shell.BeginInvoke(new Action(() => FontyApp.Call(FontyApp.Shell, handler, null, EventArgs.Empty)));
+				// The file name box is the empty one (Mono's file dialog names no control).
+				FontyApp.Answer(button, form => FontyApp.Find<ComboBox>(form).First(c => c.Text == "").Text = snapshot);
+			};
+			menu("mnuTools_SaveSnapshot_Click", "Save");
+			FontyApp.Until(() => File.Exists(snapshot));
+			File.Delete(font);
+			menu("mnu_ToolsRestoreSnapshot_Click", "Open");
+			FontyApp.Until(() => File.Exists(font));
+			Assert.Contains("\"DejaVu Sans Bold (TrueType)\"", InstallerTests.RegisteredFonts);
 		}
 	
 

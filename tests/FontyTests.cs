@@ -30,7 +30,7 @@ namespace ELLARIO.Tests
 			FontSampleCollection samples = FontyApp.Samples(FontyApp.Shell.Mgr);
 			Assert.Contains(samples, s => s.Format == "Installed");
 
-			FontSample fromFile = FontyApp.Do(() => samples.Single(s => s.FileName != null));
+			FontSample fromFile = FontyApp.Do(() => samples.Single(s => s.FileName == Path.Combine(FontsFolder, "DejaVuSerif-Bold.ttf")));
 			Assert.Equal("DejaVu Serif Bold", fromFile.DisplayName);
 			Assert.Equal(FontStatus.Installed, fromFile.Status);
 			FontyApp.Until(() => fromFile.Image != null);

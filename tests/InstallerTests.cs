@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace ELLARIO.Tests
@@ -11,7 +12,7 @@ namespace ELLARIO.Tests
 
 		string Fonts { get { return Path.Combine(_home, ".fonts"); } }
 
-		static string RegisteredFonts
+		internal static string RegisteredFonts
 		{
 			get
 			{
@@ -28,6 +29,15 @@ namespace ELLARIO.Tests
 			File.WriteAllText(bag, "<?xml version=\"1.0\" encoding=\"utf-8\"?><FontBag><PointSize>0</PointSize><Fonts>" +
 				"<Font FileName=\"" + copy + "\" Index=\"0\" FamilyName=\"DejaVu Serif\" Style=\"" + style + "\" /></Fonts></FontBag>");
 			return bag;
+		}
+
+		/// <summary>The font files of this home that fontconfig, as the session's programs use it, lists.</summary>
+		string Available()
+		{
+			var si = new System.Diagnostics.ProcessStartInfo("fc-list", ": file") { UseShellExecute = false, RedirectStandardOutput = true };
+			si.EnvironmentVariables["HOME"] = _home;
+			using (var fcList = System.Diagnostics.Process.Start(si))
+				return string.Join("\n", fcList.StandardOutput.ReadToEnd().Split('\n').Where(line => line.StartsWith(_home)));
 		}
 
 		int Installer(string command, string bag)
@@ -59,7 +69,9 @@ namespace ELLARIO.Tests
 			string bag = Bag(FontyCommonTests.Fonts + "DejaVuSerif.ttf");
 
 			Assert.Equal(0, Installer("-activate", bag));
+			Assert.Contains("DejaVuSerif.ttf", Available());
 			Assert.Equal(0, Installer("-deactivate", bag));
+			Assert.Equal("", Available());
 			Assert.False(Directory.Exists(Fonts));
 		}
 
@@ -73,8 +85,11 @@ namespace ELLARIO.Tests
 			File.WriteAllText(Path.Combine(_folder, "broken.fontbag"), "<FontBag><Fonts>");
 			Assert.Equal(2, Installer("-install", Path.Combine(_folder, "broken.fontbag")));
 
+			// A file that is no font is left neither in the fonts folder nor in the registry.
 			File.WriteAllText(Path.Combine(_folder, "DejaVuSerif.ttf"), "no font");
-			Assert.Equal(3, Installer("-activate", bag));
+			Assert.Equal(3, Installer("-install", bag));
+			Assert.False(File.Exists(Path.Combine(Fonts, "DejaVuSerif.ttf")));
+			Assert.DoesNotContain(">DejaVuSerif.ttf<", RegisteredFonts);
 		}
 	}
 }

@@ -723,16 +723,32 @@ namespace ELLARIO.Fonty
 		}
 
 		/// <summary>
-		/// Writes the installed fonts to a .fontbag file the user names.
+		/// Writes the font files of the system fonts folder to a .fontbag file the user names, each
+		/// copied next to the bag file, so that a restore has them.
 		/// </summary>
 		private void mnuTools_SaveSnapshot_Click(object sender, EventArgs e)
 		{
 			var dialog = new SaveFileDialog { Filter = "FontBag Files (*.fontbag)|*.fontbag", DefaultExt = ".fontbag", Title = "Save system snapshot" };
 			if (dialog.ShowDialog() != DialogResult.OK) return;
 			var file = new FileInfo(dialog.FileName);
-			// Written as a plain FontBag, which is what a .fontbag file holds.
-			var snapshot = new FontBag();
-			snapshot.Fonts.AddRange(InstalledFonts.Get().Fonts);
+			var snapshot = new FontBag { FontFileHandling = FontFileHandling.Copy };
+			var fonts = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.Fonts));
+			foreach (FileInfo fontFile in fonts.Exists ? fonts.GetFiles() : new FileInfo[0])
+			{
+				if (!FontFile.FontFileExtensions.Contains(fontFile.Extension)) continue;
+				try
+				{
+					// Family and style are read from the font, as the font list reads them.
+					using (Face face = FontLibrary.NewFace(fontFile.FullName, 0))
+						snapshot.Add(new FontSample(face, fontFile));
+				}
+				catch (FreeTypeException)
+				{
+					continue;
+				}
+				File.Copy(fontFile.FullName, Path.Combine(file.DirectoryName, fontFile.Name), true);
+				snapshot.Fonts.Last().FileName = fontFile.Name;
+			}
 			snapshot.Save(file, file.Directory, null, 0);
 		}
 

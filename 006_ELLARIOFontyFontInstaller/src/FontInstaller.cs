@@ -126,10 +126,10 @@ namespace ELLARIO.Fonty.FontInstaller
         private void Run(FontBagFont font)
         {
             string fontsFolder = Environment.GetFolderPath(Environment.SpecialFolder.Fonts);
+            if (font.FileName == null) throw new FileNotFoundException("The font has no file");
+            // A bag names its fonts relative to its own folder, as Fonty reads it.
+            font.SetAbsoluteFrom(new FileInfo(_bagPath).Directory, font.FileName);
             string file = font.FileName;
-            // A font with no file (an installed family, as in a system snapshot) is looked up by name.
-            if (file == null && (_command == Command.Uninstall || _command == Command.Install)) file = FindInstalledFile(font.FamilyName, fontsFolder);
-            if (file == null) throw new FileNotFoundException("The font has no file");
 
             string installed = Path.Combine(fontsFolder, Path.GetFileName(file));
             switch (_command)
@@ -137,9 +137,14 @@ namespace ELLARIO.Fonty.FontInstaller
                 case Command.Install:
                     Directory.CreateDirectory(fontsFolder);
                     if (!File.Exists(installed)) File.Copy(file, installed);
+                    if (AddFontResource(installed) == 0)
+                    {
+                        // A file that is no font is not left in the fonts folder.
+                        File.Delete(installed);
+                        throw new InvalidDataException("{0} is not a font".T(installed));
+                    }
                     using (RegistryKey key = Registry.LocalMachine.CreateSubKey(FONTS_KEY))
                         key.SetValue(GetRegistryName(font), Path.GetFileName(installed));
-                    if (AddFontResource(installed) == 0) throw new InvalidDataException("{0} is not a font".T(installed));
                     break;
 
                 case Command.Uninstall:
@@ -173,16 +178,6 @@ namespace ELLARIO.Fonty.FontInstaller
             string type = Path.GetExtension(font.FileName).ToLowerInvariant() == ".otf" ? "OpenType" : "TrueType";
             string style = font.Style == FontStyleFlags.None ? "" : " " + font.Style;
             return "{0}{1} ({2})".T(font.FamilyName, style, type);
-        }
-
-        private static string FindInstalledFile(string familyName, string fontsFolder)
-        {
-            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(FONTS_KEY))
-            {
-                if (key == null) return null;
-                string name = key.GetValueNames().FirstOrDefault(n => n.StartsWith(familyName + " ") || n.StartsWith(familyName + "("));
-                return name == null ? null : Path.Combine(fontsFolder, (string)key.GetValue(name));
-            }
         }
     }
 }

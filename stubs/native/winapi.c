@@ -60,10 +60,10 @@ int PathRelativePathTo(char *pszPath, const char *pszFrom, int dwAttrFrom, const
 
 #include <stdio.h>
 #include <stdlib.h>
-
-/* The font files added in this process, as Windows keeps them for the session. */
-static char *added[256];
-static int added_count;
+#include <limits.h>
+#include <unistd.h>
+#include <sys/stat.h>
+#include <dlfcn.h>
 
 /* A TrueType or OpenType file or collection, by its first four bytes. */
 static int is_font_file(const char *path)
@@ -79,31 +79,79 @@ static int is_font_file(const char *path)
     return ok;
 }
 
-/* gdi32 AddFontResource: makes a font file available; returns the number of fonts added (0 on failure). */
-int AddFontResource(const char *path)
+/*
+ * The link that makes a font file available to the session's programs: the file's name in the
+ * user's fontconfig font folder, $XDG_DATA_HOME/fonts (~/.local/share/fonts). The folder is made
+ * when asked.
+ */
+static void font_link(const char *path, char *link, int make_folder)
 {
-    int i;
-    if (!path || !is_font_file(path)) return 0;
-    for (i = 0; i < added_count; i++)
-        if (strcmp(added[i], path) == 0) return 1;
-    if (added_count == 256) return 0;
-    added[added_count++] = strdup(path);
-    return 1;
+    const char *data = getenv("XDG_DATA_HOME"), *name = strrchr(path, '/');
+    char *p;
+    if (data && *data) snprintf(link, PATH_MAX, "%s/fonts/", data);
+    else snprintf(link, PATH_MAX, "%s/.local/share/fonts/", getenv("HOME") ? getenv("HOME") : "");
+    for (p = link + 1; make_folder && *p; p++)
+        if (*p == '/') { *p = 0; mkdir(link, 0755); *p = '/'; }
+    strncat(link, name ? name + 1 : path, PATH_MAX - strlen(link) - 1);
 }
 
-/* gdi32 RemoveFontResource: nonzero when the file had been added. */
+/* True when the file lies in (or below) one of fontconfig's font folders: it is available already. */
+static int in_font_folder(const char *path)
+{
+    void *fc = dlopen("libfontconfig.so.1", RTLD_NOW);
+    void *(*loadConfig)(void), *(*fontDirs)(void *);
+    char *(*next)(void *);
+    void (*listDone)(void *), (*configDestroy)(void *);
+    void *config, *dirs;
+    char *dir, real[PATH_MAX];
+    int found = 0;
+    if (!fc) return 0;
+    loadConfig = (void *(*)(void))dlsym(fc, "FcInitLoadConfig");
+    fontDirs = (void *(*)(void *))dlsym(fc, "FcConfigGetFontDirs");
+    next = (char *(*)(void *))dlsym(fc, "FcStrListNext");
+    listDone = (void (*)(void *))dlsym(fc, "FcStrListDone");
+    configDestroy = (void (*)(void *))dlsym(fc, "FcConfigDestroy");
+    if (!loadConfig || !fontDirs || !next || !listDone || !configDestroy || !(config = loadConfig())) return 0;
+    dirs = fontDirs(config);
+    while (dirs && !found && (dir = next(dirs))) {
+        size_t n;
+        if (!realpath(dir, real)) continue;
+        n = strlen(real);
+        found = strncmp(path, real, n) == 0 && path[n] == '/';
+    }
+    if (dirs) listDone(dirs);
+    configDestroy(config);
+    return found;
+}
+
+/*
+ * gdi32 AddFontResource: makes a font file available to the session's programs, as fontconfig
+ * does, through a link in the user's font folder (a file in a font folder needs none). Returns the
+ * number of fonts added (0 on failure).
+ */
+int AddFontResource(const char *path)
+{
+    char full[PATH_MAX], link[PATH_MAX], target[PATH_MAX];
+    if (!path || !is_font_file(path) || !realpath(path, full)) return 0;
+    if (in_font_folder(full)) return 1;
+    font_link(full, link, 1);
+    /* An older link of that name gives way; a file of that name stays. */
+    if (readlink(link, target, sizeof target) >= 0) unlink(link);
+    return symlink(full, link) == 0;
+}
+
+/* gdi32 RemoveFontResource: removes the file's link; nonzero when there was one. */
 int RemoveFontResource(const char *path)
 {
-    int i;
+    char full[PATH_MAX], link[PATH_MAX], target[PATH_MAX];
+    ssize_t n;
     if (!path) return 0;
-    for (i = 0; i < added_count; i++) {
-        if (strcmp(added[i], path) == 0) {
-            free(added[i]);
-            added[i] = added[--added_count];
-            return 1;
-        }
-    }
-    return 0;
+    if (!realpath(path, full)) strncpy(full, path, PATH_MAX - 1), full[PATH_MAX - 1] = 0;
+    font_link(full, link, 0);
+    n = readlink(link, target, sizeof target - 1);
+    if (n < 0) return 0;
+    target[n] = 0;
+    return strcmp(target, full) == 0 && unlink(link) == 0;
 }
 
 /* ---- user32: messages ---- */
@@ -146,8 +194,6 @@ int RegisterApplicationRestart(const void *commandLine, int flags)
 
 /* ---- gdi32: the installed font families, from fontconfig ---- */
 
-#include <dlfcn.h>
-
 #pragma pack(push, 1)
 typedef struct {
     int lfHeight, lfWidth, lfEscapement, lfOrientation, lfWeight;
@@ -177,6 +223,8 @@ typedef int (*EnumFontExProc)(ENUMLOGFONTEXA *elfe, void *ntme, int fontType, in
 int EnumFontFamiliesEx(void *hdc, LOGFONTA *logfont, EnumFontExProc proc, int lParam, unsigned int flags)
 {
     void *fc = dlopen("libfontconfig.so.1", RTLD_NOW);
+    void *(*loadConfigAndFonts)(void), *config;
+    void (*configDestroy)(void *);
     void *(*patternCreate)(void);
     void *(*objectSetBuild)(const char *, ...);
     FcFontSet *(*fontList)(void *, void *, void *);
@@ -196,11 +244,15 @@ int EnumFontFamiliesEx(void *hdc, LOGFONTA *logfont, EnumFontExProc proc, int lP
     getString = (int (*)(void *, const char *, int, char **))dlsym(fc, "FcPatternGetString");
     getInteger = (int (*)(void *, const char *, int, int *))dlsym(fc, "FcPatternGetInteger");
     fontSetDestroy = (void (*)(FcFontSet *))dlsym(fc, "FcFontSetDestroy");
-    if (!patternCreate || !objectSetBuild || !fontList || !getString || !getInteger || !fontSetDestroy) return 0;
+    loadConfigAndFonts = (void *(*)(void))dlsym(fc, "FcInitLoadConfigAndFonts");
+    configDestroy = (void (*)(void *))dlsym(fc, "FcConfigDestroy");
+    if (!patternCreate || !objectSetBuild || !fontList || !getString || !getInteger || !fontSetDestroy
+        || !loadConfigAndFonts || !configDestroy || !(config = loadConfigAndFonts())) return 0;
 
+    /* A configuration read now: it lists the fonts made available since the program started. */
     pattern = patternCreate();
     objects = objectSetBuild("family", "style", "weight", "slant", (char *)0);
-    set = fontList(0, pattern, objects);
+    set = fontList(config, pattern, objects);
     for (i = 0; set && i < set->nfont; i++) {
         ENUMLOGFONTEXA elfe;
         char *family = 0, *style = 0;
@@ -222,6 +274,7 @@ int EnumFontFamiliesEx(void *hdc, LOGFONTA *logfont, EnumFontExProc proc, int lP
         if (!result) break;
     }
     if (set) fontSetDestroy(set);
+    configDestroy(config);
     return result;
 }
 
