@@ -59,11 +59,11 @@ namespace ELLARIO.Tests
 				var updater = FontyApp.Do(() => new NauUpdater());
 				UpdateManager.Instance.UpdateSource = new SimpleWebSource("http://localhost:" + port + "/feed.xml");
 				FontyApp.Shell.BeginInvoke(new Action(() => updater.DoCheck(true)));
-				FontyApp.Answer("OK", form => Assert.Contains("Your software is up to date", string.Join(" ", FontyApp.Find<Label>(form).Select(l => l.Text))));
+				FontyApp.Answer("OK", form => Assert.Contains("Your software is up to date", string.Join(" ", FontyApp.Find<Control>(form).Select(c => c.Text))));
 
 				feed = "<Feed><Tasks><FileUpdateTask localPath=\"update-test.txt\" updateTo=\"files/update-test.txt\"><Description>A new help file</Description></FileUpdateTask></Tasks></Feed>";
 				FontyApp.Shell.BeginInvoke(new Action(() => updater.DoCheck(true)));
-				FontyApp.Answer("Start updating", form => Assert.Contains("A new help file", string.Join(" ", FontyApp.Find<Label>(form).Select(l => l.Text))));
+				FontyApp.Answer("Start updating", form => Assert.Contains("A new help file", string.Join(" ", FontyApp.Find<Control>(form).Select(c => c.Text))));
 				FontyApp.Answer("I'm not ready yet");
 				Assert.Equal("new file", File.ReadAllText(Path.Combine(UpdateManager.Instance.Config.TempFolder, "update-test.txt")));
 			}
@@ -94,6 +94,23 @@ namespace ELLARIO.Tests
 			Assert.Contains("\"DejaVu Sans Bold (TrueType)\"", InstallerTests.RegisteredFonts);
 		}
 	
+
+		[Fact]
+		public void MessageDetailsStandUnderTheTitleInsideTheDialog()
+		{
+			string details = string.Join(Environment.NewLine, Enumerable.Range(1, 60).Select(i => "Font " + i + " could not be installed"));
+			System.Drawing.Rectangle client = default(System.Drawing.Rectangle), title = client, shown = client;
+			FontyApp.Shell.BeginInvoke(new Action(() => Dialog.ShowError("Not all fonts could be processed", details)));
+			FontyApp.Answer("OK", form =>
+			{
+				client = form.RectangleToScreen(form.ClientRectangle);
+				title = FontyApp.Find<Label>(form).Single().RectangleToScreen(FontyApp.Find<Label>(form).Single().ClientRectangle);
+				TextBox box = FontyApp.Find<TextBox>(form).Single(t => t.Text == details);
+				shown = box.RectangleToScreen(box.ClientRectangle);
+			});
+			Assert.True(client.Contains(shown) && shown.Top >= title.Bottom, client + " " + title + " " + shown);
+			Assert.True(client.Height < Screen.PrimaryScreen.Bounds.Height);
+		}
 
 		[Fact]
 		public void LogIsShownAndComposedAsAnEmailToTheDeveloper()

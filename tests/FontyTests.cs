@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using ELLARIO.Fonty;
+using WeifenLuo.WinFormsUI.Docking;
 using Xunit;
 
 namespace ELLARIO.Tests
@@ -228,6 +229,9 @@ namespace ELLARIO.Tests
 
 			FontyApp.Do(() => FontyApp.Get<ToolStripMenuItem>(FontyApp.Shell, "mnuWindows_Log").Checked = true);
 			Assert.Contains("Loaded 1 font face", FontyApp.Do(() => FontyApp.Find<TextBox>(Shell.Log).Single().Text));
+			// Docked at the side and at the bottom, the details and the log are what the dock panel shows there.
+			foreach (DockContent docked in new DockContent[] { FontyApp.Shell.Details, Shell.Log })
+				Assert.Same(docked.Pane.Parent, FontyApp.Do(() => FontyApp.Shell.MainDockPanel.GetChildAtPoint(FontyApp.Shell.MainDockPanel.PointToClient(docked.PointToScreen(new System.Drawing.Point(docked.Width / 2, docked.Height / 2))))));
 
 			// A character the font lacks is a render error, shown as a stack trace window.
 			FontSample sample = FontyApp.Do(() => FontyApp.Samples(FontyApp.Shell.Mgr).Single());

@@ -58,10 +58,15 @@ namespace ELLARIO.Fonty
 
                 var layout = new TableLayoutPanel { AutoSize = true, ColumnCount = 2, Dock = DockStyle.Fill };
                 layout.Controls.Add(new PictureBox { Image = icon.ToBitmap(), SizeMode = PictureBoxSizeMode.AutoSize }, 0, 0);
-                var text = new FlowLayoutPanel { AutoSize = true, FlowDirection = FlowDirection.TopDown };
+                var text = new FlowLayoutPanel { AutoSize = true, FlowDirection = FlowDirection.TopDown, WrapContents = false };
                 text.Controls.Add(new Label { Text = title, AutoSize = true, MaximumSize = new Size(480, 0), Font = new Font(form.Font.FontFamily, form.Font.Size * 1.2f, FontStyle.Bold) });
+                // The details stand under the title, wrapped to its width; a long text scrolls.
                 if (!string.IsNullOrEmpty(details))
-                    text.Controls.Add(new Label { Text = details, AutoSize = true, MaximumSize = new Size(480, 0) });
+                {
+                    int height = TextRenderer.MeasureText(details, form.Font, new Size(460, 0), TextFormatFlags.WordBreak).Height + 8;
+                    text.Controls.Add(new TextBox { Text = details, Multiline = true, ReadOnly = true, TabStop = false, BorderStyle = BorderStyle.None, BackColor = form.BackColor,
+                        ScrollBars = height > 300 ? ScrollBars.Vertical : ScrollBars.None, Size = new Size(480, Math.Min(height, 300)) });
+                }
                 layout.Controls.Add(text, 1, 0);
 
                 var row = new FlowLayoutPanel { AutoSize = true, FlowDirection = FlowDirection.RightToLeft, Dock = DockStyle.Fill };

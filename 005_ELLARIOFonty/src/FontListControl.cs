@@ -143,6 +143,10 @@ namespace ELLARIO.Fonty
         public FontListControl()
         {
             InitializeComponent();
+            // Mono mend: a SplitContainer keeps the SplitterDistance it worked out while it was too
+            // small (a pane not yet laid out), with the font grid above its top edge; the collapsed
+            // filter panel takes the Hide button's height again when the size changes.
+            splitContainer1.SizeChanged += (sender, e) => { if (btnHide.Tag is bool shown && !shown) splitContainer1.SplitterDistance = btnHide.Height; };
 
             lblStatus.Text = "";
             statusStrip1.Visible = false;

@@ -1,7 +1,7 @@
 // Stand-in for the VS2012 light theme of DockPanelSuite (not served for 3.1.1) and for the older
 // ThemeBase.Apply(DockPanel). It takes the library's own internal default theme and replaces its
 // pane strip, caption and auto-hide strip, which draw nothing, with plain ones that draw each
-// tab's text and let the user pick it.
+// tab's text and let the user pick it, and its auto-hide window, which lays out nothing.
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
@@ -24,13 +24,35 @@ namespace WeifenLuo.WinFormsUI.Docking
 			Extender.DockPaneStripFactory = new Factory();
 			Extender.DockPaneCaptionFactory = new Factory();
 			Extender.AutoHideStripFactory = new Factory();
+			Extender.AutoHideWindowFactory = new Factory();
 		}
 
-		class Factory : DockPanelExtender.IDockPaneStripFactory, DockPanelExtender.IDockPaneCaptionFactory, DockPanelExtender.IAutoHideStripFactory
+		class Factory : DockPanelExtender.IDockPaneStripFactory, DockPanelExtender.IDockPaneCaptionFactory, DockPanelExtender.IAutoHideStripFactory,
+			DockPanelExtender.IAutoHideWindowFactory
 		{
 			public DockPaneStripBase CreateDockPaneStrip(DockPane pane) { return new PaneStrip(pane); }
 			public DockPaneCaptionBase CreateDockPaneCaption(DockPane pane) { return new PaneCaption(pane); }
 			public AutoHideStripBase CreateAutoHideStrip(DockPanel panel) { return new AutoHideStrip(panel); }
+			public DockPanel.AutoHideWindowControl CreateAutoHideWindow(DockPanel panel) { return new AutoHideWindow(panel); }
+		}
+
+		/// <summary>
+		/// The window an auto-hidden content slides out in (the library's default lays out nothing):
+		/// the splitter on its inner edge, the active pane beside it, the others out of sight.
+		/// </summary>
+		class AutoHideWindow : DockPanel.AutoHideWindowControl
+		{
+			public AutoHideWindow(DockPanel panel) : base(panel) { }
+
+			protected override void OnLayout(LayoutEventArgs levent)
+			{
+				m_splitter.Dock = DockState == DockState.DockLeftAutoHide ? DockStyle.Right : DockState == DockState.DockRightAutoHide ? DockStyle.Left
+					: DockState == DockState.DockTopAutoHide ? DockStyle.Bottom : DockStyle.Top;
+				Rectangle shown = DisplayingRectangle;
+				foreach (DockPane pane in Controls.OfType<DockPane>())
+					pane.Bounds = pane == ActivePane ? shown : new Rectangle(-shown.Width, shown.Y, shown.Width, shown.Height);
+				base.OnLayout(levent);
+			}
 		}
 
 		static int TextHeight { get { return SystemFonts.MenuFont.Height + 8; } }
@@ -44,6 +66,8 @@ namespace WeifenLuo.WinFormsUI.Docking
 			}
 
 			protected override int MeasureHeight() { return TextHeight; }
+
+			protected override void OnRefreshChanges() { Invalidate(); }
 
 			protected override void EnsureTabVisible(IDockContent content) { }
 
@@ -106,6 +130,8 @@ namespace WeifenLuo.WinFormsUI.Docking
 
 			protected override int MeasureHeight() { return TextHeight; }
 
+			protected override void OnRefreshChanges() { Invalidate(); }
+
 			protected override void OnPaint(PaintEventArgs e)
 			{
 				e.Graphics.Clear(DockPane.IsActivated ? SystemColors.ActiveCaption : SystemColors.InactiveCaption);
@@ -124,6 +150,19 @@ namespace WeifenLuo.WinFormsUI.Docking
 			}
 
 			protected override int MeasureHeight() { return TextHeight; }
+
+			protected override void OnRefreshChanges() { Invalidate(); }
+
+			/// <summary>
+			/// The strip covers the whole panel, its middle left out by its Region, which Mono does
+			/// not apply to a child window: it stays below the panel's other windows.
+			/// </summary>
+			protected override void OnParentChanged(EventArgs e)
+			{
+				base.OnParentChanged(e);
+				SendToBack();
+				if (Parent != null) Parent.ControlAdded += (sender, args) => SendToBack();
+			}
 
 			private PaneCollection Panes(DockState state)
 			{
