@@ -43,6 +43,16 @@ namespace ELLARIO.Tests
 			Thread.Sleep(200);
 			Assert.Equal(new[] { "My Meeting", "1800000000", @"C:\Windows\Media\Windows Notify.wav" }, File.ReadAllLines(recorded));
 			Assert.Contains("My Meeting", File.ReadAllText(Path.Combine(Run.BinPath, "WLCalendarReminder.log")));
+
+			// A log that cannot be written (here a folder stands in its place) still starts it.
+			var unwritable = Run.NewFolder();
+			File.Copy(launcher, Path.Combine(unwritable, "WLCalendarReminder.exe"));
+			Directory.CreateDirectory(Path.Combine(unwritable, "WLCalendarReminder.log"));
+			File.Delete(recorded);
+			Assert.Equal(0, Run.Program(Path.Combine(unwritable, "WLCalendarReminder.exe"), "Later 1800000000"));
+			for (int i = 0; i < 600 && !File.Exists(recorded); i++) Thread.Sleep(100);
+			Thread.Sleep(200);
+			Assert.Equal(new[] { "Later", "1800000000" }, File.ReadAllLines(recorded));
 			Registry.LocalMachine.DeleteSubKeyTree(@"Software\Microsoft\Windows\CurrentVersion\Uninstall\ELLARIO Reminder");
 		}
 	}

@@ -38,11 +38,17 @@ namespace ELLARIO.WLCalendarReminder
 			sb.AppendFormat("{0,-25}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff"));
 			sb.Append(string.Format(formatMsg, args));
 
-			using(StreamWriter sw = File.AppendText(Get().Filename))
+			try
 			{
-				sw.WriteLine(sb.ToString());
-				sw.Flush();
+				using(StreamWriter sw = File.AppendText(Get().Filename))
+				{
+					sw.WriteLine(sb.ToString());
+					sw.Flush();
+				}
 			}
+			// A log that cannot be written must not keep the reminder from starting.
+			catch (IOException) { }
+			catch (UnauthorizedAccessException) { }
 		}
 
 		public static void LogParams(string msg, params object[] args)
