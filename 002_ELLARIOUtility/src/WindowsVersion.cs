@@ -163,9 +163,8 @@ public static class WindowsVersion
                     ret = WindowsVersions.Windows95;
                     break;
                 case 10:
-                    // Revision is an int, so its string never equals "2222A" and this branch never
-                    // picks 98SE.
-                    if (vs.Revision.ToString() == "2222A")
+                    // 98SE is build 2222 ("2222A").
+                    if (vs.Build == 2222)
                     {
                         ret = WindowsVersions.Windows98SE;
                     }
@@ -226,7 +225,14 @@ public static class WindowsVersion
                     if (!_checkingKernel)
                     {
                         _checkingKernel = true;
-                        ret = CheckKernel32();
+                        try
+                        {
+                            ret = CheckKernel32();
+                        }
+                        finally
+                        {
+                            _checkingKernel = false;
+                        }
                     }
                     else
                     {

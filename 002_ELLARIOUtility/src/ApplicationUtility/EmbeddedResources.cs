@@ -69,8 +69,7 @@ namespace ELLARIO.Utility.ApplicationUtility
                 stream = assy.GetManifestResourceStream(resourceName);
             }
             catch (System.Exception) {}//Catching the exception because its perfectly plausible that we might not find a resource by this name
-            // This loop only runs after a miss and changes nothing, so null is still returned when
-            // the exact name is not found.
+            // After a miss, a resource whose name differs only in letter case is taken.
             if (stream == null)
             {
                 foreach (string s in GetListOfEmbeddedResources())
@@ -81,6 +80,7 @@ namespace ELLARIO.Utility.ApplicationUtility
                     }
                     if (s.ToUpper() == resourceName.ToUpper())
                     {
+                        stream = assy.GetManifestResourceStream(s);
                         break;
                     }
                 }

@@ -35,6 +35,7 @@ namespace ELLARIO.Utility.ApplicationUtility
 				// stays in place.
 				var registryKey = Registry.CurrentUser.OpenSubKey("Software\\Classes\\" + ext, true);
 				if (registryKey != null) registryKey.SetValue("", "", RegistryValueKind.String);
+				registryKey?.Close();
 				// Deletes the whole ProgID tree, and throws if it is missing, which gives false
 				// even when the extension was already cleared.
 				Registry.CurrentUser.DeleteSubKeyTree("Software\\Classes\\" + progID);
@@ -68,12 +69,14 @@ namespace ELLARIO.Utility.ApplicationUtility
 				var registryKey = Registry.CurrentUser.OpenSubKey(name, true);
 				if (registryKey == null) registryKey = Registry.CurrentUser.CreateSubKey(name);
 				registryKey.SetValue("", progID, RegistryValueKind.String);
+				registryKey.Close();
 				string text = "Software\\Classes\\" + progID;
 				registryKey = Registry.CurrentUser.OpenSubKey(text + "\\shell\\open\\command", true);
 				if (registryKey == null) registryKey = Registry.CurrentUser.CreateSubKey(text + "\\shell\\open\\command");
 				// Quotes both the executable and %1 so that paths with spaces come through as one
 				// argument each.
 				registryKey.SetValue("", "\"" + ApplicationInfo.ExecutablePath + "\" \"%1\" ", RegistryValueKind.String);
+				registryKey.Close();
 				registryKey = Registry.CurrentUser.OpenSubKey(text + "\\DefaultIcon", true);
 				if (registryKey == null) registryKey = Registry.CurrentUser.CreateSubKey(text + "\\DefaultIcon");
 				// An empty index leaves iconPath unquoted. For example, path "a.ico" with index
@@ -81,11 +84,13 @@ namespace ELLARIO.Utility.ApplicationUtility
 				bool flag = Operators.CompareString(iconIndex, string.Empty, false) != 0;
 				if (flag) iconPath = "\"" + iconPath + "\"," + iconIndex;
 				registryKey.SetValue("", iconPath);
+				registryKey.Close();
 				// Opened again because the key was created on the command path above; a null here
 				// would be caught and give false.
 				registryKey = Registry.CurrentUser.OpenSubKey(text, true);
 				registryKey.SetValue("FriendlyTypeName", friendlyName);
 				registryKey.SetValue("PerceivedType", friendlyName);
+				registryKey.Close();
 				result = true;
 			}
 			catch (Exception ex)

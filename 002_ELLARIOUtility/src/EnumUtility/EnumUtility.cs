@@ -102,6 +102,9 @@ namespace ELLARIO.Utility.EnumUtility
                 // throws if the text is neither.
                 name = System.Enum.Parse(value, name).ToString();
                 fi = value.GetField(name);
+                // An undefined number or combined flags name no single member: the text stands.
+                if (fi == null)
+                    return name;
             }
 
             DescriptionAttribute[] attributes =

@@ -11,7 +11,7 @@ namespace ELLARIO.Utility.Extensions
             if (item == null)
                 return true;
             string str = item as string;
-            return str.IsNullOrEmpty();
+            return str != null && str.IsNullOrEmpty();
         }
 
     }

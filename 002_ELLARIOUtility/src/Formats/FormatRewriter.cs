@@ -10,8 +10,9 @@ public class FormatRewriter
     public static string Replace(string input, string find, string replacement)
     {
         // Builds a pattern matching a brace placeholder whose name is find, optionally followed by
-        // ':' or ','. find is inserted unescaped, so regex characters in it act as pattern syntax.
-        var searchRegex = @"(?<pre>.*{)(?<find>name)(?<post>[:,]{0,1}.*}.*)".Replace("name", find);
+        // ':' or ','; lazy, so each placeholder on a line is a match of its own. find is inserted
+        // unescaped, so regex characters in it act as pattern syntax.
+        var searchRegex = @"(?<pre>.*?{)(?<find>name)(?<post>[:,]{0,1}.*?})".Replace("name", find);
 
         _find = find;
         _replace = replacement;

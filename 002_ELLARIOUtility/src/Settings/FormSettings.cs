@@ -32,7 +32,7 @@ namespace ELLARIO.Utility.Settings
             _properties.Add(_location);
         }
 
-        [ConfigurationProperty("name", DefaultValue = "0,0")]
+        [ConfigurationProperty("name", IsRequired = true, IsKey = true)]
         public String Name
         {
             get
@@ -89,8 +89,6 @@ namespace ELLARIO.Utility.Settings
 
         public FormSettingsElementCollection()
         {
-            FormSettingsElement element = (FormSettingsElement)CreateNewElement();
-            Add(element);
         }
 
         #endregion

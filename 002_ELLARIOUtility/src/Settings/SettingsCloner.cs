@@ -26,38 +26,32 @@ public class SettingsCloner
 
         foreach (SettingsPropertyValue val in _settings)
         {
-            // Null values are not copied, so RestoreClone cannot reset a setting whose snapshot
-            // value was null.
-            if (val.PropertyValue is null)
+            if (ignore.Contains(val.Name))
             {
+                continue;
             }
-            else
-            {
-                if (ignore.Contains(val.Name))
-                {
-                    continue;
-                }
-                object newValue = null;
+            object newValue = null;
 
-                // The serialize/deserialize round trip gives an independent copy of reference
-                // values. Every value must be serializable, or BinaryFormatter throws.
-                using (var sm = new MemoryStream())
-                {
-                    var bf = new BinaryFormatter();
-                    bf.Serialize(sm, val.PropertyValue);
-                    sm.Position = 0;
-                    newValue = bf.Deserialize(sm);
-                }
-                var prop = val.Property;
-                var newProp = new SettingsProperty(prop.Name, prop.PropertyType, prop.Provider, prop.IsReadOnly, prop.DefaultValue, prop.SerializeAs, prop.Attributes, prop.ThrowOnErrorDeserializing, prop.ThrowOnErrorSerializing);
-                var spv = new SettingsPropertyValue(newProp);
-                spv.PropertyValue = newValue;
-                spv.IsDirty = false;
-                clone.Add(spv);
-                // The live value is marked clean so that only edits after the snapshot count as
-                // dirty for RestoreClone.
-                _settings[spv.Name].IsDirty = false;
+            // The serialize/deserialize round trip gives an independent copy of reference
+            // values. Every value must be serializable, or BinaryFormatter throws. A null value
+            // stays null, so RestoreClone resets it too.
+            if (!(val.PropertyValue is null))
+            using (var sm = new MemoryStream())
+            {
+                var bf = new BinaryFormatter();
+                bf.Serialize(sm, val.PropertyValue);
+                sm.Position = 0;
+                newValue = bf.Deserialize(sm);
             }
+            var prop = val.Property;
+            var newProp = new SettingsProperty(prop.Name, prop.PropertyType, prop.Provider, prop.IsReadOnly, prop.DefaultValue, prop.SerializeAs, prop.Attributes, prop.ThrowOnErrorDeserializing, prop.ThrowOnErrorSerializing);
+            var spv = new SettingsPropertyValue(newProp);
+            spv.PropertyValue = newValue;
+            spv.IsDirty = false;
+            clone.Add(spv);
+            // The live value is marked clean so that only edits after the snapshot count as
+            // dirty for RestoreClone.
+            _settings[spv.Name].IsDirty = false;
         }
         _clone = clone;
     }

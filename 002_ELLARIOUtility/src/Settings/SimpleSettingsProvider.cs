@@ -193,7 +193,7 @@ namespace ELLARIO.Utility.Settings
 				retValue = new SettingsPropertyValueCollection();
 				
 				if (_userAppSettings == null)
-					_userAppSettings = new SyncNameValueCollection(new NameValueCollection());
+					LoadUserAppSettings();
 				
 				try {
 					enumerator = properties.GetEnumerator();
@@ -456,8 +456,8 @@ namespace ELLARIO.Utility.Settings
 		//Copies keys from the domain defaults collection into our collection
 		private void ResetDefaults()
 		{
-			// Nothing happens when the cache hasn't been loaded yet.
-			if (_userAppSettings != null) {
+			// The cache is loaded first when no value has been read yet.
+			if (GetUserAppSettings() != null) {
 				if (_userAppSettings.Count > 0) {
 					bool dirty = false;
 					string settingValue = null;
@@ -466,14 +466,16 @@ namespace ELLARIO.Utility.Settings
 					
 					for (int localIndex = 0; localIndex < localArray.Length; localIndex++) {
 						string setKey = localArray[localIndex];
-						// Only keys that are in the user cache and also in the application's
-						// appSettings get overwritten. Other user keys keep their values.
+						// Keys in the application's appSettings take that value. Other user keys
+						// are removed, so their defaults apply.
 						settingValue = ConfigurationManager.AppSettings[setKey];
 						
 						if (!(settingValue == null)) {
 							_userAppSettings[setKey] = settingValue;
-							dirty = true;
+						} else {
+							_userAppSettings.Remove(setKey);
 						}
+						dirty = true;
 					}
 					
 					if (dirty)

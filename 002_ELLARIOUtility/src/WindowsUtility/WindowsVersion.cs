@@ -234,10 +234,8 @@ namespace ELLARIO.Utility.WindowsUtility
                 if (minor == 0) // Windows95
                     winVer = WindowsVersions.Windows95;
                 else if (minor == 10) { // Windows 98
-                    revision = v.Revision;
-                    // Revision is an int, so its text is only digits and can never equal a value
-                    // containing a letter. This branch therefore always yields Windows98.
-                    if (revision.ToString() == "2222A") // 98SE
+                    revision = v.Build;
+                    if (revision == 2222) // 98SE (build 2222A)
                         winVer = WindowsVersions.Windows98SE;
                     else
                         winVer = WindowsVersions.Windows98;
