@@ -134,5 +134,52 @@ namespace ELLARIO.Tests
 			Assert.Equal(Path.Combine(fontFolder.FullName, "DejaVuSans.ttf"), opened.Fonts[0].FileName);
 			Assert.Equal(Fonts + "DejaVuSerif.ttf", opened.Fonts[1].FileName);
 		}
+
+		static int LeftmostInk(Bitmap bitmap, int top, int bottom)
+		{
+			for (int x = 0; x < bitmap.Width; x++)
+				for (int y = top; y < bottom; y++)
+					if (bitmap.GetPixel(x, y).GetBrightness() < 0.5f) return x;
+			return -1;
+		}
+
+		[Fact]
+		public void RendererKernsEachTextAnewAndStartsEveryLineAlike()
+		{
+			var margin = new Padding(4, 2, 4, 2);
+			using (Face face = Library.NewFace(Fonts + "DejaVuSans.ttf", 0))
+			{
+				var reused = new FontRenderer(face, 24);
+				reused.RenderString(face, "AV", margin).Dispose();
+				Assert.Equal(new FontRenderer(face, 24).RenderString(face, "AA", margin).Width, reused.RenderString(face, "AA", margin).Width);
+			}
+
+			var lines = (Bitmap)Sample("DejaVuSans.ttf", 24, "I\nI").Image;
+			Assert.Equal(LeftmostInk(lines, 0, lines.Height / 2), LeftmostInk(lines, lines.Height / 2, lines.Height));
+		}
+
+		[Fact]
+		public void NavigationHistoryKeepsEachVisitAndRestoresOnlyValidLists()
+		{
+			var history = new NavigationList();
+			foreach (string page in new[] { "a", "b", "a", "d" })
+				history.AddNew(page);
+			history.GoBack();
+			Assert.Equal("a", history.CurrentItem);
+			history.GoBack();
+			Assert.Equal("b", history.CurrentItem);
+
+			Assert.Null(NavigationList.Deserialize("x|a").CurrentItem);
+			Assert.Null(NavigationList.Deserialize("5|a|b").CurrentItem);
+		}
+
+		[Fact]
+		public void FontBagFontsAreEqualOnlyWithTheSameFields()
+		{
+			var bold = new FontBagFont { FileName = "a.ttc", FamilyName = "A", Style = FontStyleFlags.Bold, Index = 0 };
+			var second = new FontBagFont { FileName = "a.ttc", FamilyName = "A", Style = FontStyleFlags.None, Index = (int)FontStyleFlags.Bold };
+			Assert.NotEqual(bold, second);
+			Assert.Equal(bold, new FontBagFont { FileName = "a.ttc", FamilyName = "A", Style = FontStyleFlags.Bold, Index = 0 });
+		}
 	}
 }

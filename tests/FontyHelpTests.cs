@@ -116,9 +116,15 @@ namespace ELLARIO.Tests
 		public void LogIsShownAndComposedAsAnEmailToTheDeveloper()
 		{
 			Log.Info("A line for the developer");
+			Log.ErrorException("A failure", new InvalidOperationException("with its cause"));
+			Log.DebugData("A count", 5);
+			Log.DebugData("A missing value", null);
 			NLog.LogManager.Flush();
 			FontyApp.Do(() => FontyApp.Call(FontyApp.Shell, "mnuShowDetailedLog_Click", null, EventArgs.Empty));
-			Assert.Contains("A line for the developer", FontyApp.Do(() => FontyApp.Find<RichTextBox>(FontyApp.Shell.DetailedLog).Single().Text));
+			string log = FontyApp.Do(() => FontyApp.Find<RichTextBox>(FontyApp.Shell.DetailedLog).Single().Text);
+			Assert.Contains("A line for the developer", log);
+			Assert.Contains("with its cause", log);
+			Assert.Contains("A count = 5 System.Int32", log);
 
 			DateTime before = DateTime.Now.AddSeconds(-1);
 			FontyApp.Shell.BeginInvoke(new Action(() => FontyApp.Call(FontyApp.Shell, "mnuEmailLogFile_Click", null, EventArgs.Empty)));

@@ -141,6 +141,21 @@ namespace ELLARIO.Tests
 			// Saved, the file holds what the bag shows.
 			FontyApp.Do(() => FontyApp.List(bag).Save());
 			Assert.Equal(new[] { "DejaVu Sans Mono" }, FontBag.Open(bagFile).Fonts.Select(f => f.FamilyName));
+
+			// A file that is no FontBag, and a place that cannot be written, are told and change nothing.
+			string broken = Path.Combine(folder, "broken.fontbag");
+			File.WriteAllText(broken, "<FontBag><Fonts>");
+			FontyApp.Shell.BeginInvoke(new Action(() => bag.OpenFontBag(broken)));
+			FontyApp.Answer("OK", form => Assert.Contains("could not be opened", string.Join(" ", FontyApp.Find<Label>(form).Select(l => l.Text))));
+			FileInfo written = null;
+			bool done = false;
+			var unsaved = new FontBag();
+			unsaved.Add(FontyCommonTests.Sample("DejaVuSans.ttf", 12, null));
+			FontyApp.Shell.BeginInvoke(new Action(() => { written = unsaved.Save(new FileInfo(Path.Combine(folder, "missing", "my.fontbag")), null, null, 24); done = true; }));
+			FontyApp.Answer("OK", form => Assert.Contains("could not be saved", string.Join(" ", FontyApp.Find<Label>(form).Select(l => l.Text))));
+			FontyApp.Until(() => done);
+			Assert.Null(written);
+			Assert.True(unsaved.IsDirty);
 		}
 	
 

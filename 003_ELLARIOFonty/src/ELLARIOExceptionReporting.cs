@@ -148,11 +148,13 @@ namespace ELLARIO.Fonty
           // off when nothing was captured.
           reporter.Config.ScreenshotImage = SCapture.ArrangeImages(screenshots);
           reporter.Config.TakeScreenshot = true;
+          screenshots.ForEach(screenshot => screenshot.Dispose());
         }
       }
       catch { }
       // Display the ExceptionReporter
       DisplayExceptionReporter(reporter, ex, isTerminating);
+      reporter.Config.ScreenshotImage?.Dispose();
 
       // If the exception is not terminating, the user is presented with the
       // option to continue or close, after reviewing or filing the exception report

@@ -163,16 +163,17 @@ namespace ELLARIO.Fonty
                     if (fontBag != null)
                     {
                         fontBag.Filename = filename;
-                        // The size is reset to 24 whatever the file held. Because the setter runs,
-                        // the loaded bag reports IsDirty as true.
-                        fontBag.PointSize = 24;
+                        // The saved size stands; the setters the serializer ran leave no change.
+                        fontBag.IsDirty = false;
                     }
                     reader.Close();
                 }
             }
-            catch (XmlException ex)
+            // The serializer reports a malformed or foreign file as an InvalidOperationException
+            // around the XML error.
+            catch (System.InvalidOperationException ex)
             {
-                Dialog.ShowError("The FontBag could not be saved", ex.InnerException!.Message);
+                Dialog.ShowError("The FontBag could not be opened", ex.InnerException!.Message);
             }
 
             return fontBag;
@@ -180,7 +181,7 @@ namespace ELLARIO.Fonty
 
         /// <summary>
         /// The file name, sample text and point size are stored on the bag first, so they are
-        /// written into the XML. The same FileInfo is returned.
+        /// written into the XML. The same FileInfo is returned, or null when it was not written.
         /// </summary>
         public FileInfo Save(FileInfo file, DirectoryInfo dir, string sampleText, int pointSize)
         {
@@ -201,13 +202,16 @@ namespace ELLARIO.Fonty
                     w.Close();
                 }
             }
-            catch (XmlException ex)
+            // The serializer reports text it cannot write as an InvalidOperationException around
+            // the cause; a path that cannot be written is an IOException or an access error.
+            catch (System.Exception ex) when (ex is System.InvalidOperationException || ex is IOException || ex is System.UnauthorizedAccessException)
             {
-                Dialog.ShowError("The FontBag could not be saved", ex.InnerException!.Message);
+                Dialog.ShowError("The FontBag could not be saved", (ex.InnerException ?? ex).Message);
+                return null;
             }
 
-            // The three setters above marked the bag dirty. The flag is cleared once writing has
-            // been attempted.
+            // The three setters above marked the bag dirty. The flag is cleared once the bag is
+            // written.
             IsDirty = false;
             return file;
         }

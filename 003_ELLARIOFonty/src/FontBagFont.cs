@@ -100,15 +100,17 @@ namespace ELLARIO.Fonty
             FontBagFont fbf = obj as FontBagFont;
             if (fbf == null)
                 return false;
-            // Equality compares only GetHashCode values, so any two entries whose combined hash is
-            // the same count as equal.
-            return GetHashCode() == fbf.GetHashCode();
+            return Equals(fbf);
         }
+        /// <summary>
+        /// Equal when style, index, file and family are; a shared hash alone does not make two
+        /// entries equal.
+        /// </summary>
         public bool Equals(FontBagFont fbf)
         {
             if (fbf == null)
                 return false;
-            return GetHashCode() == fbf.GetHashCode();
+            return Style == fbf.Style && Index == fbf.Index && FileName == fbf.FileName && FamilyName == fbf.FamilyName;
         }
 
         public override int GetHashCode()

@@ -76,8 +76,8 @@ namespace ELLARIO.Fonty
         private float _maxTop = 0;
 
         /// <summary>
-        /// Kerning values are stored by position in the text, not by character pair. A position
-        /// already present returns its stored value, whatever characters now sit there.
+        /// Kerning values are stored by position in the text, not by character pair, so both passes
+        /// over one text share them; each text starts anew.
         /// </summary>
         private List<float> _kernCache = new List<float>();
         /// <summary>
@@ -297,6 +297,8 @@ namespace ELLARIO.Fonty
         /// </summary>
         public Size MeasureString(Face face, string text)
         {
+            // Kerning is cached by position, so another text starts a new cache.
+            this._kernCache.Clear();
             List<float> lineWidths = new List<float>();
             lineWidths.Add(0);
 
@@ -445,6 +447,9 @@ namespace ELLARIO.Fonty
                     break;
             }
 
+            // Kerning is cached by position, so another text starts a new cache.
+            this._kernCache.Clear();
+
             float allHeight = 0;
 
             float maxWidth = 0;
@@ -582,8 +587,10 @@ namespace ELLARIO.Fonty
                 {
                     charDescent = Math.Max(charDescent, total);
                 }
-
-                charDescent = total;
+                else
+                {
+                    charDescent = total;
+                }
 
                 // If at End of Line or End of Text, sum the descent
                 // so we know how much to extending the EOL to
@@ -642,9 +649,10 @@ namespace ELLARIO.Fonty
             int errors = 0;
 
             // Reset for the drawing pass. maxWidth now only marks whether a glyph has been placed
-            // on the current line yet. allHeight starts at the first line's baseline.
+            // on the current line yet. Every line starts at x 0, as the glyph bitmap has no margins.
+            // allHeight starts at the first line's baseline.
             atSOL = true;
-            xDescent = charDescent = kern = maxWidth = 0;
+            xDescent = charDescent = kern = maxWidth = xpos = 0;
             lineHeight = maxAscender + charHeightAbove;
             lineAscender = maxAscender;
             allHeight = maxAscender;
@@ -708,7 +716,7 @@ namespace ELLARIO.Fonty
                             // ascender when a fallback glyph was used, to place the backdrop top.
                             lineAscender = (float)face.Size.Metrics.Ascender;
 
-                            xpos = margin.Left;
+                            xpos = 0;
 
                             if (usedFallback)
                             {
@@ -861,12 +869,15 @@ namespace ELLARIO.Fonty
                     if (useBackdrop)
                     {
                         imgGraphics.DrawImageUnscaled(bitmap, 0, 0);
+                        g.Dispose();
+                        bitmap.Dispose();
                         return img;
                     }
                 }
             }
 
             // Without highlights, the transparent glyph bitmap is returned without margins.
+            img.Dispose();
             return bitmap;
         }
         #endregion

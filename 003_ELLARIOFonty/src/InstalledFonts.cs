@@ -152,6 +152,9 @@ namespace ELLARIO.Fonty
             [DllImport("gdi32.dll", EntryPoint = "CreateFontIndirect", CharSet = CharSet.Auto)]
             private static extern IntPtr CreateFontIndirect([In] [MarshalAs(UnmanagedType.LPStruct)] LOGFONT lplf);
 
+            [DllImport("gdi32.dll")]
+            private static extern bool DeleteObject(IntPtr hObject);
+
             private List<FontFamily> _fonts = new List<FontFamily>();
 
             public FontEnumerater()
@@ -282,6 +285,7 @@ namespace ELLARIO.Fonty
                 logFont.lfItalic = style.HasFlag(FontStyleFlags.Italic);
                 logFont.lfWeight = style.HasFlag(FontStyleFlags.Bold) ? FontWeight.FW_BOLD : FontWeight.FW_NORMAL;
                 IntPtr hfont = CreateFontIndirect(logFont);
+                DeleteObject(hfont);
                 return Font.FromLogFont(logFont);
             }
 

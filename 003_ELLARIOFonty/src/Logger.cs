@@ -101,9 +101,9 @@ namespace ELLARIO.Fonty
       target.MaxArchiveFiles = 2;
 
       target.Header = "<?xml version=\"1.0\"?>\n<log>";
-      // Only time, level and message are written; event properties such as the stack text are not
-      // part of this layout.
-      target.Layout = "<item><time>${longdate}</time><level>${level}</level><message>${message}</message></item>";
+      // The stack and exception-chain texts of the Stack, Line and Exception methods are written
+      // with the message.
+      target.Layout = "<item><time>${longdate}</time><level>${level}</level><message>${message}</message><stack>${event-properties:item=stack}${event-properties:item=exception-stack}</stack></item>";
 
       // Every logger, at every level from Trace up, goes to this file.
       _config.LoggingRules.Add(new LoggingRule("*", NLog.LogLevel.Trace, target));
@@ -303,11 +303,11 @@ namespace ELLARIO.Fonty
     {
       if (value is string)
       {
-        Log.Debug(name + " = '{0}' {{1}}", value, value.GetType());
+        Log.Debug(name + " = '{0}' {1}", value, value.GetType());
       }
       else
       {
-        Log.Debug(name + " = {0} {{1}}", value, value.GetType());
+        Log.Debug(name + " = {0} {1}", value, value?.GetType());
       }
     }
 
@@ -643,14 +643,13 @@ namespace ELLARIO.Fonty
     private static string _replace;
 
     /// <summary>
-    /// "." does not cross line breaks, and the trailing ".*" takes the rest of the line, so only
-    /// one placeholder per name per line is rewritten. The name must follow "{" directly, so "line"
-    /// does not match inside "{filename".
+    /// The lazy pattern makes each placeholder of the name its own match, so all are rewritten.
+    /// The name must follow "{" directly, so "line" does not match inside "{filename".
     /// </summary>
     public static string Replace(string input, string find, string replacement)
     {
       // captures the text before and after the placeholder with the given name, e.g. {name,34}
-      string pattern = "(?<pre>.*{)(?<find>name)(?<post>[:,]{0,1}.*}.*)".Replace("name", find);
+      string pattern = "(?<pre>.*?{)(?<find>name)(?<post>[:,]{0,1}.*?})".Replace("name", find);
       // MatchEvaluator receives only the match, so the name and replacement reach Replacer through
       // these static fields.
       _find = find;

@@ -137,10 +137,10 @@ namespace ELLARIO.Fonty
                 return nl;
 
             var i = 0;
-            if (!int.TryParse(strings[0], out i))
+            // A first segment that is no number, or more back items than are given, is an error.
+            if (!int.TryParse(strings[0], out i) || i >= strings.Length)
             {
-                // nope
-                i = strings.Length;
+                return nl;
             }
             nl._currentPosition = i;
 
@@ -152,7 +152,7 @@ namespace ELLARIO.Fonty
                 // order AddNew builds.
                 for (; sx <= i; sx++)
                 {
-                    if(nl._backItems.Count == 0 || nl._backItems.Peek(-1) != strings[sx])
+                    if(nl._backItems.Count == 0 || nl._backItems.Peek() != strings[sx])
                         nl._backItems.Push(strings[sx]);
                 }
 
@@ -215,12 +215,12 @@ namespace ELLARIO.Fonty
         /// <param name="item"></param>
         public void AddNew(String item)
         {
-            // The current item moves to the back list unless it equals the oldest back entry. The
+            // The current item moves to the back list unless it equals the newest back entry. The
             // position becomes the back count, for example 4 after adding five items, and the
             // forward list is cleared as in a browser.
             if (_currentItem != null)
             {
-                if (_backItems.Count == 0 || _backItems.Peek(-1) != _currentItem)
+                if (_backItems.Count == 0 || _backItems.Peek() != _currentItem)
                     _backItems.Push(_currentItem);
             }
             _currentPosition = _backItems.Count;

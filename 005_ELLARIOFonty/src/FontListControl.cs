@@ -2708,6 +2708,7 @@ namespace ELLARIO.Fonty
             FileInfo fontbagInfo = new FileInfo(filename);
             DirectoryInfo bagDirInfo = new DirectoryInfo(Path.GetDirectoryName(filename));
             FontBag fontBag = FontBag.Open(fontbagInfo.FullName);
+            if (fontBag == null) return;
 
             string text = fontBag.SampleText;
             txtSampleText.Text = text;
@@ -2837,7 +2838,7 @@ namespace ELLARIO.Fonty
             }
 
             Log.Info("Saving FontBag: {0}", filename);
-            fontbag.Save(fileInfo, bagDirInfo, txtSampleText.Text, (int)udSize.Value);
+            if (fontbag.Save(fileInfo, bagDirInfo, txtSampleText.Text, (int)udSize.Value) == null) return;
             _lastSaved = filename;
             _lastFontBag = fontbag;
             _samples.ClearDirty();

@@ -284,3 +284,9 @@ void *CreateFontIndirect(const LOGFONTA *logfont)
     static long handles;
     return logfont ? (void *)++handles : 0;
 }
+
+/* gdi32 DeleteObject: the handles above hold nothing to free. */
+int DeleteObject(void *handle)
+{
+    return handle != 0;
+}
