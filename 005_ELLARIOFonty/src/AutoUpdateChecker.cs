@@ -12,7 +12,7 @@ namespace ELLARIO.Fonty
   class AutoUpdateChecker
   {
     public static bool RunningInDevMode = true;
-    const string REMOTE_ROOT = "http://www.updates.example/updates/";
+    const string REMOTE_ROOT = "https://www.updates.example/updates/";
     const string REMOTE_FOLDER = "Fonty";
     const string CHANGELOG_FILENAME = "_changelog.txt";
     const string VERSION_INFO_FILENAME = "_update.txt";

@@ -14,7 +14,7 @@ namespace ELLARIO.Fonty
 {
     public class NauUpdater
     {
-        const string update_url = "http://www.updates-host.example/updates/Fonty/files/_updates.xml";
+        const string update_url = "https://www.updates-host.example/updates/Fonty/files/_updates.xml";
         static Settings _settings = Settings.Default;
 
         public NauUpdater()

@@ -115,7 +115,10 @@ namespace ELLARIO.Utility.WinForms.ApplicationUtility
 		private string _updateInfoUrl;
 		private Version _updateVersion;
 		private string _updateFileName;
-		private static Timer _tmrDownloadInfo;
+		/// <summary>
+		/// A thread timer: the info check starts it on a background worker, which has no message loop.
+		/// </summary>
+		private static System.Timers.Timer _tmrDownloadInfo;
 
 		/// <summary>
 		/// Class event. Always raised, even if no user feedback is displayed.
@@ -503,9 +506,9 @@ namespace ELLARIO.Utility.WinForms.ApplicationUtility
 				OnAutoUpdaterStatusChanged("Getting credentials.", AutoUpdaterDownloadStatus.Checking);
 				_webClient.Credentials = GetCredentials();
 				OnAutoUpdaterStatusChanged("Setting timeout for update info file download.", AutoUpdaterDownloadStatus.Checking);
-				_tmrDownloadInfo = new Timer();
+				_tmrDownloadInfo = new System.Timers.Timer();
 				_tmrDownloadInfo.Interval = Timeout;
-				_tmrDownloadInfo.Tick += _tmrDownloadInfo_Tick;
+				_tmrDownloadInfo.Elapsed += _tmrDownloadInfo_Tick;
 				_tmrDownloadInfo.Start();
                 
 				OnAutoUpdaterStatusChanged("Downloading update info file.", AutoUpdaterDownloadStatus.Checking);
@@ -526,7 +529,7 @@ namespace ELLARIO.Utility.WinForms.ApplicationUtility
 				if(_tmrDownloadInfo != null)
 				{
 					_tmrDownloadInfo.Stop();
-					_tmrDownloadInfo.Tick -= _tmrDownloadInfo_Tick;
+					_tmrDownloadInfo.Elapsed -= _tmrDownloadInfo_Tick;
 				}
 			}
 			catch(Exception){}
@@ -547,7 +550,7 @@ namespace ELLARIO.Utility.WinForms.ApplicationUtility
 		{
 			_webClient.OpenReadCompleted -= Info_OpenReadCompleted;
 			_tmrDownloadInfo.Stop();
-			_tmrDownloadInfo.Tick -= _tmrDownloadInfo_Tick;
+			_tmrDownloadInfo.Elapsed -= _tmrDownloadInfo_Tick;
 
 			string st = "";
 			if(e.Cancelled)
@@ -631,7 +634,7 @@ namespace ELLARIO.Utility.WinForms.ApplicationUtility
 				//should be 1.0.x.x|asdf.exe
 				string[] chunks = contents.Split('|');
 				_updateVersion = new Version(chunks[0]);
-				_updateFileName = chunks[1];
+				_updateFileName = chunks[1].Trim();
 			}
 			catch(Exception ex)
 			{
@@ -710,7 +713,11 @@ namespace ELLARIO.Utility.WinForms.ApplicationUtility
 					string s = "You have downloaded this version before.\\nDo you want to redownload the file?";
 					DialogResult hihn = DialogResult.None;
 					hihn = ShowQuestion(s.Replace("\\n", "\r\n"),"Redownload file?", MessageBoxButtons.YesNoCancel);
-					if(hihn == DialogResult.Cancel) Close();
+					if(hihn == DialogResult.Cancel)
+					{
+						Close();
+						return;
+					}
 					if(hihn == DialogResult.No)
 					{
 						ConfirmStartUpdate();
@@ -1057,7 +1064,7 @@ namespace ELLARIO.Utility.WinForms.ApplicationUtility
                 if(string.IsNullOrEmpty(title)) title = TitleText;
                 object[] data = new object[]{modal, msg, title, buttons, icon, defaultButton};
                 msg = msg.Replace("\\n","\r\n");
-                if(modal.InvokeRequired)
+                if(modal != null && modal.InvokeRequired)
                 {
                     var ea = new EventArgsResult<object[], DialogResult>(data);
                     ea.Result = DialogResult.None;
@@ -1329,6 +1336,9 @@ namespace ELLARIO.Utility.WinForms.ApplicationUtility
 			this.lblHeader.TabIndex = 0;
 			this.lblHeader.Text = "Changelog (click to show)";
 			this.lblHeader.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+			this.lblHeader.Click += new System.EventHandler(this.lblHeader_Click);
+			this.lblHeader.MouseEnter += new System.EventHandler(this.lblHeader_MouseEnter);
+			this.lblHeader.MouseLeave += new System.EventHandler(this.lblHeader_MouseLeave);
 			// 
 			// AutoUpdateForm
 			// 

@@ -99,7 +99,7 @@ namespace ELLARIO.Utility.WinForms.Controls
         {
             foreach (ControlGroup grp in controlGroups)
             {
-                // Only the controls are taken over; each gets a new Proxy with Include false.
+                // Only the controls are taken over; each is included here.
                 Add(grp.Controls);
             }
         }
@@ -123,7 +123,7 @@ namespace ELLARIO.Utility.WinForms.Controls
         {
             foreach (Control ctl in controls)
             {
-                ProxyExists(ctl);
+                ProxyExists(ctl).Include = true;
             }
         }
 
@@ -131,7 +131,7 @@ namespace ELLARIO.Utility.WinForms.Controls
         {
             foreach (Control ctl in controls.Keys)
             {
-                ProxyExists(ctl);
+                ProxyExists(ctl).Include = true;
             }
         }
 
@@ -148,6 +148,8 @@ namespace ELLARIO.Utility.WinForms.Controls
             if (_controls == null) return;
             foreach (Control ctl in _controls.Keys)
             {
+                // Controls the designer only asked about are not in the group.
+                if (!((Proxy)_controls[ctl]).Include) continue;
                 // Looked up by name on each control's runtime type. Controls without a public
                 // writable property of that name are skipped, and a value of the wrong type makes
                 // SetValue throw ArgumentException.
@@ -209,10 +211,11 @@ namespace ELLARIO.Utility.WinForms.Controls
             Control c = sender as Control;
             if (c != null)
             {
-                // Every member follows, whether or not its Include is true.
+                // Every included member follows.
                 foreach (Control o in _controls.Keys)
                 {
-                    o.Visible = c.Visible;
+                    if (((Proxy)_controls[o]).Include)
+                        o.Visible = c.Visible;
                 }
             }
         }

@@ -333,7 +333,7 @@ namespace ELLARIO.Utility.WinForms.Controls
 
             //Make it so that it will drag and drop onto the textbox too
             txtFile.DragDrop += new DragEventHandler(FilePanel_DragDrop);
-            txtFile.DragDrop += new DragEventHandler(FilePanel_DragDrop);
+            txtFile.DragEnter += new DragEventHandler(FilePanel_DragEnter);
             
             txtFile.TextChanged += _OnTextChanged;
 
@@ -373,11 +373,14 @@ namespace ELLARIO.Utility.WinForms.Controls
                                      if (frm == null && o is Control) frm = ((Control)o).FindForm();
                                      if (frm != null)
                                      {
+                                         // Saved here, where the form is known, for Leave.
+                                         _acceptButton = (Button)frm.AcceptButton;
+                                         _cancelButton = (Button)frm.CancelButton;
                                          frm.AcceptButton = null;
                                          frm.CancelButton = null;
                                      }
                                  };
-            // Puts back the buttons stored in _acceptButton and _cancelButton.
+            // Puts back the buttons stored in _acceptButton and _cancelButton on Enter.
             txtFile.Leave += (o, args) =>
                              {
                                  frm = this.FindForm();
@@ -471,7 +474,9 @@ namespace ELLARIO.Utility.WinForms.Controls
                      TextFormatFlags.EndEllipsis | TextFormatFlags.PathEllipsis);
                 }
                 // Same ordering as the open path: the flag must be set before ValidateChildren so
-                // Validated uses SaveFileDialog.FileName.
+                // Validated uses SaveFileDialog.FileName; a name left in the open dialog by a
+                // cancelled open is cleared, or it would win.
+                this.OpenFileDialog.FileName = "";
                 this._validateDialog = true;
                 this.ValidateChildren();
                 OnSaveFileSelected(EventArgs.Empty);

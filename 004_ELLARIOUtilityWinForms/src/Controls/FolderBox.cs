@@ -272,6 +272,9 @@ namespace ELLARIO.Utility.WinForms.Controls
                 }
                 if (frm != null)
                 {
+                    // The form's buttons are saved here, where the form is known, for Leave.
+                    _acceptButton = frm.AcceptButton as Button;
+                    _cancelButton = frm.CancelButton as Button;
                     frm.AcceptButton = null;
                     frm.CancelButton = null;
                  
@@ -287,8 +290,7 @@ namespace ELLARIO.Utility.WinForms.Controls
                 }
                 if (frm != null)
                 {
-                    // Restores the buttons saved in the constructor; if no form was found then,
-                    // both are null and the form is left without accept or cancel buttons.
+                    // Restores the buttons saved on Enter.
                     frm.AcceptButton = _acceptButton;
                     frm.CancelButton = _cancelButton;
 
@@ -322,10 +324,8 @@ namespace ELLARIO.Utility.WinForms.Controls
             DialogResult result = this.FolderBrowserDialog.ShowDialog();
             if (result == DialogResult.OK)
             {
-                // Only the text box is updated; Folder and _folder keep their old value after the
-                // dialog closes.
-                txtFolder.Text = CompactString (this.FolderBrowserDialog.SelectedPath, txtFolder.ClientSize.Width, txtFolder.Font,
-                    TextFormatFlags.EndEllipsis | TextFormatFlags.PathEllipsis);
+                // Folder takes the chosen path, shows it shortened and raises its change events.
+                Folder = this.FolderBrowserDialog.SelectedPath;
                 this.ValidateChildren();
                 OnOpenFolderSelected(EventArgs.Empty);
             }
@@ -602,6 +602,9 @@ namespace ELLARIO.Utility.WinForms.Controls
             this.txtFolder.TabIndex = 0;
             this.txtFolder.DragDrop += new System.Windows.Forms.DragEventHandler(this.txtFolder_DragDrop);
             this.txtFolder.DragEnter += new System.Windows.Forms.DragEventHandler(this.txtFolder_DragEnter);
+            this.txtFolder.TextChanged += new System.EventHandler(this._OnTextChanged);
+            this.txtFolder.Validated += new System.EventHandler(this._OnValidated);
+            this.txtFolder.MouseHover += new System.EventHandler(this.txtFolder_MouseHover);
             this.btnOpen.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right));
             this.btnOpen.FlatAppearance.BorderSize = 0;
             this.btnOpen.FlatStyle = System.Windows.Forms.FlatStyle.Flat;

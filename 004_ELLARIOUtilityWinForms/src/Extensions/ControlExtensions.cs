@@ -78,11 +78,11 @@ namespace ELLARIO.Utility.WinForms.Extensions
             {
                 if (forceSynchronous)
                 {
-                    ctrl.Invoke((Action<T>)delegate(T c) { ctrl.InvokeIfNeeded(forceSynchronous, invokedAction); });
+                    ctrl.Invoke((Action)delegate { ctrl.InvokeIfNeeded(forceSynchronous, invokedAction); });
                 }
                 else
                 {
-                    ctrl.BeginInvoke((Action<T>)delegate(T c) { ctrl.InvokeIfNeeded(forceSynchronous, invokedAction); });
+                    ctrl.BeginInvoke((Action)delegate { ctrl.InvokeIfNeeded(forceSynchronous, invokedAction); });
                 }
             }
             else
@@ -95,7 +95,8 @@ namespace ELLARIO.Utility.WinForms.Extensions
                     throw new ObjectDisposedException("The control is already disposed.");
                 }
 
-                ctrl.Invoke((Action<T>)delegate(T c) { ctrl.InvokeIfNeeded(forceSynchronous, invokedAction); });
+                // The caller gives no argument, so the action gets its type's default.
+                invokedAction(default(T));
             }
         }
 
@@ -113,11 +114,11 @@ namespace ELLARIO.Utility.WinForms.Extensions
             {
                 if (forceSynchronous)
                 {
-                    ctrl.Invoke((Action<T1, T2>)delegate(T1 c, T2 e) { ctrl.InvokeIfNeeded(forceSynchronous, invokedAction); });
+                    ctrl.Invoke((Action)delegate { ctrl.InvokeIfNeeded(forceSynchronous, invokedAction); });
                 }
                 else
                 {
-                    ctrl.BeginInvoke((Action<T1, T2>)delegate(T1 c, T2 e) { ctrl.InvokeIfNeeded(forceSynchronous, invokedAction); });
+                    ctrl.BeginInvoke((Action)delegate { ctrl.InvokeIfNeeded(forceSynchronous, invokedAction); });
                 }
             }
             else
@@ -130,7 +131,7 @@ namespace ELLARIO.Utility.WinForms.Extensions
                     throw new ObjectDisposedException("The control is already disposed.");
                 }
 
-                ctrl.Invoke((Action<T1, T2>)delegate(T1 c, T2 e) { ctrl.InvokeIfNeeded(forceSynchronous, invokedAction); });
+                invokedAction(default(T1), default(T2));
             }
         }
 
@@ -188,7 +189,7 @@ namespace ELLARIO.Utility.WinForms.Extensions
         public static Control FindControlAtCursor(this Control ctl)
         {
             Point clientPoint = ctl.PointToClient(Cursor.Position);
-            if (ctl.Bounds.Contains(clientPoint))
+            if (ctl.ClientRectangle.Contains(clientPoint))
             {
                 return ctl.FindControlAtPoint(clientPoint);
             }

@@ -86,8 +86,9 @@ namespace ELLARIO.Utility.WinForms.FormsUtility
 
         private void cal_DateSelected(object sender, DateRangeEventArgs e)
         {
-            // MaxSelectionCount is 1, so SelectionStart is the single day picked.
-            dtp.Value = cal.SelectionStart;
+            // MaxSelectionCount is 1, so SelectionStart is the single day picked; the time of day
+            // set in the picker stays.
+            dtp.Value = cal.SelectionStart.Date + dtp.Value.TimeOfDay;
         }
 
         private void dtp_ValueChanged(object sender, EventArgs e)

@@ -940,8 +940,7 @@ namespace ELLARIO.Utility.WinForms.Settings
 
                 if (changed)
                 {
-                    // A null collection makes SaveUserSettings skip every key, so only the section
-                    // protection and ForceSave are applied to the file.
+                    // A null collection makes SaveUserSettings write the cached values.
                     this.SaveUserSettings( null );
                 }
             }
@@ -1136,7 +1135,7 @@ namespace ELLARIO.Utility.WinForms.Settings
             {
                 // if the serialized values are null we get the 
                 // value from the propertyvalue which is set all the time
-                valString = ( settingValue.SerializedValue == null ) ? String.Empty : Convert.ToString( settingValue.PropertyValue );
+                valString = ( settingValue.SerializedValue == null ) ? Convert.ToString( settingValue.PropertyValue ) : Convert.ToString( settingValue.SerializedValue );
                 valString = valString.ToString();
             }
             else
@@ -1187,7 +1186,8 @@ namespace ELLARIO.Utility.WinForms.Settings
                     ns.Add( "", "" );
 
                     // Only keys that are both cached and in the passed collection are written, and
-                    // each value is taken from the collection, not from the cache.
+                    // each value is taken from the collection. Without a collection (a reset) the
+                    // cached value is written where the key is kept.
                     foreach ( string key in _userAppSettings.AllKeys )
                     {
                         SettingsPropertyValue value = ( collection == null ) ? null : collection[key];
@@ -1195,6 +1195,10 @@ namespace ELLARIO.Utility.WinForms.Settings
                         // sanity check
                         if( value == null )
                         {
+                            if ( collection == null && appSection.Settings[key] != null )
+                                appSection.Settings[key].Value = _userAppSettings.Get( key );
+                            else if ( collection == null && clientSection.Settings.Get( key ) != null )
+                                clientSection.Settings.Get( key ).Value.ValueXml.InnerXml = _userAppSettings.Get( key );
                             continue;
                         }
 

@@ -36,8 +36,9 @@ namespace ELLARIO.Utility.WinForms.Settings
             // The full type name is the key, so all instances of one form class share a single
             // saved placement.
             this.Name = form.GetType().FullName;
-            this.Size = form.Size;
-            this.Location = form.Location;
+            // A minimized or maximized form keeps its normal placement in RestoreBounds.
+            this.Size = form.WindowState == FormWindowState.Normal ? form.Size : form.RestoreBounds.Size;
+            this.Location = form.WindowState == FormWindowState.Normal ? form.Location : form.RestoreBounds.Location;
             this.WindowState = form.WindowState;
         }
         #endregion //.Ctor

@@ -170,7 +170,7 @@ namespace ELLARIO.Utility.WinForms.Settings
 			}
 			else
 			{
-				x = Math.Max(Math.Min(screenRect.Right - formRect.Width, formRect.Right), screenRect.X);
+				x = Math.Max(Math.Min(screenRect.Right - formRect.Width, formRect.X), screenRect.X);
 			}
 
 			return new Rectangle(x, formRect.Y, formRect.Width, formRect.Height);
@@ -187,7 +187,7 @@ namespace ELLARIO.Utility.WinForms.Settings
 			}
 			else
 			{
-				y = Math.Max(Math.Min(screenRect.Bottom - formRect.Height, formRect.Bottom), screenRect.Y);
+				y = Math.Max(Math.Min(screenRect.Bottom - formRect.Height, formRect.Y), screenRect.Y);
 			}
 			return new Rectangle(formRect.X, y, formRect.Width, formRect.Height);
 		}

@@ -202,7 +202,7 @@ namespace ELLARIO.Utility.WinForms.Settings
 				upgradeValues = new SettingsPropertyValueCollection();
 				if (_userAppSettings == null)
 				{
-					_userAppSettings = new SyncNameValueCollection(new NameValueCollection());
+					LoadUserAppSettings();
 				}
 				foreach (SettingsProperty property in properties)
 				{
@@ -444,7 +444,8 @@ namespace ELLARIO.Utility.WinForms.Settings
 
 		private void ResetDefaults()
 		{
-			if ((_userAppSettings != null) && (_userAppSettings.Count > 0))
+			// The cache is loaded first when no value has been read yet.
+			if ((GetUserAppSettings() != null) && (_userAppSettings.Count > 0))
 			{
 				bool changed = false;
 
@@ -453,14 +454,18 @@ namespace ELLARIO.Utility.WinForms.Settings
 				string[] keys = _userAppSettings.AllKeys;
 				foreach (string appKey in keys)
 				{
-					// Only keys that have a default in the exe config are reset. Any others keep
-					// their user values.
+					// Keys with a default in the exe config take it. Any others are removed, so
+					// their property defaults apply.
 					defaultValue = ConfigurationManager.AppSettings[appKey];
 					if (defaultValue != null)
 					{
 						_userAppSettings[appKey] = defaultValue;
-						changed = true;
 					}
+					else
+					{
+						_userAppSettings.Remove(appKey);
+					}
+					changed = true;
 				}
 
 				if (changed)
