@@ -18,6 +18,9 @@ namespace ELLARIO.Tests
 		{
 			Assert.Equal("Fonty v" + ELLARIO.Utility.ApplicationUtility.ApplicationInfo.ProductVersion, FontyApp.Do(() => FontyApp.Get<ToolStripStatusLabel>(FontyApp.Shell, "lblVersion").Text));
 			Assert.Equal(WeifenLuo.WinFormsUI.Docking.DockState.Document, FontyApp.Do(() => FontyApp.Shell.Home.DockState));
+			// The progress bar takes a value above its old maximum together with a larger one.
+			FontyApp.Do(() => { FontyApp.Shell.SetProgress(5, 10); FontyApp.Shell.SetProgress(50, 100); });
+			Assert.Equal(50, FontyApp.Do(() => FontyApp.Get<ToolStripProgressBar>(FontyApp.Shell, "prgStatus").Value));
 		}
 
 		[Fact]
@@ -52,6 +55,22 @@ namespace ELLARIO.Tests
 			Assert.Equal(FontyApp.Do(() => string.Format("Installed ({0}/{1})", samples.Count(s => s.Status == FontStatus.Installed), samples.All.Count(s => s.Status == FontStatus.Installed))),
 				FontyApp.Do(() => FontyApp.Get<CheckBox>(FontyApp.List(FontyApp.Shell.Mgr), "chkInstalled").Text));
 			FontyApp.Do(() => FontyApp.Get<TextBox>(FontyApp.List(FontyApp.Shell.Mgr), "txtFilterFontName").Text = "");
+
+			// Ctrl and a wheel notch make the samples one size larger.
+			NumericUpDown size = FontyApp.Get<NumericUpDown>(FontyApp.List(FontyApp.Shell.Mgr), "udSize");
+			decimal before = FontyApp.Do(() => size.Value);
+			System.Diagnostics.Process.Start("xdotool", "keydown ctrl").WaitForExit();
+			try
+			{
+				System.Threading.Thread.Sleep(500);
+				FontyApp.Do(() => FontyApp.Call(FontyApp.List(FontyApp.Shell.Mgr), "FontListControl_MouseWheel", null, new MouseEventArgs(MouseButtons.None, 0, 0, 0, SystemInformation.MouseWheelScrollDelta)));
+			}
+			finally
+			{
+				System.Diagnostics.Process.Start("xdotool", "keyup ctrl").WaitForExit();
+			}
+			Assert.Equal(before + 1, FontyApp.Do(() => size.Value));
+			FontyApp.Loaded(FontyApp.Shell.Mgr);
 		}
 	
 
@@ -156,6 +175,11 @@ namespace ELLARIO.Tests
 			FontyApp.Until(() => done);
 			Assert.Null(written);
 			Assert.True(unsaved.IsDirty);
+
+			// Its window closed, the FontBag comes back with the font manager.
+			FontyApp.Do(() => bag.Close());
+			FontyApp.Do(() => FontyApp.Shell.ShowFontManager(FontBrowsingModes.Folder));
+			Assert.False(FontyApp.Do(() => FontyApp.Shell.FontBag.IsDisposed));
 		}
 	
 
@@ -251,7 +275,10 @@ namespace ELLARIO.Tests
 			// A character the font lacks is a render error, shown as a stack trace window.
 			FontSample sample = FontyApp.Do(() => FontyApp.Samples(FontyApp.Shell.Mgr).Single());
 			FontyApp.Do(() => { sample.Text = "A\u4E2D"; sample.Render(true); FontyApp.Call(list, "mnuViewStackTrace_Click", null, EventArgs.Empty); });
-			Assert.Contains("U+4E2D", FontyApp.Do(() => FontyApp.Find<RichTextBox>(FontyApp.Shell.MainDockPanel.Documents.OfType<RTFDocument>().Single(d => d.TabText == sample.Name)).Single().Text));
+			RTFDocument trace = FontyApp.Do(() => FontyApp.Shell.MainDockPanel.Documents.OfType<RTFDocument>().Single(d => d.TabText == sample.Name));
+			// A font set while the user has the text selected keeps the text.
+			FontyApp.Do(() => { trace.Formatter.RichTextBox.Select(0, trace.Formatter.RichTextBox.TextLength); trace.Formatter.SetMonospace(); });
+			Assert.Contains("U+4E2D", FontyApp.Do(() => FontyApp.Find<RichTextBox>(trace).Single().Text));
 
 			FontyApp.Shell.BeginInvoke(new Action(() => FontyApp.Call(list, "mnuDeleteFontFile_Click", null, EventArgs.Empty)));
 			FontyApp.Answer("Cancel");

@@ -18,17 +18,19 @@ namespace ELLARIO.Fonty
             if (obj == null)
                 return;
 
+            // Every sample is shown; the grid lists what they have in common.
+            var selected = new System.Collections.Generic.List<object>();
             foreach (FontSample fsl in obj)
             {
                 var details = new FontSampleDetails(fsl);
                 DynamicTypeDescriptor.TypeDescriptor.InstallTypeDescriptor(details);
                 DynamicTypeDescriptor.TypeDescriptor td = DynamicTypeDescriptor.TypeDescriptor.GetTypeDescriptor(details);
-                td.GetProperties().Clear();
 
                 pgFont.Site = td.GetSite();
                 System.ComponentModel.TypeDescriptor.Refresh(pgFont.SelectedObject);
-                pgFont.SelectedObject = details;
+                selected.Add(details);
             }
+            pgFont.SelectedObjects = selected.ToArray();
         }
     }
 }

@@ -279,11 +279,11 @@ namespace ELLARIO.Fonty
 
         void FontListControl_MouseWheel(object sender, MouseEventArgs e)
         {
-            // With Ctrl or Alt held, the wheel changes the sample size by the wheel delta instead
-            // of scrolling.
+            // With Ctrl or Alt held, each wheel notch changes the sample size by one step, within
+            // the size box's range, instead of scrolling.
             if (Control.ModifierKeys.HasAnyFlag(Keys.Control, Keys.Alt))
             {
-                udSize.Value += e.Delta;
+                udSize.Value = Math.Max(udSize.Minimum, Math.Min(udSize.Maximum, udSize.Value + udSize.Increment * e.Delta / SystemInformation.MouseWheelScrollDelta));
             }
             else if (Control.ModifierKeys.HasFlag(Keys.Shift))
             {
@@ -439,8 +439,8 @@ namespace ELLARIO.Fonty
         {
             DataGridViewColumn column = dgvFonts.Columns[e.ColumnIndex];
             SortOrder currentSortGlyph = column.HeaderCell.SortGlyphDirection;
-            // With no sort glyph, the direction is treated as descending, so the first click sorts
-            // descending.
+            // The grid's automatic sort has already turned the glyph to the new direction, which is
+            // applied here; a column with no glyph sorts descending.
             if (currentSortGlyph == SortOrder.None) currentSortGlyph = SortOrder.Descending;
 
             string sortDirection = "";

@@ -86,7 +86,9 @@ namespace ELLARIO.Fonty
 				Dialog.ShowException("An error occurred while loading fonts", e);
 			}
 			finally
-			{ }
+			{
+				this.Cursor = Cursors.Default;
+			}
 		}
 
 		public void _mru_ItemsChanged(object sender, EventArgs e)

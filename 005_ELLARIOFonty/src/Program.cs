@@ -7,6 +7,7 @@ using ELLARIO.Fonty.Common;
 
 
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using System.Diagnostics;
 
@@ -37,9 +38,9 @@ namespace ELLARIO.Fonty
 			{
 				Application.Idle += Application_Idle;
 				
-				string commandLine = String.Join(" ", args);
-				// The joined arguments are registered so a restart after a crash or update gets
-				// the same command line back.
+				// The joined arguments, each with spaces quoted, are registered so a restart after a
+				// crash or update gets the same command line back.
+				string commandLine = String.Join(" ", args.Select(a => a.Contains(" ") ? "\"" + a + "\"" : a));
 				RestartManager.RegisterForApplicationRestart(commandLine, 0);
 
 				MouseWheelFilter.Apply();

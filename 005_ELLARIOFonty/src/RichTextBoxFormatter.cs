@@ -35,7 +35,7 @@ namespace ELLARIO.Fonty
 
         public virtual RichTextBoxFormatter SelectNone()
         {
-            RichTextBox.SelectedText = string.Empty;
+            // Only the selection goes: the caret moves to the end and the text stays.
             RichTextBox.Select(RichTextBox.TextLength, 0);
             return this;
         }

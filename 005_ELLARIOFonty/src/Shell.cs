@@ -336,7 +336,7 @@ namespace ELLARIO.Fonty
 				if (wait.Count > 1) msg = wait.Peek();
 				if (wait.Count > 0) msg = wait.Dequeue();
 			}
-			string replacementMsg = fmt == null ? "" : fmt.T(args);
+			string replacementMsg = fmt == null ? null : fmt.T(args);
 
 			SetStatus(replacementMsg ?? msg ?? "");
 			Debug("Finished. {0}", lblStatus.Text);
@@ -419,9 +419,10 @@ namespace ELLARIO.Fonty
 		{
 			this.InvokeIfNeeded(() =>
 			{
-				// Value is clamped to max before Maximum changes. This keeps Value inside the
-				// range while the maximum shrinks, for example from 100 down to 10 with value 5.
-				prgStatus.Value = Math.Min(max, value);
+				// Value is clamped to both the old and the new maximum before Maximum changes. This
+				// keeps Value inside the range while the maximum shrinks, for example from 100 down
+				// to 10 with value 5, or grows, for example from 10 up to 100 with value 50.
+				prgStatus.Value = Math.Min(prgStatus.Maximum, Math.Min(max, value));
 				prgStatus.Maximum = max;
 				prgStatus.Value = value;
 				if (!prgStatus.Visible)
@@ -624,7 +625,8 @@ namespace ELLARIO.Fonty
 		private void ShowFontList(string filename)
 		{
 			var state = filename.HasData() ? DockState.Document : DockState.DockRightAutoHide;
-			if (this.FontBag == null)
+			// A closed FontBag window is disposed, so a new one is made.
+			if (this.FontBag == null || this.FontBag.IsDisposed)
 			{
 				this.FontBag = new FontListView();
 				this.FontBag.Show(MainDockPanel, state);

@@ -147,13 +147,13 @@ namespace ELLARIO.Fonty.Controls
             }
         }
         /// <summary>
-        /// Once set, the caret is hidden again after every event below that can show it.
+        /// While true, the caret is hidden again after every event below that can show it.
         /// </summary>
         public bool HideCaret
         {
             set
             {
-                _hideCaret = true;
+                _hideCaret = value;
                 DoHideCaret();
             }
         }
