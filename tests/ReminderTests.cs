@@ -41,6 +41,7 @@ namespace ELLARIO.Tests
 			Assert.Equal(TimeSpan.FromMinutes(5), TimeParser.GetSnoozeTime("in 5 minutes", start));
 			Assert.Equal(new TimeSpan(1, 30, 0), TimeParser.GetSnoozeTime("1 hour 30 minutes", start));
 			Assert.Equal(TimeSpan.Zero, TimeParser.GetSnoozeTime("minutes", start));
+			Assert.Equal(TimeSpan.Zero, TimeParser.GetSnoozeTime("5 minimum", start));
 		}
 
 		[Fact]
@@ -50,22 +51,32 @@ namespace ELLARIO.Tests
 			Assert.Contains("10 minutes", manager.SnoozeOptions);
 			manager.DismissAll();
 			var evt = new ICalEvent("Call", DateTime.Now.AddMinutes(5));
+			var other = new ICalEvent("Meeting", DateTime.Now.AddMinutes(5));
 			manager.Add(evt);
-			// A long snooze: its timer must not fire while the tests run (it needs WPF).
+			manager.Add(other);
+			// Long snoozes: their timers must not fire while the tests run (they need WPF).
 			evt.Snooze(TimeSpan.FromHours(2));
+			other.Snooze(TimeSpan.FromHours(2));
 			Assert.True(evt.IsSnoozed);
 			Assert.Contains("<Title>Call</Title>", File.ReadAllText(manager.SessionFilename));
 
-			// A snooze that falls due while the program is not running is reminded at the next start.
-			evt.RemindTime = DateTime.Now.AddSeconds(1);
+			// Snoozes that fall due while the program is not running are all reminded at the next start.
+			evt.RemindTime = other.RemindTime = DateTime.Now.AddSeconds(1);
 			manager.Save();
 			System.Threading.Thread.Sleep(1500);
 			var next = new ICalEventManager();
 			next.Load();
-			Assert.True(next.Events.Single().IsSnoozed);
+			Assert.True(next.Events.All(e => e.IsSnoozed));
 			next.CheckReminders();
-			Assert.False(next.Events.Single().IsSnoozed);
+			Assert.False(next.Events.Any(e => e.IsSnoozed));
 
+			// A dismissed event's snooze is over.
+			manager.Dismiss(other);
+			Assert.False(FontyApp.Get<System.Timers.Timer>(other, "snoozeTimer").Enabled);
+			manager.DismissAll();
+			Assert.False(FontyApp.Get<System.Timers.Timer>(evt, "snoozeTimer").Enabled);
+
+			next.Dismiss(next.Events.First());
 			next.Dismiss(next.Events.Single());
 			var after = new ICalEventManager();
 			after.Load();
@@ -87,6 +98,30 @@ namespace ELLARIO.Tests
 			{
 				Registry.LocalMachine.DeleteSubKeyTree(ELLARIO.Reminder.Startup.StartupTasks.UninstallKey + @"\ELLARIO.Reminder", false);
 				ELLARIO.Utility.ApplicationUtility.ApplicationInfo.ProductName = null;
+			}
+		}
+
+		[Serializable]
+		class Observed : MicroMvvm.ObservableObject
+		{
+			string _name;
+			public string Name { get { return _name; } set { SetValue(ref _name, value); } }
+		}
+
+		[Fact]
+		public void ObservedObjectsNotifyAfterBeingDeserialized()
+		{
+			var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			using (var stream = new MemoryStream())
+			{
+				formatter.Serialize(stream, new Observed { Name = "a" });
+				stream.Position = 0;
+				var copy = (Observed)formatter.Deserialize(stream);
+				string changed = null;
+				copy.PropertyChanged += (s, e) => changed = e.PropertyName;
+				copy.Name = "b";
+				Assert.Equal("b", copy.Name);
+				Assert.NotNull(changed);
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.Serialization;
 using ActiveSharp.PropertyMapping;
 
 namespace MicroMvvm
@@ -11,10 +12,19 @@ namespace MicroMvvm
 		/// Subscribers are held by the helper, so they are not serialized with the object.
 		/// </summary>
 		[NonSerialized]
-		private readonly PropertyChangeHelper _propertyChangeHelper = new PropertyChangeHelper();
+		private PropertyChangeHelper _propertyChangeHelper = new PropertyChangeHelper();
 
 		protected ObservableObject()
 		{
+		}
+
+		/// <summary>
+		/// Deserializing runs no field initializer, so the helper is made here.
+		/// </summary>
+		[OnDeserialized]
+		private void OnDeserialized(StreamingContext context)
+		{
+			_propertyChangeHelper = new PropertyChangeHelper();
 		}
 
 		public event PropertyChangedEventHandler PropertyChanged

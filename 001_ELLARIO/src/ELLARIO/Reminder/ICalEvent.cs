@@ -180,6 +180,14 @@ namespace ELLARIO.Reminder
 		private System.Timers.Timer snoozeTimer;
 		private DateTime snoozeDateTime;
 
+		/// <summary>
+		/// A dismissed event is not reminded by a snooze set before.
+		/// </summary>
+		internal void StopSnoozeTimer()
+		{
+			snoozeTimer?.Stop();
+		}
+
 		private void SetSnoozeTimer(TimeSpan snoozeTime)
 		{
 			int snoozeMilliseconds = 0;

@@ -138,6 +138,7 @@ namespace ELLARIO.Reminder
 		{
 			Logger.Log("Dismissing {0}, {1}", evt.Title, evt.StartTime);
 
+			evt.StopSnoozeTimer();
 			Events.Remove(evt);
 
 			Save();
@@ -171,6 +172,8 @@ namespace ELLARIO.Reminder
 
 		public void DismissAll()
 		{
+			foreach (ICalEvent evt in Events)
+				evt.StopSnoozeTimer();
 			Events.Clear();
 
 			Save();
@@ -239,13 +242,16 @@ namespace ELLARIO.Reminder
 
     public void CheckReminders()
     {
+      // Remind saves and so moves LastSaved on: every event is checked against the time the
+      // session was saved before this check.
+      DateTime lastSaved = LastSaved;
       for (int i = Events.Count - 1; i >= 0; i--)
       {
         var evt = Events[i];
 
         // Remind clears IsSnoozed and saves, so a snoozed event is raised once until it is snoozed
         // again.
-        if (evt.IsSnoozed && evt.NeedToRemind(LastSaved))
+        if (evt.IsSnoozed && evt.NeedToRemind(lastSaved))
         {
           Remind(evt);
         }

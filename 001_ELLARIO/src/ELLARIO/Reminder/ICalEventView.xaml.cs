@@ -42,6 +42,8 @@ namespace ELLARIO.Reminder
 		public ICalEventView()
 		{
 			InitializeComponent();
+			// Out of the tree, the view's texts need no updates; Loaded starts the timer again.
+			this.Unloaded += (s, e) => textUpdateTimer?.Stop();
 			this.cboSnooze.ItemsSource = ICalEventManager.Get().SnoozeOptions;
 			this.cboSnooze.SelectedIndex = 0;
 		}
@@ -60,6 +62,8 @@ namespace ELLARIO.Reminder
                 textUpdateTimer.AutoReset = true;
 				textUpdateTimer.Start();
 			}
+			else
+				textUpdateTimer.Start();
 			this.SetTextUpdateTimerInterval();
 		}
 

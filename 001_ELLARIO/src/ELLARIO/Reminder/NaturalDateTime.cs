@@ -45,7 +45,8 @@ namespace ELLARIO.Reminder
 				return "Tomorrow";
 			else
 			{
-				int numDays = (int)Math.Floor(now.Subtract(date).TotalDays);
+				// Days either way: a future date gives a positive count too.
+				int numDays = (int)Math.Floor(Math.Abs(now.Subtract(date).TotalDays));
 				if(date < now)
 				{
 					// Within a week the weekday is appended, e.g. "3 days ago (last Monday)".

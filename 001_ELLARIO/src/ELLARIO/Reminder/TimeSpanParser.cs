@@ -91,8 +91,9 @@ namespace ELLARIO.Reminder
 			{
 				foreach(string identifier in StringSplitter.Split(token.Identifiers, ","))
 				{
-					// Each unit takes the number written just before it; a unit without one is skipped.
-					string regText = string.Format(@"(?<value>\d+)\s*(?<identifier>{0})", identifier);
+					// Each unit takes the number written just before it; a unit without one is skipped,
+					// and a unit ends its word, so "min" is not found inside "minimum".
+					string regText = string.Format(@"(?<value>\d+)\s*(?<identifier>{0})\b", identifier);
 					Match m = Regex.Match(text, regText, RegexOptions.IgnoreCase);
 					if(m.Success)
 					{
