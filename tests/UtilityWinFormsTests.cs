@@ -71,13 +71,15 @@ namespace ELLARIO.Tests
 		}
 
 		[Fact]
-		public void FolderBoxReportsTypingTakesTheChosenFolderAndGivesTheFormItsButtonsBack()
+		public void FileAndFolderBoxesTakeTheChosenPathReportTypingAndGiveTheFormItsButtonsBack()
 		{
 			using (var form = new Form())
 			{
 				var box = new FolderBox();
+				var files = new FileBox();
 				var accept = new Button();
 				form.Controls.Add(box);
+				form.Controls.Add(files);
 				form.Controls.Add(accept);
 				form.AcceptButton = accept;
 				int typed = 0;
@@ -85,10 +87,13 @@ namespace ELLARIO.Tests
 				box.TextBox.Text = "/tmp";
 				Assert.True(typed > 0);
 
-				FontyApp.Call(box.TextBox, "OnEnter", EventArgs.Empty);
-				Assert.Null(form.AcceptButton);
-				FontyApp.Call(box.TextBox, "OnLeave", EventArgs.Empty);
-				Assert.Same(accept, form.AcceptButton);
+				foreach (TextBox text in new[] { box.TextBox, files.TextBox })
+				{
+					FontyApp.Call(text, "OnEnter", EventArgs.Empty);
+					Assert.Null(form.AcceptButton);
+					FontyApp.Call(text, "OnLeave", EventArgs.Empty);
+					Assert.Same(accept, form.AcceptButton);
+				}
 
 				string folder = Run.NewFolder(), changed = null;
 				box.FolderChanged += (s, e) => changed = box.Folder;
@@ -96,6 +101,15 @@ namespace ELLARIO.Tests
 				AnswerNext("OK");
 				Assert.Equal(DialogResult.OK, box.ShowOpenFolderDialog());
 				Assert.Equal(folder, changed);
+
+				// A name picked to save wins over the one left by a cancelled open.
+				files.Filename = System.IO.Path.Combine(folder, "old.txt");
+				AnswerNext("Cancel");
+				files.ShowOpenFileDialog();
+				files.SaveFileDialog.FileName = System.IO.Path.Combine(folder, "new.txt");
+				AnswerNext("Save");
+				Assert.Equal(DialogResult.OK, files.ShowSaveFileDialog());
+				Assert.Equal(System.IO.Path.Combine(folder, "new.txt"), files.Filename);
 			}
 		}
 
