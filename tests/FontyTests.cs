@@ -26,13 +26,17 @@ namespace ELLARIO.Tests
 		[Fact]
 		public void SystemFontsListsTheFontsFolderAndInstalledFamiliesAndFilters()
 		{
-			Directory.CreateDirectory(FontsFolder);
-			File.Copy(FontyCommonTests.Fonts + "DejaVuSerif-Bold.ttf", Path.Combine(FontsFolder, "DejaVuSerif-Bold.ttf"), true);
-
+			// A user without a fonts folder of their own still sees the installed families.
+			if (Directory.Exists(FontsFolder)) Directory.Delete(FontsFolder, true);
 			FontyApp.Do(() => FontyApp.Shell.ShowFontManager(FontBrowsingModes.SystemFonts));
 			FontyApp.Loaded(FontyApp.Shell.Mgr);
 			FontSampleCollection samples = FontyApp.Samples(FontyApp.Shell.Mgr);
 			Assert.Contains(samples, s => s.Format == "Installed");
+
+			File.Copy(FontyCommonTests.Fonts + "DejaVuSerif-Bold.ttf", Path.Combine(FontsFolder, "DejaVuSerif-Bold.ttf"), true);
+			FontyApp.Do(() => FontyApp.Shell.ShowFontManager(FontBrowsingModes.SystemFonts));
+			FontyApp.Loaded(FontyApp.Shell.Mgr);
+			samples = FontyApp.Samples(FontyApp.Shell.Mgr);
 
 			FontSample fromFile = FontyApp.Do(() => samples.Single(s => s.FileName == Path.Combine(FontsFolder, "DejaVuSerif-Bold.ttf")));
 			Assert.Equal("DejaVu Serif Bold", fromFile.DisplayName);

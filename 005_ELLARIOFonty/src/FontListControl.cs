@@ -616,12 +616,12 @@ namespace ELLARIO.Fonty
                 SearchOption searchOption = settings.IncludeSubDirectories ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
                 List<FileInfo> files = dirInfo.GetFiles(settings.FilenameRegexPattern, fontFileExtensions, searchOption).ToList();
 
-                // An empty folder returns before the system-font pass below. In system mode,
-                // installed fonts are then not listed either.
+                // An empty folder returns here, except in system mode: the installed fonts are
+                // still listed below.
                 if (files.Count == 0)
                 {
                     Shell.Wait("No font files were found.");
-                    return;
+                    if (settings.Mode != FontBrowsingModes.SystemFonts) return;
                 }
 
                 int index = 0;
@@ -707,8 +707,9 @@ namespace ELLARIO.Fonty
                 {
                     if (_abortingLoadFonts) break;
 
-                    // Families already loaded from font files are skipped.
-                    if (_samples.Contains(font.FamilyName)) continue;
+                    // Families already loaded from font files are skipped. The list is read on the UI
+                    // thread, after the samples posted there are added, as it changes only there.
+                    if ((bool)this.Invoke(new Func<bool>(() => _samples.Contains(font.FamilyName)))) continue;
 
                     System.Drawing.Font f = new System.Drawing.Font(font.FamilyName, size, FontStyleConverter.ToFontStyle(font.Style));
 
@@ -1517,6 +1518,9 @@ namespace ELLARIO.Fonty
         public void SelectSystemFontFolder(bool loadFolder)
         {
             string folder = Environment.GetFolderPath(Environment.SpecialFolder.Fonts);
+            // Windows always has its fonts folder; a user's own one (~/.fonts under Mono) may not
+            // exist yet.
+            Directory.CreateDirectory(folder);
             DirectoryInfo di = new DirectoryInfo(folder);
             cboFontFolder.Text = di.GetProperCase();
             if (loadFolder)
