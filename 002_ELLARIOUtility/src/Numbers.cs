@@ -28,8 +28,8 @@ public class Numbers
         string suffix = "bytes";
         double size = bytes;
 
-        // Stops after five divisions, so type can reach 5 (PB). Exactly 1024 is not divided: 1024 gives "1,024.00 bytes", 2048 gives
-        // "2.00 KB".
+        // Stops after five divisions, so type can reach 5 (PB). Exactly 1024 is not divided: 1024
+        // gives "1,024.00 bytes", 2048 gives "2.00 KB".
         while (size > 1024 && type <= 4)
         {
             type++;
