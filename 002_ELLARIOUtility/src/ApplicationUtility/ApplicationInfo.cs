@@ -39,7 +39,7 @@ namespace ELLARIO.Utility.ApplicationUtility
             {
                 // Same company\product\version shape as GetVersionedPath, so registry keys and
                 // data folders change together when the version changes.
-                dynamic registryPath = string.Format(@"{0}\{1}\{2}", CompanyName, ProductName, ProductVersion);
+                string registryPath = string.Format(@"{0}\{1}\{2}", CompanyName, ProductName, ProductVersion);
                 // CreateSubKey opens the key if it exists or creates it, so every read of this
                 // property returns a fresh key the caller must dispose; creating under
                 // LocalMachine usually needs elevated rights.
@@ -56,7 +56,7 @@ namespace ELLARIO.Utility.ApplicationUtility
         {
             get
             {
-                dynamic registryPath = string.Format(@"{0}\{1}\{2}", CompanyName, ProductName, ProductVersion);
+                string registryPath = string.Format(@"{0}\{1}\{2}", CompanyName, ProductName, ProductVersion);
                 // Same key path as CommonAppDataRegistry, but under the current user's hive, which
                 // normal users can write to.
                 return Registry.CurrentUser.CreateSubKey(@"SOFTWARE\" + registryPath);

@@ -25,7 +25,7 @@ namespace ELLARIO.Utility.ApplicationUtility
                 // the application assembly keeps extracted files from different programs apart.
                 if (string.IsNullOrEmpty(_path))
                 {
-                    _path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), ApplicationInfo.GetAssembly().GetName().Name.ToString());
+                    _path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), ApplicationInfo.GetAssembly().GetName().Name);
                     if (!Directory.Exists(_path))
                     {
                         Console.WriteLine("Creating new path: " + _path);
@@ -61,7 +61,7 @@ namespace ELLARIO.Utility.ApplicationUtility
             string prefix = assy.EntryPoint.ReflectedType.FullName;
             // The greedy regex drops the last dotted segment, so "MyApp.Program" becomes "MyApp"
             // and the lookup name becomes "MyApp.icon.ico" for "icon.ico".
-            prefix = System.Text.RegularExpressions.Regex.Replace(prefix, "(.*)[.].*", "$1");
+            prefix = Regex.Replace(prefix, "(.*)[.].*", "$1");
             resourceName = prefix + "." + resourceName;
             Stream stream = null;
             try
@@ -254,7 +254,6 @@ namespace ELLARIO.Utility.ApplicationUtility
             try
             {
                 Stream s = GetEmbeddedResource(imageName);
-                StreamReader r = new StreamReader(s);
                 // Image.FromStream needs the stream to remain open for the lifetime of the image,
                 // so the stream is not closed here.
                 img = Image.FromStream(s);

@@ -41,11 +41,9 @@ namespace ELLARIO.Utility.ApplicationUtility
 				Registry.CurrentUser.DeleteSubKeyTree("Software\\Classes\\" + progID);
 				result = true;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(ex);
 				result = false;
-				ProjectData.ClearProjectError();
 			}
 			finally
 			{
@@ -70,34 +68,31 @@ namespace ELLARIO.Utility.ApplicationUtility
 				if (registryKey == null) registryKey = Registry.CurrentUser.CreateSubKey(name);
 				registryKey.SetValue("", progID, RegistryValueKind.String);
 				registryKey.Close();
-				string text = "Software\\Classes\\" + progID;
-				registryKey = Registry.CurrentUser.OpenSubKey(text + "\\shell\\open\\command", true);
-				if (registryKey == null) registryKey = Registry.CurrentUser.CreateSubKey(text + "\\shell\\open\\command");
+				string progIdKey = "Software\\Classes\\" + progID;
+				registryKey = Registry.CurrentUser.OpenSubKey(progIdKey + "\\shell\\open\\command", true);
+				if (registryKey == null) registryKey = Registry.CurrentUser.CreateSubKey(progIdKey + "\\shell\\open\\command");
 				// Quotes both the executable and %1 so that paths with spaces come through as one
 				// argument each.
 				registryKey.SetValue("", "\"" + ApplicationInfo.ExecutablePath + "\" \"%1\" ", RegistryValueKind.String);
 				registryKey.Close();
-				registryKey = Registry.CurrentUser.OpenSubKey(text + "\\DefaultIcon", true);
-				if (registryKey == null) registryKey = Registry.CurrentUser.CreateSubKey(text + "\\DefaultIcon");
+				registryKey = Registry.CurrentUser.OpenSubKey(progIdKey + "\\DefaultIcon", true);
+				if (registryKey == null) registryKey = Registry.CurrentUser.CreateSubKey(progIdKey + "\\DefaultIcon");
 				// An empty index leaves iconPath unquoted. For example, path "a.ico" with index
 				// "2" is stored as "\"a.ico\",2".
-				bool flag = Operators.CompareString(iconIndex, string.Empty, false) != 0;
-				if (flag) iconPath = "\"" + iconPath + "\"," + iconIndex;
+				if (!string.IsNullOrEmpty(iconIndex)) iconPath = "\"" + iconPath + "\"," + iconIndex;
 				registryKey.SetValue("", iconPath);
 				registryKey.Close();
 				// Opened again because the key was created on the command path above; a null here
 				// would be caught and give false.
-				registryKey = Registry.CurrentUser.OpenSubKey(text, true);
+				registryKey = Registry.CurrentUser.OpenSubKey(progIdKey, true);
 				registryKey.SetValue("FriendlyTypeName", friendlyName);
 				registryKey.SetValue("PerceivedType", friendlyName);
 				registryKey.Close();
 				result = true;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(ex);
 				result = false;
-				ProjectData.ClearProjectError();
 			}
 			finally
 			{
@@ -114,8 +109,7 @@ namespace ELLARIO.Utility.ApplicationUtility
 				var registryKey = Registry.ClassesRoot.OpenSubKey(ext, false);
 				// A missing key or default value throws a null reference, which the catch turns
 				// into false.
-				bool flag = Operators.CompareString(registryKey.GetValue("").ToString(), progID, false) != 0;
-				if (flag)
+				if (Operators.CompareString(registryKey.GetValue("").ToString(), progID, false) != 0)
 				{
 					result = false;
 				}
@@ -124,15 +118,12 @@ namespace ELLARIO.Utility.ApplicationUtility
 					registryKey = Registry.ClassesRoot.OpenSubKey(progID + "\\shell\\open\\command");
 					// A substring match, so a command that only contains the path among other text
 					// also counts.
-					flag = !registryKey.GetValue("").ToString().Contains(ApplicationInfo.ExecutablePath);
-					result = !flag;
+					result = registryKey.GetValue("").ToString().Contains(ApplicationInfo.ExecutablePath);
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(ex);
 				result = false;
-				ProjectData.ClearProjectError();
 			}
 			return result;
 		}
@@ -143,23 +134,19 @@ namespace ELLARIO.Utility.ApplicationUtility
 			try
 			{
 				var registryKey = Registry.CurrentUser.OpenSubKey("Software\\Classes\\" + ext, false);
-				bool flag = Operators.CompareString(registryKey.GetValue("").ToString(), progID, false) != 0;
-				if (flag)
+				if (Operators.CompareString(registryKey.GetValue("").ToString(), progID, false) != 0)
 				{
 					result = false;
 				}
 				else
 				{
 					registryKey = Registry.CurrentUser.OpenSubKey("Software\\Classes\\" + progID + "\\shell\\open\\command");
-					flag = !registryKey.GetValue("").ToString().Contains(ApplicationInfo.ExecutablePath);
-					result = !flag;
+					result = registryKey.GetValue("").ToString().Contains(ApplicationInfo.ExecutablePath);
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(ex);
 				result = false;
-				ProjectData.ClearProjectError();
 			}
 			return result;
 		}
@@ -174,23 +161,19 @@ namespace ELLARIO.Utility.ApplicationUtility
 			try
 			{
 				var registryKey = Registry.LocalMachine.OpenSubKey("Software\\Classes\\" + ext, false);
-				bool flag = Operators.CompareString(registryKey.GetValue("").ToString(), progID, false) != 0;
-				if (flag)
+				if (Operators.CompareString(registryKey.GetValue("").ToString(), progID, false) != 0)
 				{
 					result = false;
 				}
 				else
 				{
 					registryKey = Registry.LocalMachine.OpenSubKey("Software\\Classes\\" + progID + "\\shell\\open\\command");
-					flag = !registryKey.GetValue("").ToString().Contains(ApplicationInfo.ExecutablePath);
-					result = !flag;
+					result = registryKey.GetValue("").ToString().Contains(ApplicationInfo.ExecutablePath);
 				}
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				ProjectData.SetProjectError(ex);
 				result = false;
-				ProjectData.ClearProjectError();
 			}
 			return result;
 		}

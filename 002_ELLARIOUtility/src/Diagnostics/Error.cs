@@ -54,7 +54,6 @@ namespace ELLARIO.Utility.Diagnostics
         public Error(Severity severity, object sourceObject, Exception ex)
             : this(severity, sourceObject, ex.Message)
         {
-            StackTraceService sts = StackTraceService.Get();
             StackTrace = StackTraceService.ParseStackTrace(ex);
         }
 
@@ -64,7 +63,6 @@ namespace ELLARIO.Utility.Diagnostics
         public Error(Severity severity, object sourceObject, Exception ex, string message)
             : this(severity, sourceObject, ex.Message)
         {
-            StackTraceService sts = StackTraceService.Get();
             StackTrace = StackTraceService.ParseStackTrace(ex);
         }
 

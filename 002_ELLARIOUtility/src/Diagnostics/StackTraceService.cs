@@ -215,12 +215,10 @@ namespace ELLARIO.Utility.Diagnostics
             // module is everything before the last dot, and frames without a file are dropped.
             string restring =
                 @"\W+ at (?<module>.*[.].*)[.](?<method>.*) in .*[\\|/](?<filename>.*):line (?<line>\d+)";
-            Regex r = new Regex(restring);
-
             if (stacktrace == null) return "(no stacktrace found)";
 
             stacktrace = stacktrace.Replace(Environment.NewLine, "\r");
-            List<string> shards = new List<string>(stacktrace.Split(Convert.ToChar("\r")));
+            List<string> shards = new List<string>(stacktrace.Split('\r'));
             foreach (string shard in shards)
             {
                 Match m = Regex.Match(shard, restring);

@@ -24,8 +24,8 @@ namespace ELLARIO.Utility.EnumUtility
             t.Columns.Add(new DataColumn("Description", typeof(String)));
             foreach (Int32 enm in Enum.GetValues(EnumType))
             {
-                Enum  enum1 = (Enum)Enum.ToObject(EnumType,enm);
-                t.Rows.Add(new object[] { enm, enum1.ToString(), EnumDescriptionConverter.GetEnumDescription(enum1) });
+                Enum enumValue = (Enum)Enum.ToObject(EnumType, enm);
+                t.Rows.Add(new object[] { enm, enumValue.ToString(), EnumDescriptionConverter.GetEnumDescription(enumValue) });
             }
             return t;
         }

@@ -80,18 +80,18 @@ namespace ELLARIO.Utility.EnumUtility
         }
 
         // This is the procedure you call to retrieve an Enumeration value's description
-        public static string GetEnumDescription(Type value, string name)
+        public static string GetEnumDescription(Type enumType, string name)
         {
 
             string description = "";
-            FieldInfo fi = value.GetField(name);
+            FieldInfo fi = enumType.GetField(name);
             if ((fi == null))
             {
-                string[] Names = System.Enum.GetNames(value);
+                string[] Names = System.Enum.GetNames(enumType);
                 int index = System.Array.IndexOf(Names, name);
                 if (index >= 0)
                 {
-                    fi = value.GetField(name);
+                    fi = enumType.GetField(name);
                 }
             }
 
@@ -100,8 +100,8 @@ namespace ELLARIO.Utility.EnumUtility
             {
                 // Used when name is not a field name, for example a number such as "2"; Enum.Parse
                 // throws if the text is neither.
-                name = System.Enum.Parse(value, name).ToString();
-                fi = value.GetField(name);
+                name = System.Enum.Parse(enumType, name).ToString();
+                fi = enumType.GetField(name);
                 // An undefined number or combined flags name no single member: the text stands.
                 if (fi == null)
                     return name;
@@ -115,16 +115,16 @@ namespace ELLARIO.Utility.EnumUtility
             return description;
         }
 
-        public static object GetEnumValue(Type value, string description)
+        public static object GetEnumValue(Type enumType, string description)
         {
-            FieldInfo[] colorFields = value.GetFields();
+            FieldInfo[] fields = enumType.GetFields();
 
-            //// Find the color with the description
+            //// Find the field with the description
             ///
-            foreach (FieldInfo colorField in colorFields)
+            foreach (FieldInfo field in fields)
             {
                 DescriptionAttribute[] attributes =
-                    (DescriptionAttribute[])colorField.GetCustomAttributes(typeof(DescriptionAttribute), false);
+                    (DescriptionAttribute[])field.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
                 if (attributes.Length != 0)
                 {
@@ -132,22 +132,22 @@ namespace ELLARIO.Utility.EnumUtility
                     {
                         // GetValue ignores its argument for static enum fields and returns the
                         // boxed enum value.
-                        return colorField.GetValue(colorField.Name);
+                        return field.GetValue(field.Name);
                     }
                 }
 
                 // Checked after the description, so a description matching another member's name
                 // wins if that member comes first.
-                if (colorField.Name == description)
+                if (field.Name == description)
                 {
-                    return colorField.GetValue(colorField.Name);
+                    return field.GetValue(field.Name);
                 }
 
 
             }
             // Handles numeric text or comma-joined flag names; anything else throws
             // ArgumentException.
-            return Enum.Parse(value, description);
+            return Enum.Parse(enumType, description);
         }
         #endregion
         #region overrides
@@ -206,24 +206,24 @@ namespace ELLARIO.Utility.EnumUtility
 
             // GetFields returns only public fields, including value__ for instance fields, but the
             // FieldType check keeps just the members.
-            FieldInfo[] colorFields = _enumType.GetFields();
+            FieldInfo[] fields = _enumType.GetFields();
 
             //// Name Value pair
             ///
-            foreach (FieldInfo colorField in colorFields)
+            foreach (FieldInfo field in fields)
             {
-                if (colorField.FieldType == _enumType)
+                if (field.FieldType == _enumType)
                 {
                     DescriptionAttribute[] attributes =
-                        (DescriptionAttribute[])colorField.GetCustomAttributes(typeof(DescriptionAttribute), false);
+                        (DescriptionAttribute[])field.GetCustomAttributes(typeof(DescriptionAttribute), false);
 
                     if (attributes.Length != 0)
                     {
-                        results.Add(colorField.GetValue(colorField.Name));
+                        results.Add(field.GetValue(field.Name));
                     }
                     else
                     {
-                        results.Add(colorField.GetValue(colorField.Name));
+                        results.Add(field.GetValue(field.Name));
                     }
 
                 }

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace ELLARIO.Utility.Extensions
 {
-    public	static	class	IconExtensions
+    public static class IconExtensions
 	{
         /// <summary>
         /// Sizes of 128 and up try the embedded PNG image first, since drawing the icon scales from
@@ -55,8 +55,7 @@ namespace ELLARIO.Utility.Extensions
                 gfx.DrawIcon(_base, new Rectangle(Point.Empty, sz));
             }
 
-            Icon target2 = Icon.FromHandle(target.GetHicon());
-            return target2;
+            return Icon.FromHandle(target.GetHicon());
         }
 
         private static Bitmap Scale(Bitmap _base, int size)
@@ -77,7 +76,7 @@ namespace ELLARIO.Utility.Extensions
         /// </summary>
         private static Bitmap ExtractVistaIcon(Icon icoIcon)
         {
-            Bitmap bmpPngExtractectIcon = null;
+            Bitmap bmpPngExtractedIcon = null;
             try
             {
                 byte[] srcBuf = null;
@@ -109,7 +108,7 @@ namespace ELLARIO.Utility.Extensions
                         BinaryWriter writer = new BinaryWriter(destStream);
                         writer.Write(srcBuf, iOff, iSize);
                         destStream.Seek(0, SeekOrigin.Begin);
-                        bmpPngExtractectIcon = new Bitmap(destStream); // This is PNG! :)
+                        bmpPngExtractedIcon = new Bitmap(destStream); // This is PNG! :)
                         break;
                     }
                 }
@@ -118,7 +117,7 @@ namespace ELLARIO.Utility.Extensions
             {
                 return null;
             }
-            return bmpPngExtractectIcon;
+            return bmpPngExtractedIcon;
         }
 
         /// <summary>
@@ -127,7 +126,7 @@ namespace ELLARIO.Utility.Extensions
         /// </summary>
         private static Bitmap ToLargeBitmap(Icon ico)
         {
-            Bitmap bmpPngExtractectIcon = null;
+            Bitmap bmpPngExtractedIcon = null;
             byte[] srcBuf = null;
             try
             {
@@ -155,7 +154,7 @@ namespace ELLARIO.Utility.Extensions
                         BinaryWriter writer = new BinaryWriter(destStream);
                         writer.Write(srcBuf, iOff, iSize);
                         destStream.Seek(0, SeekOrigin.Begin);
-                        bmpPngExtractectIcon = new Bitmap(destStream); // This is PNG! :)
+                        bmpPngExtractedIcon = new Bitmap(destStream); // This is PNG! :)
                         break;
                     }
 
@@ -166,7 +165,7 @@ namespace ELLARIO.Utility.Extensions
                 return null;
             }
 
-            return bmpPngExtractectIcon;
+            return bmpPngExtractedIcon;
         }
 
 

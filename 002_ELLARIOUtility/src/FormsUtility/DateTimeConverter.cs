@@ -48,7 +48,7 @@ namespace ELLARIO.Utility.FormsUtility
 				}
 				else
 				{
-					result = base.ConvertFrom(context, culture, RuntimeHelpers.GetObjectValue(value));
+					result = base.ConvertFrom(context, culture, value);
 				}
 			}
 			return result;
@@ -64,7 +64,7 @@ namespace ELLARIO.Utility.FormsUtility
 			}
 			else
 			{
-				result = base.ConvertTo(context, culture, RuntimeHelpers.GetObjectValue(value), destinationType);
+				result = base.ConvertTo(context, culture, value, destinationType);
 			}
 			return result;
 		}

@@ -17,14 +17,12 @@ namespace ELLARIO.Utility.Paths
 		/// </summary>
 		public static string Combine(string basePath, params string[] subPaths)
 		{
-			string text = basePath;
-			string[] array = subPaths;
-			for (int i = 0; i < array.Length; i++)
+			string path = basePath;
+			foreach (string subPath in subPaths)
 			{
-				string text2 = array[i];
-				text = Path.Combine(text, text2);
+				path = Path.Combine(path, subPath);
 			}
-			return text;
+			return path;
 		}
 
 		/// <summary>
@@ -33,29 +31,23 @@ namespace ELLARIO.Utility.Paths
 		/// </summary>
 		public static string Combine(bool create, string basePath, params string[] subPaths)
 		{
-			object result;
+			string result;
 			if (!create)
 			{
 				result = Combine(basePath, subPaths);
 			}
 			else
 			{
-				string text = basePath;
-				bool flag = !Directory.Exists(basePath);
-				if (flag) throw new FileNotFoundException("The basepath does not exist", basePath);
-				string[] array = subPaths;
-				int i = 0;
-				while (i < array.Length)
+				string path = basePath;
+				if (!Directory.Exists(basePath)) throw new FileNotFoundException("The basepath does not exist", basePath);
+				foreach (string subPath in subPaths)
 				{
-					string text2 = array[i];
-					text = Path.Combine(text, text2);
-					flag = !File.Exists(text);
-					if (flag) Directory.CreateDirectory(text);
-					i++;
+					path = Path.Combine(path, subPath);
+					if (!File.Exists(path)) Directory.CreateDirectory(path);
 				}
-				result = text;
+				result = path;
 			}
-			return (string)result;
+			return result;
 		}
 	}
 }

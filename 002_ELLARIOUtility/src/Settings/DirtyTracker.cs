@@ -16,37 +16,37 @@ public class DirtyTracker
     /// Detaches the handlers from the old settings object before attaching them to the new one, so
     /// a replaced object keeps no reference to this tracker.
     /// </summary>
-    private ApplicationSettingsBase _settings
+    private ApplicationSettingsBase TrackedSettings
     {
-        get => withEventsField__settings;
+        get => _settings;
         set
         {
-            if (withEventsField__settings != null)
+            if (_settings != null)
             {
-                withEventsField__settings.PropertyChanged -= Settings_PropertyChanged;
-                withEventsField__settings.SettingsLoaded -= Settings_Loaded;
-                withEventsField__settings.SettingsSaving -= Dirty_Saving;
-                withEventsField__settings.SettingChanging -= Settings_SettingChanging;
+                _settings.PropertyChanged -= Settings_PropertyChanged;
+                _settings.SettingsLoaded -= Settings_Loaded;
+                _settings.SettingsSaving -= Dirty_Saving;
+                _settings.SettingChanging -= Settings_SettingChanging;
             }
-            withEventsField__settings = value;
-            if (withEventsField__settings != null)
+            _settings = value;
+            if (_settings != null)
             {
-                withEventsField__settings.PropertyChanged += Settings_PropertyChanged;
-                withEventsField__settings.SettingsLoaded += Settings_Loaded;
-                withEventsField__settings.SettingsSaving += Dirty_Saving;
-                withEventsField__settings.SettingChanging += Settings_SettingChanging;
+                _settings.PropertyChanged += Settings_PropertyChanged;
+                _settings.SettingsLoaded += Settings_Loaded;
+                _settings.SettingsSaving += Dirty_Saving;
+                _settings.SettingChanging += Settings_SettingChanging;
             }
         }
     }
 
-    private ApplicationSettingsBase withEventsField__settings;
+    private ApplicationSettingsBase _settings;
     /// <summary>
     /// ref does not bind the tracker to the variable; later reassignment of the caller's variable
     /// is not followed.
     /// </summary>
     public DirtyTracker(ref ApplicationSettingsBase settings)
     {
-        _settings = settings;
+        TrackedSettings = settings;
     }
 
     private void Settings_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

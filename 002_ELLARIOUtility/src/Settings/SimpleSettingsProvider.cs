@@ -73,11 +73,11 @@ namespace ELLARIO.Utility.Settings
 		{
 			bool retValue = false;
 			
-			if (!(_previousVersionPath == null)) {
+			if (_previousVersionPath != null) {
 				if (_previousVersionPath.Length == 0)
 					_previousVersionPath = GetPreviousVersionPath();
 				
-				retValue = !(_previousVersionPath == null);
+				retValue = _previousVersionPath != null;
 			}
 			
 			return retValue;
@@ -86,25 +86,15 @@ namespace ELLARIO.Utility.Settings
 		//Indicates whether the specified attribute type is included in the collection
 		private bool ContainsType(ICollection collection, Type objectType)
 		{
-			IEnumerator enumerator = default(IEnumerator);
 			bool retValue = false;
 			
-			try {
-				enumerator = collection.GetEnumerator();
-				
-				while (enumerator.MoveNext()) {
-					object attribute = RuntimeHelpers.GetObjectValue(enumerator.Current);
-					
-					// Only an exact type match counts. Attributes derived from objectType aren't
-					// counted.
-					if (attribute.GetType().Equals(objectType)) {
-						retValue = true;
-						break;
-					}
+			foreach (object attribute in collection) {
+				// Only an exact type match counts. Attributes derived from objectType aren't
+				// counted.
+				if (attribute.GetType().Equals(objectType)) {
+					retValue = true;
+					break;
 				}
-			} finally {
-				if (enumerator is IDisposable)
-					((IDisposable)enumerator).Dispose();
 			}
 			
 			return retValue;
@@ -154,19 +144,14 @@ namespace ELLARIO.Utility.Settings
 					// version's folder can only exist if there are at least two.
 					if (userSubDirs.Length > 1) {
 						Version userDirVersion = null;
-						DirectoryInfo[] localArray = userSubDirs;
-						int localIndex = 0;
 						
-						while (localIndex < localArray.Length) {
-							DirectoryInfo dir = localArray[localIndex];
+						foreach (DirectoryInfo dir in userSubDirs) {
 							userDirVersion = GetVersion(dir.Name);
 							
 							if (userDirVersion != null)
 								if (userDirVersion < currentVersion)
 									if (lastVersion == null || userDirVersion > lastVersion)
 										lastVersion = userDirVersion;
-							
-							localIndex = checked(localIndex + 1);
 						}
 					}
 				}
@@ -182,7 +167,6 @@ namespace ELLARIO.Utility.Settings
 		//Gets the collection of setting values from a previous version of the application.
 		private SettingsPropertyValueCollection GetUpgradeValues(SettingsPropertyCollection properties)
 		{
-			IEnumerator enumerator = default(IEnumerator);
 			SettingsPropertyValue propVal = null;
 			NameValueCollection upgradeSettingCollection = GetUserSettings(_previousVersionPath);
 			SettingsPropertyValueCollection retValue = null;
@@ -195,38 +179,29 @@ namespace ELLARIO.Utility.Settings
 				if (_userAppSettings == null)
 					LoadUserAppSettings();
 				
-				try {
-					enumerator = properties.GetEnumerator();
-					
-					while (enumerator.MoveNext()) {
-						SettingsProperty prop = (SettingsProperty)enumerator.Current;
-						
-						if (IsUserScopedSetting(prop))
-							if (!ContainsType(prop.Attributes.Values, typeof(NoSettingsVersionUpgradeAttribute))) {
-								upgradeValue = upgradeSettingCollection[prop.Name];
-								
-								if (!(upgradeValue == null)) {
-									// Also updates the cache, so the values passed to SaveValues
-									// and the cache agree.
-									if (_userAppSettings[prop.Name] == null)
-										_userAppSettings.Add(prop.Name, upgradeValue);
-									else {
-										_userAppSettings[prop.Name] = upgradeValue;
-									}
-									
-									propVal = new SettingsPropertyValue(prop);
-									propVal.Deserialized = false;
-									propVal.SerializedValue = upgradeValue;
-									// Marked dirty so SaveValues writes them to the current
-									// user.config.
-									propVal.IsDirty = true;
-									retValue.Add(propVal);
+				foreach (SettingsProperty prop in properties) {
+					if (IsUserScopedSetting(prop))
+						if (!ContainsType(prop.Attributes.Values, typeof(NoSettingsVersionUpgradeAttribute))) {
+							upgradeValue = upgradeSettingCollection[prop.Name];
+							
+							if (upgradeValue != null) {
+								// Also updates the cache, so the values passed to SaveValues
+								// and the cache agree.
+								if (_userAppSettings[prop.Name] == null)
+									_userAppSettings.Add(prop.Name, upgradeValue);
+								else {
+									_userAppSettings[prop.Name] = upgradeValue;
 								}
+								
+								propVal = new SettingsPropertyValue(prop);
+								propVal.Deserialized = false;
+								propVal.SerializedValue = upgradeValue;
+								// Marked dirty so SaveValues writes them to the current
+								// user.config.
+								propVal.IsDirty = true;
+								retValue.Add(propVal);
 							}
-					}
-				} finally {
-					if (enumerator is IDisposable)
-						((IDisposable)enumerator).Dispose();
+						}
 				}
 			}
 			
@@ -277,29 +252,19 @@ namespace ELLARIO.Utility.Settings
 		//Gets the user settings from the specified configuration file.
 		private NameValueCollection GetUserSettings(string configFile)
 		{
-			IEnumerator enumerator = default(IEnumerator);
 			ExeConfigurationFileMap fileMap = new ExeConfigurationFileMap();
 			fileMap.ExeConfigFilename = configFile;
 			NameValueCollection loadedSettings = new NameValueCollection();
 			AppSettingsSection appSet = null;
-			KeyValueConfigurationElement setting = null;
 			
 			// Shared with saves, so the file isn't read while another call writes it.
 			lock (_lockTarget) {
 				appSet = GetUserAppSettingsSection(fileMap);
 				
-				if (!(appSet == null)) {
+				if (appSet != null) {
 					if (appSet.Settings.Count > 0) {
-						try {
-							enumerator = appSet.Settings.GetEnumerator();
-							
-							while (enumerator.MoveNext()) {
-								setting = (KeyValueConfigurationElement)enumerator.Current;
-								loadedSettings.Add(setting.Key, setting.Value);
-							}
-						} finally {
-							if (enumerator is IDisposable)
-								((IDisposable)enumerator).Dispose();
+						foreach (KeyValueConfigurationElement setting in appSet.Settings) {
+							loadedSettings.Add(setting.Key, setting.Value);
 						}
 					}
 				}
@@ -317,7 +282,7 @@ namespace ELLARIO.Utility.Settings
 			NameValueCollection prevVersionConfig = GetUserSettings(_previousVersionPath);
 			string settingInfo = prevVersionConfig[settingProp.Name];
 			
-			if (!(settingInfo == null)) {
+			if (settingInfo != null) {
 				if (IsUserScopedSetting(settingProp)) {
 					retValue = new SettingsPropertyValue(settingProp);
 					retValue.Deserialized = false;
@@ -331,51 +296,41 @@ namespace ELLARIO.Utility.Settings
 		//Gets the collection of values from the user configuration file
 		private SettingsPropertyValueCollection GetValues(SettingsPropertyCollection collection)
 		{
-			IEnumerator enumerator = default(IEnumerator);
-			bool isAppScoped = default(bool);
+			bool isAppScoped = false;
 			SettingsPropertyValueCollection retValue = new SettingsPropertyValueCollection();
 			SettingsPropertyValue propValue = null;
-			bool isUserScoped = default(bool);
-			string settingInfo = default(string);
-			try {
+			bool isUserScoped = false;
+			string settingInfo = null;
+			//gets settings from Common and Machine configuration files
+			foreach (SettingsProperty setProp in collection) {
+				propValue = new SettingsPropertyValue(setProp);
+				isUserScoped = IsUserScopedSetting(setProp);
+				isAppScoped = IsApplicationScopedSetting(setProp);
 				
-				enumerator = collection.GetEnumerator();
-				//gets settings from Common and Machine configuration files
-				
-				while (enumerator.MoveNext()) {
-					SettingsProperty setProp = (SettingsProperty)enumerator.Current;
-					propValue = new SettingsPropertyValue(setProp);
-					isUserScoped = IsUserScopedSetting(setProp);
-					isAppScoped = IsApplicationScopedSetting(setProp);
-					
-					// A setting that carries both scope attributes is rejected.
-					if (isAppScoped && isUserScoped) {
-						throw new ConfigurationErrorsException(string.Format(CultureInfo.InvariantCulture, ERR_SCOPE_INVALID, setProp.Name));
-					}
-					
-					// A user-scoped setting falls back to the application's appSettings when
-					// user.config lacks it. Application-scoped settings are read only from the
-					// application's appSettings.
-					if (isUserScoped) {
-						settingInfo = GetUserSetting(setProp.Name);
-						if (settingInfo == null)
-							settingInfo = ConfigurationManager.AppSettings[setProp.Name];
-					} else {
-						settingInfo = ConfigurationManager.AppSettings[setProp.Name];
-					}
-					
-					// When no value is found, SerializedValue is left unset so the property's
-					// default value applies.
-					if (!(settingInfo == null)) {
-						propValue.Deserialized = false;
-						propValue.SerializedValue = settingInfo;
-					}
-					
-					retValue.Add(propValue);
+				// A setting that carries both scope attributes is rejected.
+				if (isAppScoped && isUserScoped) {
+					throw new ConfigurationErrorsException(string.Format(CultureInfo.InvariantCulture, ERR_SCOPE_INVALID, setProp.Name));
 				}
-			} finally {
-				if (enumerator is IDisposable)
-					((IDisposable)enumerator).Dispose();
+				
+				// A user-scoped setting falls back to the application's appSettings when
+				// user.config lacks it. Application-scoped settings are read only from the
+				// application's appSettings.
+				if (isUserScoped) {
+					settingInfo = GetUserSetting(setProp.Name);
+					if (settingInfo == null)
+						settingInfo = ConfigurationManager.AppSettings[setProp.Name];
+				} else {
+					settingInfo = ConfigurationManager.AppSettings[setProp.Name];
+				}
+				
+				// When no value is found, SerializedValue is left unset so the property's
+				// default value applies.
+				if (settingInfo != null) {
+					propValue.Deserialized = false;
+					propValue.SerializedValue = settingInfo;
+				}
+				
+				retValue.Add(propValue);
 			}
 			
 			return retValue;
@@ -389,18 +344,9 @@ namespace ELLARIO.Utility.Settings
 			try {
 				// Returns null for any string that doesn't parse as a version.
 				newVersion = new Version(versionString);
-			} catch (ArgumentException ex) {
-				ProjectData.SetProjectError(ex);
-				ArgumentException argEx = ex;
-				ProjectData.ClearProjectError();
-			} catch (FormatException fx) {
-				ProjectData.SetProjectError(fx);
-				FormatException formatEx = fx;
-				ProjectData.ClearProjectError();
-			} catch (OverflowException overFlow) {
-				ProjectData.SetProjectError(overFlow);
-				OverflowException overFlowEx = overFlow;
-				ProjectData.ClearProjectError();
+			} catch (ArgumentException) {
+			} catch (FormatException) {
+			} catch (OverflowException) {
 			}
 			
 			return newVersion;
@@ -427,26 +373,16 @@ namespace ELLARIO.Utility.Settings
 		//Loads the user-scope application settings
 		private void LoadUserAppSettings()
 		{
-			IEnumerator enumerator = default(IEnumerator);
 			_userAppSettings = new SyncNameValueCollection(new NameValueCollection());
 			AppSettingsSection appSet = null;
-			KeyValueConfigurationElement element = null;
 			
 			lock (_lockTarget) {
 				appSet = GetUserAppSettingsSection();
 				
-				if (!(appSet == null)) {
+				if (appSet != null) {
 					if (appSet.Settings.Count > 0) {
-						try {
-							enumerator = appSet.Settings.GetEnumerator();
-							
-							while (enumerator.MoveNext()) {
-								element = (KeyValueConfigurationElement)enumerator.Current;
-								_userAppSettings.Add(element.Key, element.Value);
-							}
-						} finally {
-							if (enumerator is IDisposable)
-								((IDisposable)enumerator).Dispose();
+						foreach (KeyValueConfigurationElement element in appSet.Settings) {
+							_userAppSettings.Add(element.Key, element.Value);
 						}
 					}
 				}
@@ -462,15 +398,13 @@ namespace ELLARIO.Utility.Settings
 					bool dirty = false;
 					string settingValue = null;
 					string[] setKeys = _userAppSettings.AllKeys;
-					string[] localArray = setKeys;
 					
-					for (int localIndex = 0; localIndex < localArray.Length; localIndex++) {
-						string setKey = localArray[localIndex];
+					foreach (string setKey in setKeys) {
 						// Keys in the application's appSettings take that value. Other user keys
 						// are removed, so their defaults apply.
 						settingValue = ConfigurationManager.AppSettings[setKey];
 						
-						if (!(settingValue == null)) {
+						if (settingValue != null) {
 							_userAppSettings[setKey] = settingValue;
 						} else {
 							_userAppSettings.Remove(setKey);
@@ -498,45 +432,35 @@ namespace ELLARIO.Utility.Settings
 		//Saves the user configuration
 		private void SaveValues(SettingsPropertyValueCollection collection)
 		{
-			IEnumerator enumerator = default(IEnumerator);
 			bool dirty = false;
 			string propVal = null;
 			SettingsProperty prop = null;
 			
-			try {
-				enumerator = collection.GetEnumerator();
-				
-				while (enumerator.MoveNext()) {
-					SettingsPropertyValue val = (SettingsPropertyValue)enumerator.Current;
+			foreach (SettingsPropertyValue val in collection) {
+				if (val.IsDirty) {
+					prop = val.Property;
 					
-					if (val.IsDirty) {
-						prop = val.Property;
-						
-						if (IsUserScopedSetting(prop)) {
-							// Removing the key lets the default, or the application's appSettings
-							// value, apply on the next load.
-							if (val.UsingDefaultValue) {
-								_userAppSettings.Remove(val.Name);
-							} else {
-								// A null serialized value is stored as an empty string.
-								propVal = RuntimeHelpers.GetObjectValue(Interaction.IIf(val.SerializedValue == null, string.Empty, Conversions.ToString(val.SerializedValue))).ToString();
-								if (_userAppSettings.Get(val.Name) == null)
-									_userAppSettings.Add(val.Name, propVal);
-								else {
-									_userAppSettings[val.Name] = propVal;
-								}
+					if (IsUserScopedSetting(prop)) {
+						// Removing the key lets the default, or the application's appSettings
+						// value, apply on the next load.
+						if (val.UsingDefaultValue) {
+							_userAppSettings.Remove(val.Name);
+						} else {
+							// A null serialized value is stored as an empty string.
+							propVal = val.SerializedValue == null ? string.Empty : Conversions.ToString(val.SerializedValue);
+							if (_userAppSettings.Get(val.Name) == null)
+								_userAppSettings.Add(val.Name, propVal);
+							else {
+								_userAppSettings[val.Name] = propVal;
 							}
-							
-							// Only user-scoped values are cleared and saved. Application-scoped
-							// values are never written here.
-							val.IsDirty = false;
-							dirty = true;
 						}
+						
+						// Only user-scoped values are cleared and saved. Application-scoped
+						// values are never written here.
+						val.IsDirty = false;
+						dirty = true;
 					}
 				}
-			} finally {
-				if (enumerator is IDisposable)
-					((IDisposable)enumerator).Dispose();
 			}
 			
 			if (dirty)
@@ -548,7 +472,7 @@ namespace ELLARIO.Utility.Settings
 		{
 			Configuration config = GetConfiguration();
 			
-			if (!(config == null)) {
+			if (config != null) {
 				AppSettingsSection appSec = null;
 				
 				// Shares _lockTarget with the loads, so a save can't interleave with reading the
@@ -561,10 +485,8 @@ namespace ELLARIO.Utility.Settings
 					appSec.Settings.Clear();
 					
 					string[] setKeys = _userAppSettings.AllKeys;
-					string[] localArray = setKeys;
 					
-					for (int localIndex = 0; localIndex < localArray.Length; localIndex++) {
-						string setKey = localArray[localIndex];
+					foreach (string setKey in setKeys) {
 						appSec.Settings.Add(new KeyValueConfigurationElement(setKey, ((NameValueCollection)_userAppSettings)[setKey]));
 					}
 					
@@ -630,12 +552,12 @@ namespace ELLARIO.Utility.Settings
 		//Upgrades the application settings for the specified application.
 		public void Upgrade(SettingsContext context, SettingsPropertyCollection properties)
 		{
-			SettingsPropertyValueCollection upgradeValues = default(SettingsPropertyValueCollection);
+			SettingsPropertyValueCollection upgradeValues = null;
 			
 			if (CanResolvePreviousVersion()) {
 				upgradeValues = GetUpgradeValues(properties);
 				
-				if (!(upgradeValues == null))
+				if (upgradeValues != null)
 					SetPropertyValues(context, upgradeValues);
 			}
 		}
@@ -656,7 +578,7 @@ namespace ELLARIO.Utility.Settings
 			public SyncNameValueCollection(NameValueCollection collectionToWrap)
 			{
 				_wrappedCollection = collectionToWrap;
-				_root = RuntimeHelpers.GetObjectValue(((ICollection)collectionToWrap).SyncRoot);
+				_root = ((ICollection)collectionToWrap).SyncRoot;
 			}
 			
 			//Returns a string array that contains all the keys in the collection.
@@ -874,7 +796,7 @@ namespace ELLARIO.Utility.Settings
 			//Removes the value with the specified key from the collection.
 			public override void Remove(string name)
 			{
-				string existingValue = default(string);
+				string existingValue = null;
 				
 				if (name == null)
 					throw new ArgumentNullException();
@@ -882,7 +804,7 @@ namespace ELLARIO.Utility.Settings
 				lock (_root) {
 					existingValue = _wrappedCollection.Get(name);
 					
-					if (!(existingValue == null)) {
+					if (existingValue != null) {
 						_wrappedCollection.Remove(name);
 						// The name and the value are both subtracted, which is how a new pair was
 						// counted when it was added.

@@ -8,34 +8,32 @@ namespace ELLARIO.Utility.SimpleThreadSafeCall
 	[StandardModule]
 	public sealed class ExtensionMethod
 	{
-  // Simple thread-safe GUI calls
-  //http://msdn.microsoft.com/en-us/magazine/gg598922.aspx
+		// Simple thread-safe GUI calls
+		//http://msdn.microsoft.com/en-us/magazine/gg598922.aspx
 
-  // Use self and Return values
-  public static TResult SafeInvoke<T, TResult>(T isi, Func<T, TResult> call) where T : ISynchronizeInvoke
+		// Use self and Return values
+		public static TResult SafeInvoke<T, TResult>(T isi, Func<T, TResult> call) where T : ISynchronizeInvoke
 		{
 			if (isi.InvokeRequired)
 			{
-				Func<T, TResult> func = call;
 				// Blocks until the UI thread has run the call, so calling this from a thread the
 				// UI thread waits on will deadlock.
-				return (TResult)isi.EndInvoke(isi.BeginInvoke(func, new object[] { isi }));
+				return (TResult)isi.EndInvoke(isi.BeginInvoke(call, new object[] { isi }));
 			}
-			return call.Invoke(isi);
+			return call(isi);
 		}
 
-  // Use self but no return values
-  public static void SafeInvoke<T>(T isi, Action<T> call) where T : ISynchronizeInvoke
+		// Use self but no return values
+		public static void SafeInvoke<T>(T isi, Action<T> call) where T : ISynchronizeInvoke
 		{
 			if (isi.InvokeRequired)
 			{
-				Action<T> action = call;
 				// Does not wait, so the call may run after this returns and its exceptions never
 				// reach the caller.
-				isi.BeginInvoke(action, new object[] { isi });
+				isi.BeginInvoke(call, new object[] { isi });
 				return;
 			}
-			call.Invoke(isi);
+			call(isi);
 		}
 	}
 }
