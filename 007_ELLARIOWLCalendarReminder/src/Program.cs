@@ -28,8 +28,7 @@ namespace ELLARIO.WLCalendarReminder
 
 			string exe_file = Path.Combine(main_exe_path, "ELLARIO.Reminder.exe");
 			Process proc = new Process();
-			var si = new ProcessStartInfo(exe_file, argstring);
-			proc.StartInfo = si;
+			proc.StartInfo = new ProcessStartInfo(exe_file, argstring);
 			proc.Start();
 		}
 
@@ -54,8 +53,7 @@ namespace ELLARIO.WLCalendarReminder
 				else
 					sb.Append(a);
 			}
-			var argstring = sb.ToString();
-			return argstring;
+			return sb.ToString();
 		}
 
 		protected static string[] GetDebugArgs()
@@ -67,8 +65,7 @@ namespace ELLARIO.WLCalendarReminder
 			DateTime epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
 			var since_epoch = Math.Floor(utc_time.Subtract(epoch).TotalSeconds).ToString();
 
-			DateTime epoch2 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-			DateTime deep_time = epoch2.AddSeconds((double) long.Parse(since_epoch)).ToLocalTime();
+			DateTime deep_time = epoch.AddSeconds(long.Parse(since_epoch)).ToLocalTime();
 
 			var time = utc_time.ToLocalTime();
 			Debug.Assert(time.Subtract(deep_time).TotalSeconds < 3, "Time conversion was not correct");
@@ -111,8 +108,7 @@ namespace ELLARIO.WLCalendarReminder
 							{
 								using (RegistryKey skey = uninstall_key.OpenSubKey(skName))
 								{
-									var value = (string) skey.GetValue("InstallLocation");
-									return value;
+									return (string) skey.GetValue("InstallLocation");
 								}
 							}
 						}
