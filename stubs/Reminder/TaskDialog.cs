@@ -1,5 +1,5 @@
-// Stand-in for TaskDialogInterop (not served), in the form the Reminder calls it: an
-// instantiable TaskDialog whose ShowMessage shows a WPF message box with the default options.
+// Stand-in for TaskDialogInterop (not served), in the form the Reminder calls it: a
+// TaskDialog whose ShowMessage shows a WPF message box with the default options.
 using System.Windows;
 
 namespace TaskDialogInterop

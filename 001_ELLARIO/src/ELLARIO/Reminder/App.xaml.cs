@@ -35,7 +35,6 @@ namespace ELLARIO.Reminder
 			}
 			catch (RemotingException ex)
 			{
-				TaskDialogInterop.TaskDialog td = new TaskDialogInterop.TaskDialog();
 				TaskDialogInterop.TaskDialog.ShowMessage(null, "The application could not be started: \r\n" + ex.Message, "Calendar Reminder", TaskDialogInterop.TaskDialogButtons.OK);
 			}
 			if (isFirstInstance)
@@ -154,8 +153,7 @@ namespace ELLARIO.Reminder
 			// same format TryParse reads.
 			string testTimeAsInt = Math.Floor(addedTime.Subtract(epoch).TotalSeconds).ToString();
 			// test conversion
-			DateTime epoch2 = new DateTime(1970, 01, 01, 00, 00, 00, DateTimeKind.Utc);
-			testTime = epoch2.AddSeconds(long.Parse(testTimeAsInt));
+			testTime = epoch.AddSeconds(long.Parse(testTimeAsInt));
 			DateTime secondCheckedTime = testTime.ToLocalTime();
 			testTime = addedTime.ToLocalTime();
 			Debug.Assert(testTime.Subtract(secondCheckedTime).TotalSeconds < 3, "Time conversion was not correct");

@@ -93,8 +93,7 @@ namespace ELLARIO.Reminder
 		public string GetDateTimeText()
 		{
 			string spacer = "   ";
-			string retval = StartTime.ToLongDateString() + spacer + StartTime.ToShortTimeString();
-			return retval;
+			return StartTime.ToLongDateString() + spacer + StartTime.ToShortTimeString();
 		}
 
 		public string GetNaturalDateTimeText()
@@ -102,8 +101,7 @@ namespace ELLARIO.Reminder
 			string spacer = "   ";
 			string naturalText = NaturalDateTime.GetRelativeTextFromNow(StartTime);
 			naturalText = Case.SentenceCase(naturalText);
-			string retval = naturalText + spacer + StartTime.ToShortTimeString();
-			return retval;
+			return naturalText + spacer + StartTime.ToShortTimeString();
 		}
 		#endregion
 

@@ -60,9 +60,9 @@ namespace ELLARIO.Reminder
 		IList<string> snoozeOptions;
 		public ICalEventManager()
 		{
-			string appDataFolder = SettingsManager.Get().SnoozeOptions;
+			string snoozeOptionsText = SettingsManager.Get().SnoozeOptions;
 
-			SnoozeOptions = new List<string>(appDataFolder.Split(','));
+			SnoozeOptions = new List<string>(snoozeOptionsText.Split(','));
 
 			// Options are comma-separated, so trimming turns "5 minutes, 10 minutes" into "10
 			// minutes" without the leading space.
@@ -87,7 +87,6 @@ namespace ELLARIO.Reminder
 
 		void OnSnoozeValueLoading(object sender, SettingValueCancelEventArgs e)
 		{
-			object o = e.Value;
 			SnoozeOptions = new List<string>(e.Value.ToString().Split(','));
 		}
 
@@ -182,8 +181,6 @@ namespace ELLARIO.Reminder
     public void SnoozeAll(string snoozeText)
     {
       Logger.Log("Snoozing all");
-
-      List<ICalEvent> toBeRemoved = new List<ICalEvent>();
 
       for (int i = Events.Count - 1; i >= 0; i--)
       {

@@ -216,22 +216,20 @@ namespace ELLARIO.Reminder {
         }
 
         private void btnActive_Click(object sender, RoutedEventArgs e) {
-            var multipleFilter = _eventsFilter;
-            Predicate<object> delegate1 = (object x) => { return ((ICalEvent)x).IsSnoozed; };
-            if (btnActive.IsChecked == true) { multipleFilter.AddFilter(delegate1);
-            } else { multipleFilter.RemoveFilter(delegate1);
+            Predicate<object> isSnoozed = (object x) => { return ((ICalEvent)x).IsSnoozed; };
+            if (btnActive.IsChecked == true) { _eventsFilter.AddFilter(isSnoozed);
+            } else { _eventsFilter.RemoveFilter(isSnoozed);
             }
-            _events.Filter = multipleFilter.Filter;
+            _events.Filter = _eventsFilter.Filter;
             _events.Refresh();
         }
 
         private void btnPending_Click(object sender, RoutedEventArgs e) {
-            var multipleFilter = _eventsFilter;
-            Predicate<object> delegate1 = (object x) => { return !((ICalEvent)x).IsSnoozed; };
-            if (btnPending.IsChecked == true) { multipleFilter.AddFilter(delegate1);
-            } else { multipleFilter.RemoveFilter(delegate1);
+            Predicate<object> isActive = (object x) => { return !((ICalEvent)x).IsSnoozed; };
+            if (btnPending.IsChecked == true) { _eventsFilter.AddFilter(isActive);
+            } else { _eventsFilter.RemoveFilter(isActive);
             }
-            _events.Filter = multipleFilter.Filter;
+            _events.Filter = _eventsFilter.Filter;
             _events.Refresh();
         }
     }

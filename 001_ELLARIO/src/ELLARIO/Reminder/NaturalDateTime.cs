@@ -74,7 +74,6 @@ namespace ELLARIO.Reminder
 		{
 			DateTime nowDateTime = DateTime.Now;
 			TimeSpan now = nowDateTime.Subtract(DateTime.Now.Date);
-			int numSeconds = (int)(now.TotalSeconds - time.TotalSeconds);
 			// time is an offset from today's midnight; a time equal to now reads as "in".
 			if (time < now)
 			{

@@ -55,7 +55,7 @@ namespace Microsoft.Shell
 			{
 				// The strings were copied into managed memory above, so the native array is
 				// released on every exit path, including the failure throw.
-				IntPtr p = LocalFree(argv);
+				LocalFree(argv);
 			}
 		}
 
