@@ -711,14 +711,14 @@ namespace ELLARIO.Utility.WinForms.ApplicationUtility
 				if(File.Exists(_updaterLocalFullFileName))
 				{
 					string s = "You have downloaded this version before.\\nDo you want to redownload the file?";
-					DialogResult hihn = DialogResult.None;
-					hihn = ShowQuestion(s.Replace("\\n", "\r\n"),"Redownload file?", MessageBoxButtons.YesNoCancel);
-					if(hihn == DialogResult.Cancel)
+					DialogResult answer = DialogResult.None;
+					answer = ShowQuestion(s.Replace("\\n", "\r\n"),"Redownload file?", MessageBoxButtons.YesNoCancel);
+					if(answer == DialogResult.Cancel)
 					{
 						Close();
 						return;
 					}
-					if(hihn == DialogResult.No)
+					if(answer == DialogResult.No)
 					{
 						ConfirmStartUpdate();
 						return;
@@ -886,39 +886,39 @@ namespace ELLARIO.Utility.WinForms.ApplicationUtility
 				if(proc.HasExited && proc.ExitCode > 0)
 				{
 					//Inno Setup exit codes
-					string ecerr = "";
+					string exitCodeMessage = "";
 					switch(proc.ExitCode)
 					{
 						case 0:
-							ecerr = "Setup was successfully run to completion.";
+							exitCodeMessage = "Setup was successfully run to completion.";
 							break;
 
 						case 1:
-							ecerr = "Setup failed to initialize.";
+							exitCodeMessage = "Setup failed to initialize.";
 							break;
 
 						case 2:
-							ecerr = "The user clicked Cancel in the wizard before the actual installation started, or chose 'No' on the opening 'This will install...' message box.";
+							exitCodeMessage = "The user clicked Cancel in the wizard before the actual installation started, or chose 'No' on the opening 'This will install...' message box.";
 							break;
 
 						case 3:
-							ecerr = "A fatal error occurred while preparing to move to the next installation phase (for example, from displaying the pre-installation wizard pages to the actual installation process). This should never happen except under the most unusual of circumstances, such as running out of memory or Windows resources.";
+							exitCodeMessage = "A fatal error occurred while preparing to move to the next installation phase (for example, from displaying the pre-installation wizard pages to the actual installation process). This should never happen except under the most unusual of circumstances, such as running out of memory or Windows resources.";
 							break;
 
 						case 4:
-							ecerr = "A fatal error occurred during the actual installation process. ";
+							exitCodeMessage = "A fatal error occurred during the actual installation process. ";
 							break;
 
 						case 5:
-							ecerr = "The user clicked Cancel during the actual installation process, or chose Abort at an Abort-Retry-Ignore box. ";
+							exitCodeMessage = "The user clicked Cancel during the actual installation process, or chose Abort at an Abort-Retry-Ignore box. ";
 							break;
 
 						case 6:
-							ecerr = "The Setup process was forcefully terminated by the debugger (Run | Terminate was used in the IDE). ";
+							exitCodeMessage = "The Setup process was forcefully terminated by the debugger (Run | Terminate was used in the IDE). ";
 							break;
 					}
 					OnAutoUpdaterStatusChanged(s, AutoUpdaterDownloadStatus.StartError);
-					ShowWarning("The updater was not able to run.\r\n" + ecerr,"");
+					ShowWarning("The updater was not able to run.\r\n" + exitCodeMessage,"");
 				}
 				else
 				{

@@ -203,14 +203,13 @@ namespace ELLARIO.Utility.WinForms.Extensions
         {
             // Reading Handle creates the window if it does not exist yet, so call this on the
             // control's UI thread.
-            int wndStyle = Utility.Windows.Win32.GetWindowLong(ctl.Handle, -16);
-            bool lt = (wndStyle & 0x00200000) != 0;
-            bool ttdown = (wndStyle & 0x00100000) != 0;
+            int wndStyle = Utility.Windows.Win32.GetWindowLong(ctl.Handle, Utility.Windows.Win32.GWL_STYLE);
+            bool vertical = (wndStyle & Utility.Windows.Win32.WS_VSCROLL) != 0;
+            bool horizontal = (wndStyle & Utility.Windows.Win32.WS_HSCROLL) != 0;
 
-            // The bit tested into lt maps to the vertical bar and the one in ttdown to the
-            // horizontal bar; both set gives Both.
-            if (lt) return ttdown ? ScrollBars.Both : ScrollBars.Vertical;
-            else return ttdown ? ScrollBars.Horizontal : ScrollBars.None;
+            // Both bars set gives Both.
+            if (vertical) return horizontal ? ScrollBars.Both : ScrollBars.Vertical;
+            else return horizontal ? ScrollBars.Horizontal : ScrollBars.None;
         }
     }
 }

@@ -78,16 +78,16 @@ namespace ELLARIO.Utility.WinForms.Settings
         }
         #endregion //this[ string key ]
 
-        #region Add(url)
+        #region Add(element)
         /// <summary>
         /// Adds the specified <see cref="FormSettingsElement"/> object.
         /// </summary>
-        /// <param name="url">The <see cref="FormSettingsElement"/> to add.</param>
-        public void Add( FormSettingsElement url )
+        /// <param name="element">The <see cref="FormSettingsElement"/> to add.</param>
+        public void Add( FormSettingsElement element )
         {
-            BaseAdd( url );
+            BaseAdd( element );
         }
-        #endregion //Add(url)
+        #endregion //Add(element)
 
     }
 }

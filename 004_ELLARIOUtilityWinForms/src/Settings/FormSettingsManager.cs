@@ -120,19 +120,18 @@ namespace ELLARIO.Utility.WinForms.Settings
 			}
 			catch { }
 
-			FormSettingsElement el = element;
 			bool applied = false;
 			// An empty Size or Location means nothing was saved, so the form keeps its designer
 			// value. A saved location of exactly (0,0) counts as empty and is skipped.
-			if (applySize && !el.Size.IsEmpty)
+			if (applySize && !element.Size.IsEmpty)
 			{
-				form.Size = el.Size;
+				form.Size = element.Size;
 				applied = true;
 			}
 
-			if (applyPosition && !el.Location.IsEmpty)
+			if (applyPosition && !element.Location.IsEmpty)
 			{
-				form.Location = el.Location;
+				form.Location = element.Location;
 				applied = true;
 			}
 
@@ -202,21 +201,18 @@ namespace ELLARIO.Utility.WinForms.Settings
 			// The working area of the screen holding most of the rectangle is used, which is the
 			// nearest screen when the rectangle is fully off-screen.
 			Rectangle screenRect = Screen.GetWorkingArea(formRect);
-			Rectangle rect = formRect;
-
 			if (IsOnScreen(formRect))
-				return rect;
+				return formRect;
 
-			Rectangle rect1 = MoveToClosestHorizontalEdge(formRect, screenRect);
-			if (IsOnScreen(rect1))
-				return rect1;
+			Rectangle movedHorizontally = MoveToClosestHorizontalEdge(formRect, screenRect);
+			if (IsOnScreen(movedHorizontally))
+				return movedHorizontally;
 
-			Rectangle rect2 = MoveToClosestVerticalEdge(formRect, screenRect);
-			if (IsOnScreen(rect2))
-				return rect2;
+			Rectangle movedVertically = MoveToClosestVerticalEdge(formRect, screenRect);
+			if (IsOnScreen(movedVertically))
+				return movedVertically;
 
-			Rectangle rect3 = new Rectangle(rect1.X, rect2.Y, formRect.Width, formRect.Height);
-			return rect3;
+			return new Rectangle(movedHorizontally.X, movedVertically.Y, formRect.Width, formRect.Height);
 		}
 
 		private static Rectangle FitToScreen(Form form)
@@ -291,22 +287,21 @@ namespace ELLARIO.Utility.WinForms.Settings
 
 			element = GetNamedElement(ref config, form.Name);
 
-			FormSettingsElement el = element;
 			// When the form is minimized or maximized, RestoreBounds is saved so that a later
 			// restore comes back at the normal size.
 			if (form.WindowState == FormWindowState.Normal)
 			{
 				if (saveSize)
-					el.Size = form.Size;
+					element.Size = form.Size;
 				if (savePosition)
-					el.Location = form.Location;
+					element.Location = form.Location;
 			}
 			else
 			{
 				if (saveSize)
-					el.Size = form.RestoreBounds.Size;
+					element.Size = form.RestoreBounds.Size;
 				if (savePosition)
-					el.Location = form.RestoreBounds.Location;
+					element.Location = form.RestoreBounds.Location;
 			}
 			section.SectionInformation.ForceSave = true;
 			config.Save();

@@ -52,7 +52,6 @@ namespace ELLARIO.Utility.WinForms.Settings
 
 		public FormSettingsElement GetElement(Form form)
 		{
-			FormSettingsCollection elements = (FormSettingsCollection)this[""];
 			// This looks up by the type's full name, while FormSettingsManager stores entries by
 			// form.Name, so the two keys differ unless they happen to match.
 			string name = form.GetType().FullName;
