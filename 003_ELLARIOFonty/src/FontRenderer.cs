@@ -302,14 +302,13 @@ namespace ELLARIO.Fonty
             List<float> lineWidths = new List<float>();
             lineWidths.Add(0);
 
-            // Despite its name, totalWidth is a vertical measure: at the end it is added to the
-            // tallest ascent to give the height.
-            float totalWidth = 0;
+            // A vertical measure: at the end it is added to the tallest ascent to give the height.
+            float totalDepth = 0;
             float totalAscent = 0;
 
             float totalWidthNoSpacing = 0;
 
-            float charDescent = 0;
+            float overhang = 0;
             float underrun = 0;
             bool atSOL = true;
             int lineNum = 1;
@@ -331,13 +330,13 @@ namespace ELLARIO.Fonty
 
                     if (face.IsScalable)
                     {
-                        totalWidth += (float)face.Size.Metrics.Height;
+                        totalDepth += (float)face.Size.Metrics.Height;
                     }
 
                     lineNum++;
 
                     totalWidthNoSpacing = 0;
-                    charDescent = 0;
+                    overhang = 0;
                     atSOL = true;
                 }
 
@@ -363,17 +362,17 @@ namespace ELLARIO.Fonty
                 // extent and never drops below 0.
                 if (rendered.MaxX + kern > 0)
                 {
-                    charDescent -= rendered.MaxX + kern;
-                    if (charDescent <= 0)
-                        charDescent = 0;
+                    overhang -= rendered.MaxX + kern;
+                    if (overhang <= 0)
+                        overhang = 0;
                 }
 
-                charDescent += rendered.Overrun + kern;
+                overhang += rendered.Overrun + kern;
 
                 // Only the final char's remaining overhang is added to the width.
                 if (i == text.Length - 1)
                 {
-                    totalWidthNoSpacing += charDescent;
+                    totalWidthNoSpacing += overhang;
                 }
 
                 totalWidthNoSpacing += (rendered.AdvanceX + kern);
@@ -388,12 +387,12 @@ namespace ELLARIO.Fonty
                     totalAscent = ascentx;
 
                 float descentx = (float)rendered.Height - (float)rendered.BearingY;
-                if (descentx > totalWidth)
-                    totalWidth = descentx;
+                if (descentx > totalDepth)
+                    totalDepth = descentx;
             }
 
             // For example, an ascent of 18 and a depth of 5 give a height of 23.
-            float totalHeight = totalAscent + totalWidth;
+            float totalHeight = totalAscent + totalDepth;
 
             this._maxTop = totalAscent;
 
@@ -455,12 +454,12 @@ namespace ELLARIO.Fonty
             float maxWidth = 0;
             float maxHeight = 0;
 
-            // Despite its name, this holds the greatest depth below the baseline. MinValue lets
-            // the first glyph set it, and it falls back to 0 when no glyph was seen.
-            float charHeightAbove = float.MinValue;
+            // The greatest depth below the baseline. MinValue lets the first glyph set it, and it
+            // falls back to 0 when no glyph was seen.
+            float maxDepth = float.MinValue;
 
             float xDescent = 0;
-            float charDescent = 0;
+            float overhang = 0;
 
             float kern = 0;
 
@@ -541,10 +540,10 @@ namespace ELLARIO.Fonty
 
                     atSOL = true;
                     xDescent = 0;
-                    charDescent = 0;
+                    overhang = 0;
                     kern = 0;
 
-                    charHeightAbove = float.MinValue;
+                    maxDepth = float.MinValue;
                     continue;
                 }//END IF
 
@@ -565,14 +564,14 @@ namespace ELLARIO.Fonty
                 float total = charBearingX == 0 && charAdvanceX + kern == 0 ? 0 : (charBearingX + charAdvanceX + kern - charAdvanceX);
 
                 bool errorTouchLast = false;
-                if (charDescent > 0 && charAdvanceX + kern > 0)
+                if (overhang > 0 && charAdvanceX + kern > 0)
                 {
                     errorTouchLast = true;
-                    charDescent -= charAdvanceX + kern;
-                    if (charDescent <= 0)
-                        charDescent = 0;
+                    overhang -= charAdvanceX + kern;
+                    if (overhang <= 0)
+                        overhang = 0;
 
-                    charDescent = Math.Max(charDescent, total);
+                    overhang = Math.Max(overhang, total);
                 }
 
 
@@ -585,17 +584,17 @@ namespace ELLARIO.Fonty
 
                 if (errorTouchLast)
                 {
-                    charDescent = Math.Max(charDescent, total);
+                    overhang = Math.Max(overhang, total);
                 }
                 else
                 {
-                    charDescent = total;
+                    overhang = total;
                 }
 
                 // If at End of Line or End of Text, sum the descent
                 // so we know how much to extending the EOL to
                 if (c == text.Length - 1 || next == '\n' || next2 == '\n')
-                    maxWidth += charDescent;
+                    maxWidth += overhang;
 
 
                 // BEARING END -----------------------------
@@ -613,10 +612,10 @@ namespace ELLARIO.Fonty
 
                 
                 float charHeightBelow = (float)(rendered.Height - rendered.BearingY);
-                if (charHeightBelow > charHeightAbove) charHeightAbove = charHeightBelow;
+                if (charHeightBelow > maxDepth) maxDepth = charHeightBelow;
                 if (lineNum == 1)
                 {
-                    lineHeight = maxAscender + charHeightAbove;
+                    lineHeight = maxAscender + maxDepth;
                     allHeight = maxAscender;
                 }
 
@@ -629,9 +628,9 @@ namespace ELLARIO.Fonty
             maxWidth = Math.Max(maxDescendWidth, maxWidth);
 
             // No glyph was measured, so nothing lies below the baseline.
-            if (charHeightAbove == float.MinValue) charHeightAbove = 0;
+            if (maxDepth == float.MinValue) maxDepth = 0;
 
-            maxHeight = allHeight + charHeightAbove;
+            maxHeight = allHeight + maxDepth;
 
             // With empty or all-blank text no bitmap is made.
             if (maxWidth == 0 || maxHeight == 0)
@@ -652,8 +651,8 @@ namespace ELLARIO.Fonty
             // on the current line yet. Every line starts at x 0, as the glyph bitmap has no margins.
             // allHeight starts at the first line's baseline.
             atSOL = true;
-            xDescent = charDescent = kern = maxWidth = xpos = 0;
-            lineHeight = maxAscender + charHeightAbove;
+            xDescent = overhang = kern = maxWidth = xpos = 0;
+            lineHeight = maxAscender + maxDepth;
             lineAscender = maxAscender;
             allHeight = maxAscender;
             lineNum = 1;
@@ -733,7 +732,7 @@ namespace ELLARIO.Fonty
 
                             atSOL = true;
                             xDescent = 0;
-                            charDescent = 0;
+                            overhang = 0;
                             kern = 0;
 
                             errorTouched = false;
@@ -765,14 +764,14 @@ namespace ELLARIO.Fonty
                         // since charBearingX dictates that we're at a bearing of > 0 due to the previous character
                         // And make sure we've touched by checking that total is actually > 0
                         bool errorTouchLast = false;
-                        if (charDescent > 0 && charAdvanceX + kern > 0)
+                        if (overhang > 0 && charAdvanceX + kern > 0)
                         {
                             errorTouchLast = true;
-                            charDescent -= charAdvanceX + kern;
-                            if (charDescent <= 0)
-                                charDescent = 0;
+                            overhang -= charAdvanceX + kern;
+                            if (overhang <= 0)
+                                overhang = 0;
 
-                            charDescent = Math.Max(charDescent, total);
+                            overhang = Math.Max(overhang, total);
                         }
 
 
@@ -835,11 +834,11 @@ namespace ELLARIO.Fonty
 
                         if (errorTouchLast)
                         {
-                            charDescent = Math.Max(charDescent, total);
+                            overhang = Math.Max(overhang, total);
                         }
                         else
                         {
-                            charDescent = total;
+                            overhang = total;
                         }
 
                         // If at End of Line or End of Text, sum the descent
@@ -848,8 +847,8 @@ namespace ELLARIO.Fonty
                         {
                             // next2 also catches a '\n' that follows a '\r', so CRLF line ends get
                             // the overhang added too.
-                            xpos += charDescent;
-                            maxWidth += charDescent;
+                            xpos += overhang;
+                            maxWidth += overhang;
                         }
 
 

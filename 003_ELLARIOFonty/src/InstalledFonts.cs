@@ -15,7 +15,7 @@ namespace ELLARIO.Fonty
     public class InstalledFonts : FontBag
     {
         FontEnumerater _fonts;
-        System.Drawing.Text.InstalledFontCollection _dotNYetFonts;
+        System.Drawing.Text.InstalledFontCollection _installedFontCollection;
         static InstalledFonts _instance;
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace ELLARIO.Fonty
         public InstalledFonts()
         {
             _fonts = new FontEnumerater();
-            _dotNYetFonts = new System.Drawing.Text.InstalledFontCollection();
+            _installedFontCollection = new System.Drawing.Text.InstalledFontCollection();
             ReloadInternal();
         }
 
@@ -69,7 +69,7 @@ namespace ELLARIO.Fonty
                     Fonts.Add(fbf);
             }
 
-            foreach (var ff in _dotNYetFonts.Families)
+            foreach (var ff in _installedFontCollection.Families)
             {
                 // Every FontStyle value is probed on its own, so a family contributes one entry
                 // per style it reports as available.

@@ -366,9 +366,7 @@ namespace ELLARIO.Fonty
       // The prefix marks exception entries; the formatted exception chain goes into the
       // "exception-stack" property.
       evt.Message = "EXCEPTION: " + evt.Message;
-      string s = "";
-
-      s = GetInnerExceptions(ex);
+      string s = GetInnerExceptions(ex);
       evt.Properties["exception-stack"] = s.TrimEnd();
       Logger.Log(evt);
     }
@@ -384,7 +382,7 @@ namespace ELLARIO.Fonty
 
       LogEventInfo evt = new LogEventInfo(level, APPLICATION_LOG, msg);
       string s = GetStackTrace(_stackItemFormat, frames);
-      evt.Properties["stack"] = s.TrimEnd(); ;
+      evt.Properties["stack"] = s.TrimEnd();
       Logger.Log(evt);
     }
 
@@ -543,7 +541,6 @@ namespace ELLARIO.Fonty
     {
       var sb = new StringBuilder();
       var strPattern = "\\W+ at (?<module>.*[.].*)[.](?<method>.*) in .*[\\\\|/](?<filename>.*):line (?<line>\\d+)";
-      var rex = new Regex(strPattern);
 
       if (stacktrace == null)
         return "(no stacktrace found)";
@@ -551,7 +548,7 @@ namespace ELLARIO.Fonty
       // Turns each line break into a single character so that one Split call separates the lines.
       stacktrace = stacktrace.Replace(Environment.NewLine, "\r");
 
-      var lines = new List<string>(stacktrace.Split(Convert.ToChar("\r")));
+      var lines = new List<string>(stacktrace.Split('\r'));
 
       foreach (string line in lines)
       {
