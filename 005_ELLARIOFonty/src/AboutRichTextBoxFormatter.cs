@@ -21,9 +21,9 @@ namespace ELLARIO.Fonty
     {
     }
 
-    public override void Load(RichTextBox xrtb)
+    public override void Load(RichTextBox rtb)
     {
-      RichTextBox = xrtb;
+      RichTextBox = rtb;
       SetBaseIndent(20);
       try
       {

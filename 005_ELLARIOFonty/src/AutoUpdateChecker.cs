@@ -21,22 +21,16 @@ namespace ELLARIO.Fonty
 
     public static void CheckForApplicationUpdates()
     {
-      try
+      // An unset date (tick 0) is treated as today, so the schedule counts from the first run
+      // rather than checking at once.
+      if (_settings.LastCheckedForUpdate == new DateTime(0))
       {
-        // An unset date (tick 0) is treated as today, so the schedule counts from the first run
-        // rather than checking at once.
-        if (_settings.LastCheckedForUpdate == new DateTime(0))
-        {
-          _settings.LastCheckedForUpdate = DateTime.Today;
-        }
-        var freq = _settings.CheckForUpdateFrequency;
-        if (AutoUpdateForm.TimeToCheckForUpdate(freq, _settings.LastCheckedForUpdate))
-        {
-          DoCheck(false);
-        }
+        _settings.LastCheckedForUpdate = DateTime.Today;
       }
-      finally
+      var freq = _settings.CheckForUpdateFrequency;
+      if (AutoUpdateForm.TimeToCheckForUpdate(freq, _settings.LastCheckedForUpdate))
       {
+        DoCheck(false);
       }
     }
 
@@ -46,7 +40,6 @@ namespace ELLARIO.Fonty
       // until the next period.
       _settings.LastCheckedForUpdate = DateTime.Today;
       _settings.Save();
-      var remoteRoot = REMOTE_ROOT;
       string remoteFolder;
       // The branches differ only in that dev mode also sets the changelog file name.
       if (RunningInDevMode)
@@ -68,11 +61,11 @@ namespace ELLARIO.Fonty
       {
         // REMOTE_ROOT ends in a slash, so the folder name is appended directly, with no trailing
         // slash.
-        AutoUpdateForm.CheckForUpdateWithUserFeedback(remoteRoot + remoteFolder);
+        AutoUpdateForm.CheckForUpdateWithUserFeedback(REMOTE_ROOT + remoteFolder);
       }
       else
       {
-        AutoUpdateForm.CheckForUpdate(Program.Shell, remoteRoot + remoteFolder);
+        AutoUpdateForm.CheckForUpdate(Program.Shell, REMOTE_ROOT + remoteFolder);
       }
     }
 

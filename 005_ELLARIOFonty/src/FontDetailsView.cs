@@ -13,16 +13,16 @@ namespace ELLARIO.Fonty
             InitializeComponent();
         }
 
-        public void SetObjects(FontSampleCollection obj)
+        public void SetObjects(FontSampleCollection samples)
         {
-            if (obj == null)
+            if (samples == null)
                 return;
 
             // Every sample is shown; the grid lists what they have in common.
             var selected = new System.Collections.Generic.List<object>();
-            foreach (FontSample fsl in obj)
+            foreach (FontSample sample in samples)
             {
-                var details = new FontSampleDetails(fsl);
+                var details = new FontSampleDetails(sample);
                 DynamicTypeDescriptor.TypeDescriptor.InstallTypeDescriptor(details);
                 DynamicTypeDescriptor.TypeDescriptor td = DynamicTypeDescriptor.TypeDescriptor.GetTypeDescriptor(details);
 

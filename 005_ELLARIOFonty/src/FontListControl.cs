@@ -901,10 +901,9 @@ namespace ELLARIO.Fonty
 
         private void SetGridStyle()
         {
-            ELLARIO.Fonty.Controls.DataGridView dgv = dgvFonts;
-            if (!(dgv.Columns.Count > 0)) return;
-            dgv.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            dgv.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCellsExceptHeader;
+            if (!(dgvFonts.Columns.Count > 0)) return;
+            dgvFonts.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            dgvFonts.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCellsExceptHeader;
             dgvFonts.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.DisplayedCells;
 
             if (dgvFonts.RowCount > 0)
@@ -927,8 +926,7 @@ namespace ELLARIO.Fonty
 
         public void CheckColumnWidth(int width)
         {
-            ELLARIO.Fonty.Controls.DataGridView dgv = dgvFonts;
-            if (!(dgv.Columns.Count > 0)) return;
+            if (!(dgvFonts.Columns.Count > 0)) return;
 
             DataGridViewImageColumn col = ColumnImage;
             // The image's width plus cell padding is the floor for the column. It only grows, so
@@ -2458,7 +2456,7 @@ namespace ELLARIO.Fonty
 
                 Point clientPt = dgvFonts.PointToClient(new Point(e.X, e.Y));
                 int newIndex = GetDragEventIndex(e);
-                int count2;
+                int insertIndex;
 
                 // A negative hit index means the drop landed off the rows. Drops over the header
                 // area, or while rows remain below the visible area, are ignored. Only a drop
@@ -2485,11 +2483,11 @@ namespace ELLARIO.Fonty
                     // source shifts the target up by the number of moved rows. The result is
                     // clamped so the insert stays inside the shortened list. For example, 3 rows
                     // dragged from 2 to 10 in a 20-row list insert at 7.
-                    count2 = (newIndex - count).LimitTo(0, _samples.Count - count - 1);
+                    insertIndex = (newIndex - count).LimitTo(0, _samples.Count - count - 1);
                 }
                 else if (index > newIndex)
                 {
-                    count2 = (newIndex).LimitTo(0, _samples.Count - count - 1);
+                    insertIndex = (newIndex).LimitTo(0, _samples.Count - count - 1);
                 }
                 else
                 {
@@ -2507,8 +2505,8 @@ namespace ELLARIO.Fonty
 
                     for (int i = 0; i < samples.Count; i++)
                     {
-                        _samples.Insert(count2, samples[i]);
-                        indices.Add(count2 + i);
+                        _samples.Insert(insertIndex, samples[i]);
+                        indices.Add(insertIndex + i);
                     }
                 }
                 else

@@ -120,9 +120,9 @@ namespace ELLARIO.Fonty
 		{
 			base.OnDockStateChanged(e);
 			// Every state but Float counts as docked, hidden and auto-hide states included.
-			bool isthedocked = DockState != DockState.Float;
+			bool isDocked = DockState != DockState.Float;
 
-			if (!isthedocked)
+			if (!isDocked)
 			{
 				((Form)Pane.FloatWindow).Size = new Size(MinimumSize.Width + 10, 
 					MinimumSize.Height + 10);

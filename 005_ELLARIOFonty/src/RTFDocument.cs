@@ -28,8 +28,8 @@ namespace ELLARIO.Fonty
             Formatter = formatter;
             
 #pragma warning disable 0612
-            Icon f = new Icon(FontyIcons.Fonty, 512, 512);
-            Image bmp = f.ToBitmap();
+            Icon icon = new Icon(FontyIcons.Fonty, 512, 512);
+            Image bmp = icon.ToBitmap();
 
             bmp = bmp.AdjustSaturation(0.0);
             bmp = bmp.AdjustBrightness(0.97);

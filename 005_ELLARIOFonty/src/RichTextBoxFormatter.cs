@@ -12,9 +12,9 @@ namespace ELLARIO.Fonty
         public virtual int BaseIndent { get; protected set; }
         public Font DefaultFont { get; private set; }
 
-        public RichTextBoxFormatter(RichTextBox xrtb)
+        public RichTextBoxFormatter(RichTextBox rtb)
         {
-            RichTextBox = xrtb;
+            RichTextBox = rtb;
 
             SetBaseIndent(20);
         }
@@ -24,7 +24,7 @@ namespace ELLARIO.Fonty
             FileName = filename;
         }
 
-        public abstract void Load(RichTextBox xrtb);
+        public abstract void Load(RichTextBox rtb);
 
 
         public virtual RichTextBoxFormatter SelectAll()

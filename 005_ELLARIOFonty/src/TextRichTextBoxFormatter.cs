@@ -9,8 +9,8 @@ namespace ELLARIO.Fonty
   /// </summary>
   public class TextRichTextBoxFormatter : RichTextBoxFormatter
   {
-    public TextRichTextBoxFormatter(RichTextBox xrtb)
-      : base(xrtb)
+    public TextRichTextBoxFormatter(RichTextBox rtb)
+      : base(rtb)
     {
     }
 
