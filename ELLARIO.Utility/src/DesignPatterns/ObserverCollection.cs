@@ -8,8 +8,8 @@ namespace ELLARIO.Utility.DesignPatterns
 {
 	public class ObserverCollection : ISubject
 	{
- 		// The internal ArrayList with the references to the observers
-  private ArrayList observers;
+		// The internal ArrayList with the references to the observers
+		private ArrayList observers;
 
 		public event ISubject.NotificationHandler NotifyEvent;
 

@@ -9,8 +9,8 @@ namespace ELLARIO.Utility.DesignPatterns
 	/// </summary>
 	public class ObserverRegistry : Dictionary<string, ObserverCollection>
 	{
- 		// The internal dictionary of observer collections
-  private Dictionary<string, ObserverCollection> _registry;
+		// The internal dictionary of observer collections
+		private Dictionary<string, ObserverCollection> _registry;
 
 		public ObserverRegistry()
 		{

@@ -3,7 +3,6 @@ using System.Drawing.Design;
 using System.Globalization;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.Runtime.CompilerServices;
 using System.Security.Permissions;
 
 namespace ELLARIO.Utility.FormsUtility

@@ -7,10 +7,10 @@ namespace ELLARIO.Utility.Paths
 {
 	public class PathUtility
 	{
-  [DebuggerNonUserCode]
-  public PathUtility()
-  {
-  }
+		[DebuggerNonUserCode]
+		public PathUtility()
+		{
+		}
 
 		/// <summary>
 		/// A rooted sub-path replaces everything combined before it, as Path.Combine does.

@@ -1,5 +1,4 @@
 using ELLARIO.Utility.ApplicationUtility;
-using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Collections;
@@ -10,7 +9,6 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Runtime.CompilerServices;
 
 namespace ELLARIO.Utility.Settings
 {
